@@ -1,0 +1,24 @@
+using System;
+
+
+using ICSharpCode.SharpZipLib.Zip;
+using SysAD;
+using SysAD.ZipJob;
+using LumenWorks.Framework.IO.Csv;
+using ADOX;
+
+using OfficeOpenXml;
+using Talvavia.Excel;
+
+namespace SiteSurveyReportMaker {
+    public partial class CReportToExcel : CDataToExcel {
+        private string GetImagePath(Guid? gID,string defaultPath) {
+            if (gID.HasValue) {
+                ReportDocument.Photo ph = PhotoData.GetPhoto( gID.Value);
+                if (ph != null) return ph.GetImagePath();
+                else return defaultPath;
+            }
+            else return defaultPath;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Data;
+
+namespace MinoLia.Foundation
+{
+    public class DatatableUG : DataTable
+    {
+        public DatatableUG()
+        {
+        }
+    }
+}

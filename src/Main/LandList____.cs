@@ -1,0 +1,133 @@
+using System;
+using System.Windows.Forms;
+using System.Data;
+using System.ComponentModel;
+
+namespace SiteSurveyReportMaker
+{
+    public class LandList : TwinGridBase
+    {
+        // ************ コンストラクタ **********************
+        public LandList()
+        {
+            EnableHeadersVisualStyles = false;
+            RowHeaderMouseClick += LandList_RowHeaderMouseClick;
+            NewRowNeeded += LandList_NewRowNeeded;
+            SysAD.Info.PropertyChanged += Info_PropertyChanged;
+            CurrentCellChanged += LandList_CurrentCellChanged;
+        }
+
+        private void LandList_CurrentCellChanged(object sender,EventArgs e)
+        {
+            if ((ModifierKeys & Keys.Alt) != Keys.Alt)
+            {
+                // 選択セルをスキャンして、列が同じで行が異なるか判定し該当範囲ならば
+                // 1行目の値（文字列を含む）を下記セルにコピー
+                var (minc, maxc, minr, maxr) = (Columns.Count, -1, Rows.Count, -1);
+                foreach (DataGridViewCell c in SelectedCells)
+                {
+                    if (minc > c.ColumnIndex) minc = c.ColumnIndex;
+                    if (maxc < c.ColumnIndex) maxc = c.ColumnIndex;
+                    if (minr > c.RowIndex) minr = c.RowIndex;
+                    if (maxr < c.RowIndex) maxr = c.RowIndex;
+                }
+                if (minc == maxc && maxr - minr > 0)
+                {
+                    object newVal = null;
+                    for (int r = minr; r <= maxr; r++)
+                    {
+                        var c = this[minc, r];
+                        if (newVal == null) {
+                            var v = this[c.ColumnIndex, c.RowIndex].Value;
+                            if (v == null) return;
+                            newVal = v;
+                        }
+                        this[c.ColumnIndex, c.RowIndex].Value = newVal;
+                    }
+                }
+
+            }
+        }
+
+        private void LandList_RowHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            // 土地を選択したら、選択インスタンスにその土地を設定する。
+            if (CurrentCell != null) {
+                if (CurrentCell.OwningRow.DataBoundItem is DataRowView drv) {
+                    var targetLand = TargetObject.CLand.LandDictionary.GetLandByID((Guid)drv["ID"]);
+                    if (targetLand != SysAD.Infomation.SelectedLand)
+                        SysAD.Infomation.SelectedLand = targetLand;
+                }
+            }
+        }
+
+        private void Info_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            switch (e.PropertyName)
+            {
+                case ("SelectedLand"):
+                    if (SysAD.Info.SelectedLand != null)
+                    {
+                        if (CurrentCell != null && !Rows[CurrentCell.RowIndex].Cells["ID"].Value.Equals(SysAD.Info.SelectedLand.ID))
+                        {
+                            foreach (DataGridViewRow r in Rows)
+                            {
+                                if (SysAD.Info.SelectedLand.ID == (Guid)r.Cells["ID"].Value)
+                                {
+                                    try
+                                    {
+                                        CurrentCell = r.Cells[2];
+                                    }
+                                    catch { };
+                                    break;
+                                }
+                            }
+                            
+                        }
+                    }
+                    else
+                    {
+                        // 未選択（条件不明）なのでデータグリッド上の現選択セルをストップする
+                        CurrentCell = null;
+                    }
+                    break;
+                default:
+                    break;
+
+            }
+        }
+
+        private void LandList_NewRowNeeded(object sender, DataGridViewRowEventArgs e)
+        {
+            // 新規行のIDを設定しておく関数。
+            var g = Guid.NewGuid();
+            e.Row.Cells["ID"].Value = g;
+        }
+
+        private void CallCurrentCellChanged(object sender,EventArgs e)
+        {
+            if (CurrentCell != null)
+            {
+                if (CurrentCell.OwningRow.DataBoundItem is DataRowView drv)
+                {
+                    var targetLand = TargetObject.CLand.LandDictionary.GetLandByID((Guid)drv["ID"]);
+                    if (targetLand != SysAD.Infomation.SelectedLand)
+                        SysAD.Infomation.SelectedLand = targetLand;
+                }
+            }
+        }
+
+        public ReportDocument.Land SelectLand
+        {
+            set {
+                foreach(DataGridViewRow r in Rows)
+                {
+                    if ( (Guid)r.Cells["ID"].Value == value.ID)
+                    {
+                        this.CurrentCell = r.Cells["地番"];
+                    }
+                }
+            }
+        }
+    }
+}

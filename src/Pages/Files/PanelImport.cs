@@ -1,0 +1,77 @@
+using System.Windows.Forms;
+
+using MinoLia;
+using MinoLia.CustomControl.Ribbon;
+
+using Microsoft.VisualBasic.FileIO;
+
+namespace SiteSurveyReportMaker.Pages.Files
+{
+	/// <summary>
+	/// インポート/エクスポート
+	/// </summary>
+	public class PanelImport : PanelSubFile
+	{
+		public Label pLabel;
+		public ProgressBar PBar;
+
+		public PanelImport(PageBase parent) : base(parent, "インポート/エクスポート")
+		{
+			pLabel = new Label
+			{
+				AutoSize = true,
+				Margin = new Padding(0, 40, 0, 0),
+				Text = ""
+			};
+			AddCtrl(pLabel, true);
+
+			PBar = new ProgressBar
+			{
+				Width = 500
+			};
+			AddCtrl(PBar, true);
+		}
+
+		public void Clear()
+		{
+			this.Controls.Clear();
+		}
+
+		public void SetValue(string Mess, int value, int maximum)
+		{
+			pLabel = new Label
+			{
+				AutoSize = true,
+				Margin = new Padding(0, 40, 0, 0),
+				Text = ""
+			};
+			AddCtrl(pLabel, true);
+
+			PBar = new ProgressBar
+			{
+				Width = 500
+			};
+			AddCtrl(PBar, true);
+
+
+			this.Refresh();
+
+			pLabel.Text = Mess;
+
+			PBar.Value   = value;
+			PBar.Maximum = maximum;
+			this.Refresh();
+
+			Application.DoEvents();
+		}
+
+		public int Increment(int n)
+		{
+			PBar.Increment(n);
+			this.Refresh();
+
+			return PBar.Value;
+		}
+	}
+
+}

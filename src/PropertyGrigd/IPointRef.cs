@@ -1,0 +1,7 @@
+namespace SiteSurveyReportMaker.ReportDocument
+{
+    public interface IPointRef
+    {
+        PointBase BasePoint { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml;
+
+namespace TallaFen.IXMLForms
+{
+    public interface ISetProperty
+    {
+        bool Enabled { get; set; }
+
+        bool SetProperty(XmlAttribute Attribute);
+    }
+}

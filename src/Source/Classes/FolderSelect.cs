@@ -1,0 +1,8 @@
+namespace SiteSurveyReportMaker.ReportDocument
+{
+    public enum DirectoryOpenMode
+    {
+        Create,
+        Open
+    }
+}

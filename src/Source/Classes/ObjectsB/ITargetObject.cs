@@ -1,0 +1,7 @@
+namespace SiteSurveyReportMaker
+{
+    public interface ITargetObject
+    {
+        string TargetName { get; }
+    }
+}

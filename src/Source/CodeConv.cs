@@ -1,0 +1,31 @@
+using System;
+using System.Text;
+
+namespace SiteSurveyReportMaker
+{
+    public static class CodeConv
+    {
+        //ShiftJISのStringをUnicodeに変更
+        public static string ToUniCode(this string shiftjisStrings)
+        {
+            System.Text.Encoding WIN847 = System.Text.Encoding.GetEncoding("shift_jis");
+            byte[] shiftjisbytes = WIN847.GetBytes(shiftjisStrings);
+            System.Text.Encoding utf16 = System.Text.Encoding.Unicode;
+            byte[] utf16bytes = System.Text.Encoding.Convert(WIN847, utf16, shiftjisbytes);
+            char[] buf = new char[utf16.GetCharCount(utf16bytes, 0, utf16bytes.Length)];
+            utf16.GetChars(utf16bytes, 0, utf16bytes.Length, buf, 0);
+            return new string(buf);
+        }
+        //UnicodeのStringをShiftJISに変更
+        public static string ToShiftJis(this string unicodeStrings)
+        {
+            System.Text.Encoding utf16 = System.Text.Encoding.Unicode;
+            byte[] utf16bytes = utf16.GetBytes(unicodeStrings);
+            System.Text.Encoding WIN847 = System.Text.Encoding.GetEncoding("shift_jis");
+            byte[] shiftjisbytes = System.Text.Encoding.Convert(utf16, WIN847, utf16bytes);
+            char[] buf = new char[WIN847.GetCharCount(shiftjisbytes, 0, shiftjisbytes.Length)];
+            WIN847.GetChars(shiftjisbytes, 0, shiftjisbytes.Length, buf, 0);
+            return new string(buf);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MinoLia.Windows
+{
+    public interface IPanelSideContainer
+    {
+        System.Windows.Forms.SplitContainer ParentSplitter { get; set; }
+        System.Windows.Forms.DockStyle Dock { get; set; }
+    }
+}

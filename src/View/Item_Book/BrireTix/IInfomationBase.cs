@@ -1,0 +1,7 @@
+namespace MinoLia.CustomControl.Binding
+{
+    public interface IInfomationBase
+    {
+        ObjectValues ObjectValues { get; }
+    }
+}

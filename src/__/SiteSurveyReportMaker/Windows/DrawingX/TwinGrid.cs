@@ -1,0 +1,105 @@
+using System.Data;
+using System.Windows.Forms;
+
+using MinoLia.Windows.DrawingX;
+using MinoLia.Windows;
+using MinoLia;
+
+using DataDynamics.ActiveReports;
+
+namespace SiteSurveyReportMaker
+{
+    #region TwinGridBase:Base
+    public abstract class TwinGridBase : DataGridViewEx
+    {
+        public TwinGridBase():base()
+        {
+            ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            RowTemplate.Height = 21;
+            AllowUserToAddRows = true;
+            AllowUserToDeleteRows = true;
+            VirtualMode=true;            
+            Dock = DockStyle.Fill;
+            this.DataError += TwinGridBase_DataError;
+            this.CellMouseDown += TwinGridBase_CellMouseDown;
+        }
+
+        void TwinGridBase_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            if (e.Button == System.Windows.Forms.MouseButtons.Right)
+                this.CellRightClick(e.Location);
+        }
+
+        void TwinGridBase_DataError(object sender, DataGridViewDataErrorEventArgs e)
+        {
+            
+        }
+
+        public new object DataSource
+        {
+            get { return base.DataSource; }
+            set 
+            {
+                base.DataSource = value; 
+            }
+        }
+
+        public new System.Data.DataView Source
+        {
+            get { return (System.Data.DataView)this.DataSource; }
+            set { this.DataSource = value; }
+        }
+    }
+    #endregion
+
+    #region TwinGridContainer:Base
+    public abstract class TwinGridContainer : ToolStripContainer
+    {
+        protected ToolStrip ToolBar = new ToolStrip() { GripStyle = ToolStripGripStyle.Hidden, Stretch = true };
+        protected bool _itemClick = false;
+
+        public TwinGridContainer()
+        {
+            this.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.TopToolStripPanel.Controls.Add(ToolBar);
+
+            ToolBar.ItemClicked += ToolBar_ItemClicked;
+            ToolBar.MouseUp += ToolBar_MouseUp;
+        }
+
+        void ToolBar_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (!_itemClick)
+            {
+                if (this.Parent is SplitterPanel sp)
+                {
+                    if (sp.Parent is SplitContainer spr)
+                    {
+                        if (spr.Panel1 == sp)
+                        {
+                            spr.SplitterDistance = spr.ClientSize.Height - ((ToolStrip)sender).Height;
+                        }
+                        else if (spr.Panel2 == sp)
+                        {
+                            spr.SplitterDistance = ((ToolStrip)sender).Height;
+                        }
+                    }
+                }
+            }
+            _itemClick = false;
+
+        }
+
+        void ToolBar_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        {
+            _itemClick = true;
+        }
+
+        public DataGridView GridView
+        {
+            get { return ContentPanel.Controls.Count == 1 ? (DataGridView)ContentPanel.Controls[0] : null; }
+            set { ContentPanel.Controls.Add(value); }
+        }
+    }
+    #endregion
+}

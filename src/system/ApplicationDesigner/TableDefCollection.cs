@@ -1,0 +1,17 @@
+using System.Xml;
+
+namespace MinoLia.ApplicationDesigner
+{
+    public class TableDefCollection :XmlElement
+    {
+        public TableDefCollection(XmlDocument doc) : base("", "Tables", "", doc)
+        {
+        }
+
+        public XmlNodeList Items {
+            get{
+                return ChildNodes;
+            }
+        }
+    }
+}
