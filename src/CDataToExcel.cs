@@ -8,7 +8,7 @@ namespace SiteSurveyReportMaker
     using System.Runtime.InteropServices;
     using MinoLia;
     using SiteSurveyReportMaker.TargetObject;
-    using SysAD;
+    using static SiteSurveyReportMaker.SysAD;
 
     public class CDataToExcel
     {

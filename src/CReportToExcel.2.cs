@@ -1,8 +1,6 @@
 using SiteSurveyReportMaker.TargetObject;
-using SiteSurveyReportMaker.XmlInfo;
 using System;
 using System.Collections.Generic;
-using Excel = Microsoft.Office.Interop.Excel;
 
 
 namespace SiteSurveyReportMaker

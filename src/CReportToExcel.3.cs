@@ -2,14 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 
-using Excel = Microsoft.Office.Interop.Excel;
-using excelApp = Microsoft.Office.Interop.Excel.Application;
-using excelbooks = Microsoft.Office.Interop.Excel.Workbooks;
-using excelbook = Microsoft.Office.Interop.Excel.Workbook;
-using excelsheets = Microsoft.Office.Interop.Excel.Sheets;
-using excelsheet = Microsoft.Office.Interop.Excel.Worksheet;
-using excelCell = Microsoft.Office.Interop.Excel.Range;
-using excelchart = Microsoft.Office.Interop.Excel.Chart;
 
 namespace SiteSurveyReportMaker
 {

@@ -1,22 +1,6 @@
-using Backload.Tools;
-using Facilities.GeneralElementType;
-using Facilities.GeneralWiresType;
-using Facilities.Supports.BaseSupportsType;
-using Facilities.Supports.CrossArmType;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
-using SiteSurveyReportMaker.CommonSettingsModels;
-using SiteSurveyReportMaker.FacilitiesModels;
-using SiteSurveyReportMaker.FacilitiesModels.Wires;
-using SiteSurveyReportMaker.Utility;
-using IniFile;
-using MessageBoxTask;
-using SiteSurveyReportMaker.FacilitiesModels.BasicModels;
-using SiteSurveyReportMaker.ReportMakerModels;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using UnitsLib.ForceHandling;
-using UnitsLib.GeometryHandling;
 
 namespace SiteSurveyReportMaker
 {

@@ -1,6 +1,4 @@
 using System.IO;
-using Excel = Microsoft.Office.Interop.Excel;
-using Microsoft.Office.Interop.Excel;
 
 namespace SiteSurveyReportMaker
 {

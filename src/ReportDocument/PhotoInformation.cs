@@ -1,6 +1,6 @@
 namespace SiteSurveyReportMaker.ReportDocument
 {
-    public class PhotoInformation : MinoLia.XmlExtension.ItemBase
+    public class PhotoInformation : ItemBase
     {
         public PhotoInformation(System.Xml.XmlDocument doc):base("PhotoInformation",doc)
         {

@@ -4,7 +4,7 @@ using MinoLia.XmlExtension;
 
 namespace SiteSurveyReportMaker.ReportDocument
 {
-    public abstract class ShapeItem : MinoLia.XmlExtension.ItemBase
+    public abstract class ShapeItem : ItemBase
     {
         public abstract void Draw(System.Drawing.Graphics g,float mag);
         public abstract bool HitTest(float X, float Y, float mag);

@@ -4,10 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
-using MinoLia.FormBase;
 using MinoLia.XmlExtension;
 using SiteSurveyReportMaker.Pages.Files;
-using SiteSurveyReportMaker.ReportDocument.ExportObject.CalculationPrecedent;
 
 namespace SiteSurveyReportMaker.ReportDocument
 {

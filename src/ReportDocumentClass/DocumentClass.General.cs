@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using MinoLia;
-using MinoLia.FormBase;
 using MinoLia.XmlExtension;
 
 namespace SiteSurveyReportMaker.ReportDocument
@@ -11,7 +10,10 @@ namespace SiteSurveyReportMaker.ReportDocument
     {
         protected TreeNode TNode;
 
-        public abstract object GetKey();
+        public virtual object GetKey()
+        {
+            return null;
+        }
         public ItemBase(string localname, XmlDocument doc) : base("", localname, "", doc)
         {
 

@@ -6,15 +6,8 @@ using System.Data.SqlClient;
 using System.Xml;
 using System.Net.Mail;
 
-using SysAD;
-using SysAD.Utility;
-using SysAD.Document;
-using SysAD.Parameter;
-using SysAD.Choice;
-using SysAD.Buiessness;
-using SysAD.TargetObject;
+using static SiteSurveyReportMaker.SysAD;
 using Microsoft.Win32;
-using Excel = Microsoft.Office.Interop.Excel;
 
 namespace SiteSurveyReportMaker {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using MinoLia.CustomControl;
-using MinoLia.Log;
 
 namespace SiteSurveyReportMaker
 {

@@ -3,9 +3,7 @@ using MinoLia.CustomControl.Ribbon;
 using System.Windows.Forms;
 using MinoLia;
 using SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders;
-using SiteSurveyReportMaker.Binders;
 using SiteSurveyReportMaker.ReportDocument;
-using SiteSurveyReportMaker.MyXml;
 
 namespace SiteSurveyReportMaker
 {

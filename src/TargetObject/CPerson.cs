@@ -33,6 +33,11 @@ namespace SiteSurveyReportMaker.TargetObject {
             get { return _body.GetAttributeHelper<int>("No"); }
         }
 
+        public override string Name {
+            get { return 氏名; }
+            set { 氏名 = value; }
+        }
+
         /// <summary>
         /// 所有者氏名
         /// </summary>

@@ -1,5 +1,4 @@
 using MinoLia.CustomControl;
-using MinoLia.ManageToolStrip;
 using SiteSurveyReportMaker.ReportDocument;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Microsoft.Office.Interop.Excel;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -1,14 +1,8 @@
 using System;
 
 
-using ICSharpCode.SharpZipLib.Zip;
-using SysAD;
-using SysAD.ZipJob;
-using LumenWorks.Framework.IO.Csv;
-using ADOX;
+using static SiteSurveyReportMaker.SysAD;
 
-using OfficeOpenXml;
-using Talvavia.Excel;
 
 namespace SiteSurveyReportMaker {
     public partial class CReportToExcel : CDataToExcel {

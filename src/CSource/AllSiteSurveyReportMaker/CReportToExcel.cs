@@ -6,8 +6,11 @@ namespace SiteSurveyReportMaker
     /// <summary>
     /// レポートExcel作成クラス
     /// </summary>
-    public class CReportToExcel : CDataToExcel
+    public partial class CReportToExcel : CDataToExcel
     {
+        public enum 農地区分 { 対象地, 隣接地 }
+        public enum 写真配置 { 設定なし, 左, 右 }
+
         #region 測量情報チェック
         /// <summary>
         /// 基準点測量情報 にチェックをつける

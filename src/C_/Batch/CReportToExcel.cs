@@ -1,6 +1,3 @@
-using MinoLia.Config;
-using MinoLia.ImageCommands;
-using MinoLia.Batch;
 
 namespace SiteSurveyReportMaker
 {

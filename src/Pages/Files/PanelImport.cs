@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using MinoLia;
 using MinoLia.CustomControl.Ribbon;
 
-using Microsoft.VisualBasic.FileIO;
 
 namespace SiteSurveyReportMaker.Pages.Files
 {

@@ -1,4 +1,3 @@
-using FenvaRa.Controller;
 using MinoLia;
 using SiteSurveyReportMaker.ReportDocument;
 using SiteSurveyReportMaker.TargetObject;
@@ -53,7 +52,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
             jpegExif.ShowInfo();
         }
 
-        public void LoadPhoto(Photo photo)
+        public void LoadPhoto(ReportDocument.Photo photo)
         {
             _fullPath = photo.OriginalPath;
 

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using SysAD;
+using static SiteSurveyReportMaker.SysAD;
 using System.Windows.Forms;
-using Excel = Microsoft.Office.Interop.Excel;
 using SiteSurveyReportMaker;
 using SiteSurveyReportMaker.ReportDocument;
 

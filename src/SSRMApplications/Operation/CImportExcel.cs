@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using SiteSurveyReportMaker.TargetObject;
 using MinoLia.ApplicationDesigner;
-using MinoLia.Collections;
 
 namespace SiteSurveyReportMaker
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using Slipure;
 using SiteSurveyReportMaker.ReportDocument;
-using SiteSurveyReportMaker.sub;
 
 namespace SiteSurveyReportMaker.HtmlBinders
 {

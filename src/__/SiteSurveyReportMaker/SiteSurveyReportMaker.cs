@@ -5,16 +5,12 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Diagnostics;
 
-using DataDynamics.ActiveReports;
-using DataDynamics.ActiveReports.Document;
 
 using MinoLia;
 using MinoLia.Windows;
-using MinoLia.Windows.DrawingX;
 using MinoLia.CustomControl.Ribbon;
 
 using SiteSurveyReportMaker.Pages.Photo;
-using SiteSurveyReportMaker.Reports;
 using SiteSurveyReportMaker.ReportDocument;
 using SiteSurveyReportMaker.Pages.Files;
 using SiteSurveyReportMaker.Pages;

@@ -1,6 +1,6 @@
 namespace SiteSurveyReportMaker.ReportDocument
 {
-    public class PointSIMACollection : MinoLia.XmlExtension.ItemCollectionBase
+    public class PointSIMACollection : ItemCollectionBase
     {
         public PointSIMACollection(System.Xml.XmlDocument doc): base ("Points",doc)
         { 

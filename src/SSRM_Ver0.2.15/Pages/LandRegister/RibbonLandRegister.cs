@@ -1,8 +1,5 @@
 using System;
 using System.Windows.Forms;
-using SiteSurveyReportMaker.Pages.CtrlHelpers;
-using SiteSurveyReportMaker.Pages.Implement;
-using SiteSurveyReportMaker.ReportDocument.Ctrl;
 using SiteSurveyReportMaker.TargetObject;
 
 namespace SiteSurveyReportMaker.Pages.LandRegister

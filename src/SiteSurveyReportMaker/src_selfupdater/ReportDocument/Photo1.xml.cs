@@ -1,7 +1,6 @@
 using System.Xml;
 
 using MinoLia.XmlExtension;
-using MinoLia.DataFileAccessor.Attached;
 
 namespace SiteSurveyReportMaker.ReportDocument
 {

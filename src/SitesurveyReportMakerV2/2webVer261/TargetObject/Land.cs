@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Xml;
 using MinoLia;
-using MinoLia.XML;
 using SiteSurveyReportMaker.ReportDocument;
 
 

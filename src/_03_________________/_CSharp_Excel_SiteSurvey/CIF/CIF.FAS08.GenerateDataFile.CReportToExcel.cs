@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using SiteSurveyReportMaker.LandXMLDocument;
 using SiteSurveyReportMaker.ReportDocument;
 
-using ParadoxUtility;
-using UtilityDocument;
 
 namespace SiteSurveyReportMaker
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Data;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using SysAD;
+using static SiteSurveyReportMaker.SysAD;
 using MinoLia;
 using SiteSurveyReportMaker.Pages.Files;
 

@@ -1,4 +1,4 @@
-using SysAD;
+using static SiteSurveyReportMaker.SysAD;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using System.Data.SqlTypes;
 
-using Excel = Microsoft.Office.Interop.Excel;
 
 using SiteSurveyReportMaker.ReportDocument;
 using SiteSurveyReportMaker.TargetObject;

@@ -6,7 +6,7 @@ using MinoLia;
 
 using SiteSurveyReportMaker.ReportDocument;
 
-using SysAD;
+using static SiteSurveyReportMaker.SysAD;
 
 namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 {

@@ -2,7 +2,7 @@ using MinoLia;
 using SiteSurveyReportMaker.ReportDocument;
 using System;
 using System.Windows.Forms;
-using SysAD;
+using static SiteSurveyReportMaker.SysAD;
 namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 {
     /// <summary>

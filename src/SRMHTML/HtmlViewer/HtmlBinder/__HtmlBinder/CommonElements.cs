@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using SiteSurveyReportMaker.ReportDocument;
 using SiteSurveyReportMaker.TargetObject;
-using SiteSurveyReportMaker.Static;
 using SiteSurveyReportMaker.Windows;
 
 using MinoLia;

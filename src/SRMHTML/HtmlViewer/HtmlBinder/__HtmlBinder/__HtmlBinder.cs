@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders;
 using SiteSurveyReportMaker.ReportDocument;
-using SiteSurveyReportMaker.Static;
 using SiteSurveyReportMaker.TargetObject;
 
 using MinoLia;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SiteSurveyReportMaker.Globals;
 using SiteSurveyReportMaker.TargetObject;
 
 namespace SiteSurveyReportMaker.HtmlBinders

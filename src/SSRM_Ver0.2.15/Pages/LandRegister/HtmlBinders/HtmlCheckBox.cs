@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using SiteSurveyReportMaker.ReportDocument;
-using SiteSurveyReportMaker.ReportDocument.Ctrl;
 
 namespace SiteSurveyReportMaker.HtmlBinders
 {

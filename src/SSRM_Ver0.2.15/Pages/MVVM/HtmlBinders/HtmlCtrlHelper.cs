@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Security.Permissions;
 using System.Windows.Forms;
-using SiteSurveyReportMaker.Globals;
 using SiteSurveyReportMaker.ReportDocument;
-using SiteSurveyReportMaker.ReportDocument.Ctrl;
 
 namespace SiteSurveyReportMaker.HtmlBinders
 {

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using SiteSurveyReportMaker.ReportDocument;
-using SiteSurveyReportMaker.ReportDocument.Ctrl;
 
 namespace SiteSurveyReportMaker.HtmlBinders
 {

@@ -1,11 +1,9 @@
 using System.Data;
 using System.Windows.Forms;
 
-using MinoLia.Windows.DrawingX;
 using MinoLia.Windows;
 using MinoLia;
 
-using DataDynamics.ActiveReports;
 
 namespace SiteSurveyReportMaker
 {

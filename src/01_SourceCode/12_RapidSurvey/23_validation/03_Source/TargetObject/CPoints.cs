@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
-using MinoLia.StringExt;
 using MinoLia.XmlExtension;
-using MinoLia.DataFileAccessor.Attached;
 
 using SiteSurveyReportMaker.ReportDocument;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using MinoLia;
-using MinoLia.StringExt;
 using MinoLia.XmlExtension;
 
 using SiteSurveyReportMaker.ReportDocument;
