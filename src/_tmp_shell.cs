@@ -1,3 +1,2 @@
 // 一時宣言（shell 担当が本物を書いたら該当行を消す）
-namespace SiteSurveyReportMaker.Windows { public class frmPopup : System.Windows.Forms.Form{} }
-namespace SiteSurveyReportMaker { public class CPages : System.Collections.Generic.Dictionary<string, MinoLia.CustomControl.Ribbon.PageBase> {} public class SubPages {} public class SideTabControl : System.Windows.Forms.Control {} public class MainForm : MinoLia.Windows.WindowBase {} public abstract class CommonRibbonPage : RibbonPageEX {} public class SideToolFolderTools {} public class ToolStripDateTimePicker : System.Windows.Forms.ToolStripControlHost { public ToolStripDateTimePicker():base(null){} } }
+namespace SiteSurveyReportMaker { public class SideToolFolderTools {} }

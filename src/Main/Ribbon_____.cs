@@ -11,7 +11,7 @@ namespace SiteSurveyReportMaker
         public Ribbon立会証明書()
         {
             Text = "立会証明書≫";
-            ViewPage = (TabPageBase)SysAD.Pages.GetPage("PageEdit");
+            ViewPage = SysAD.Pages.GetPage("PageEdit");
 
             mvarSubPage = ((PageEdit)ViewPage).SubPages["立会証明書"];
 

@@ -3,6 +3,7 @@ using MinoLia;
 using System.IO;
 using System.Windows.Forms;
 using SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders;
+using SiteSurveyReportMaker.HtmlBinders;
 using System.Data;
 using System.Collections.Generic;
 using System.Drawing;

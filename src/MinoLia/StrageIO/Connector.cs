@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using MinoLia.Foundation;
 using MinoLia.NetworkIO;
+using NetAdapter = MinoLia.NetworkIO.NetAdapter;
 using System.Windows.Forms;
 using FenvaRa;
 using System.Reflection;

@@ -220,7 +220,7 @@ namespace MinoLia.Windows
 			}
 		}
 
-		public string Text
+		public new string Text
 		{
 			get { return this.mvarTitle.Text; }
 			set { this.mvarTitle.Text = value; }

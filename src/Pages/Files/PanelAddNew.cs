@@ -6,6 +6,7 @@ using MinoLia;
 using MinoLia.CustomControl.Ribbon;
 
 using SiteSurveyReportMaker.ReportDocument;
+using SiteSurveyReportMaker.SystemAdmin;
 
 namespace SiteSurveyReportMaker.Pages.Files
 {

@@ -193,7 +193,7 @@ namespace SiteSurveyReportMaker.HtmlBinders {
                         if (System.IO.File.Exists(localPath))
                         {
                             SysAD.Info.SubPages.SetVisible("写真加工", true);
-                            if (SysAD.Info.SubPages["写真加工"] is sub.SubPagePicture page)
+                            if (SysAD.Info.SubPages["写真加工"] is SubPagePicture page)
                             {
                                 page.DoCommand("加工", _hasPictureBase.PhotoID(_mode).Value);
                                 ChangeProperty?.Invoke(this, new EventArgs());

@@ -66,6 +66,11 @@ namespace MinoLia.XmlExtension
         /// <param name="Name">属性名</param>
         /// <param name="NullValue">默认值</param>
         /// <returns>转换后的属性值</returns>
+        public T GetAttributeHelper<T>(string Name, T NullValue)
+        {
+            return GetAttributeHelper<T>(Name, (object)NullValue);
+        }
+
         public T GetAttributeHelper<T>(string Name, object NullValue = null)
         {
             Guid Result1;
@@ -161,7 +166,7 @@ namespace MinoLia.XmlExtension
                     NullValue = NullValue ?? "";
                     return (T)((object)NullValue.ToString());
                 default:
-                    return (T)NullValue;
+                    return NullValue == null ? default(T) : (T)NullValue;
             }
         }
 

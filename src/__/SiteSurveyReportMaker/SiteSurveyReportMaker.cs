@@ -317,55 +317,55 @@ namespace SiteSurveyReportMaker
 
         public string 求積地接頭
         {
-            get { return SysAD.Document.Lots.GetAttributeHelper<string>("求積地接頭"); }
-            set { SysAD.Document.Lots.SetAttributeHelper("求積地接頭", value); }
+            get { return SysAD.Document?.Lots.GetAttributeHelper<string>("求積地接頭"); }
+            set { SysAD.Document?.Lots.SetAttributeHelper("求積地接頭", value); }
         }
         public string 求積地接尾
         {
-            get { return SysAD.Document.Lots.GetAttributeHelper<string>("求積地接尾"); }
-            set { SysAD.Document.Lots.SetAttributeHelper("求積地接尾", value); }
+            get { return SysAD.Document?.Lots.GetAttributeHelper<string>("求積地接尾"); }
+            set { SysAD.Document?.Lots.SetAttributeHelper("求積地接尾", value); }
         }
         public string 残地接頭
         {
-            get { return SysAD.Document.Lots.GetAttributeHelper<string>("残地接頭"); }
-            set { SysAD.Document.Lots.SetAttributeHelper("残地接頭",value); }
+            get { return SysAD.Document?.Lots.GetAttributeHelper<string>("残地接頭"); }
+            set { SysAD.Document?.Lots.SetAttributeHelper("残地接頭",value); }
         }
         public string 残地接尾
         {
-            get { return SysAD.Document.Lots.GetAttributeHelper<string>("残地接尾"); }
-            set { SysAD.Document.Lots.SetAttributeHelper("残地接尾", value); }
+            get { return SysAD.Document?.Lots.GetAttributeHelper<string>("残地接尾"); }
+            set { SysAD.Document?.Lots.SetAttributeHelper("残地接尾", value); }
         }
 
         public string 初期杭状態
         {
-            get { return SysAD.Document.Lots.GetAttributeHelper<string>("初期杭状態", "新設"); }
-            set { SysAD.Document.Lots.SetAttributeHelper("初期杭状態", value); }
+            get { return SysAD.Document?.Lots.GetAttributeHelper<string>("初期杭状態", "新設"); }
+            set { SysAD.Document?.Lots.SetAttributeHelper("初期杭状態", value); }
         }
         public string 初期杭種類
         {
-            get { return SysAD.Document.Lots.GetAttributeHelper<string>("初期杭種類", "木杭"); }
-            set { SysAD.Document.Lots.SetAttributeHelper("初期杭種類", value); }
+            get { return SysAD.Document?.Lots.GetAttributeHelper<string>("初期杭種類", "木杭"); }
+            set { SysAD.Document?.Lots.SetAttributeHelper("初期杭種類", value); }
         }
         public string 遠景写真接尾
         {
-            get { return SysAD.Document.Points.GetAttributeHelper<string>("遠景写真接尾","F"); }
-            set { SysAD.Document.Points.SetAttributeHelper("遠景写真接尾", value); }
+            get { return SysAD.Document?.Points.GetAttributeHelper<string>("遠景写真接尾","F"); }
+            set { SysAD.Document?.Points.SetAttributeHelper("遠景写真接尾", value); }
         }
         public string 近景写真接尾
         {
-            get { return SysAD.Document.Points.GetAttributeHelper<string>("近景写真接尾","N"); }
-            set { SysAD.Document.Points.SetAttributeHelper("近景写真接尾", value); }
+            get { return SysAD.Document?.Points.GetAttributeHelper<string>("近景写真接尾","N"); }
+            set { SysAD.Document?.Points.SetAttributeHelper("近景写真接尾", value); }
         }
         public string 立会写真接尾
         {
-            get { return SysAD.Document.Points.GetAttributeHelper<string>("立会写真接尾","T"); }
-            set { SysAD.Document.Points.SetAttributeHelper("立会写真接尾", value); }
+            get { return SysAD.Document?.Points.GetAttributeHelper<string>("立会写真接尾","T"); }
+            set { SysAD.Document?.Points.SetAttributeHelper("立会写真接尾", value); }
         }
 
         public int 画像表示数
         {
-            get { return SysAD.Document.Lots.GetAttributeHelper<int>("画像表示数", 4); }
-            set { SysAD.Document.Lots.SetAttributeHelper("画像表示数", value); }
+            get { return SysAD.Document?.Lots.GetAttributeHelper<int>("画像表示数", 4) ?? 4; }
+            set { SysAD.Document?.Lots.SetAttributeHelper("画像表示数", value); }
         }
 
         protected DocumentParams _params=new DocumentParams();
@@ -389,11 +389,11 @@ namespace SiteSurveyReportMaker
         {
             get
             {
-                return SysAD.Document.Information.GetAttributeHelper<string>(Name);
+                return SysAD.Document?.Information.GetAttributeHelper<string>(Name);
             }
             set 
             {
-                SysAD.Document.Information.SetAttributeHelper(Name,value);
+                SysAD.Document?.Information.SetAttributeHelper(Name,value);
             }
         }
     }

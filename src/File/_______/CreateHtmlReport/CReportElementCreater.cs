@@ -217,7 +217,7 @@ namespace SiteSurveyReportMaker
         /// <param name="Style">追加Style</param>
         public void CreateTextBoxBinding(List<object> eventHandlers, SiteSurveyReportMaker.TargetObject.TargetXmlObject target, string MemberName, string Style = "")
         {
-            ReportDocument.HtmlXmlAttributeBindingTextBox textBox = new ReportDocument.HtmlXmlAttributeBindingTextBox(Element, target.Element, MemberName, Style);
+            ReportDocument.HtmlXmlAttributeBindingTextBox textBox = new ReportDocument.HtmlXmlAttributeBindingTextBox(Element, target.Element as ReportDocument.ItemBase, MemberName, Style);
             eventHandlers.Add(textBox);
         }
         /// <summary>

@@ -355,7 +355,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
         public void AddRadioInLine(HtmlElement cell, ItemBase land, string MemberName, params string[] Values)
         {
-            var binder = new HtmlXmlAttributeBindingRadio(land, MemberName, MemberName + "Radio");
+            var binder = new HtmlXmlAttributeBindingRadio(land, MemberName, land.Name + MemberName + "Radio");
             foreach (var value in Values)
             {
                 var input = _document.CreateElement("input");
@@ -394,7 +394,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
         {
             if (_input != null)
             {
-                _target.SetAttributeHelper<string>(_member, _input.GetAttribute("value"));
+                _target.SetAttributeHelper(_member, _input.GetAttribute("value"));
             }
         }
     }

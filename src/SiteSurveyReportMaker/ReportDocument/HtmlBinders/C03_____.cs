@@ -113,7 +113,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             var TCell確認状況 = CreateCell(null, "ColSpan:20", "Border:L,R", "tx-align:LeftMiddle");
             HtmlElement TmpE = TCell確認状況.Element;
             textarea確認状況 = _document.CreateElement("textarea");
-            TmpE.AppendChild(new TextInputWithTemplate(textarea確認状況) { Cols = 40, Rows = 4, Wrap = "Hard", Style = "Width:100%;Height:100%", Target = relationInfo as ReportDocument.ItemBase, MemberName = "確認の状況" }.Element);
+            TmpE.AppendChild(new TextInputWithTemplate(textarea確認状況) { Cols = 40, Rows = 4, Wrap = "Hard", Style = "Width:100%;Height:100%", Target = relationInfo as ReportDocument.ItemBase, MemberName = relationInfo.Name }.Element);
             textarea確認状況.InnerText = relationInfo.InnerText;
 
             var TCell参照 = CreateCell(null, "Border:L,R", "tx-align:LeftMiddle");

@@ -32,6 +32,7 @@ namespace SiteSurveyReportMaker.SystemAdmin
 
         protected void CreateThis(TemlateType type, string path)
         {
+            _temlateType = type;
             switch (type)
             {
                 case TemlateType.Site:
@@ -50,7 +51,6 @@ namespace SiteSurveyReportMaker.SystemAdmin
             templatecollection.SetAttribute("Name", "テンプレート");
             this.AppendChild(declaration);
             this.AppendChild(templatecollection);
-            _temlateType = type;
         }
 
         public void LoadTree(TreeNode root)
@@ -114,7 +114,7 @@ namespace SiteSurveyReportMaker.SystemAdmin
         /// </summary>
         public void RemoveTemplate(string path, string target)
         {
-            XmlNodeList temlatelist = this.SelectNodes(path);
+            XmlNodeList temlatelist = this.DocumentElement.SelectNodes(path);
             foreach (XmlNode templates in temlatelist)
             {
                 foreach (XmlNode template in templates.ChildNodes)
@@ -134,7 +134,7 @@ namespace SiteSurveyReportMaker.SystemAdmin
         {
             this.TemplateContainer.TemplateName = Name;
             this.TemplateContainer.Panel.Controls.Clear();
-            XmlNodeList nodes = this.SelectNodes(path);
+            XmlNodeList nodes = this.DocumentElement.SelectNodes(path);
             if (nodes.Count != 0)
             {
                 foreach (XmlNode node in nodes[0].ChildNodes)
@@ -188,9 +188,9 @@ namespace SiteSurveyReportMaker.SystemAdmin
             try
             {
                 XmlNodeList nodes = this.DocumentElement.SelectNodes(Path);
-                if (nodes.Count == 0 && ParentPath != "")
+                if (nodes.Count == 0)
                 {
-                    XmlElement Parent = CreateElementStructure(ParentPath);
+                    XmlElement Parent = ParentPath != "" ? CreateElementStructure(ParentPath) : DocumentElement;
                     if (Parent != null)
                     {
                         element = new TemplateElement(ChildPath, this);

@@ -21,7 +21,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             //登記権利者一覧分回す
             foreach (var crelation in personList.Values)
             {
-                top = new C03登記権利者(ElementHandlers, top, crelation).Element;
+                top = new C03登記権利者(ElementHandlers, top, crelation, 0).Element;
             }
         }
     }

@@ -72,9 +72,9 @@ namespace SiteSurveyReportMaker.HtmlBinders
             _structurePointList = new Dictionary<long, (string, StructurePoint)>();
             foreach (var da in land.Lot)
             {
-                if (da.LotType == LotType.地積測量図 || da.LotType == LotType.その他)
+                if (da.LotType == LotType.対象地 || da.LotType == LotType.その他)
                 {
-                    foreach (var item in da.PointList)
+                    foreach (StructurePoint item in da.PointList)
                     {
                         //土地に該当する境界点のみを保管
                         if (!_structurePointList.ContainsKey(item.ID))
@@ -87,7 +87,7 @@ namespace SiteSurveyReportMaker.HtmlBinders
             {
                 if (da.LotType == LotType.求積地)
                 {
-                    foreach (var item in da.PointList)
+                    foreach (StructurePoint item in da.PointList)
                     {
                         if (!_structurePointList.ContainsKey(item.ID))
                             _structurePointList.Add(item.ID, ("分割点", item));

@@ -44,6 +44,7 @@ namespace SiteSurveyReportMaker.HtmlBinders
 		public void BoolAttributeBinder(HtmlElement checkBox)
 		{
 			_element = checkBox;
+			_target_PropertyChanged(this, new PropertyChangedEventArgs(_member));
 			_target.PropertyChanged += _target_PropertyChanged;
 			_element.MouseUp += _element_MouseUp;
 		}

@@ -26,6 +26,7 @@ namespace SiteSurveyReportMaker.HtmlBinders
 			_body = _document.CreateElement("input");
 			_body.SetAttribute("type", "text");
 			_body.Style = "width:100%";
+			Value = _target.GetAttributeHelper<string>(_member, "");
 			_target.PropertyChanged += _target_PropertyChanged;
 			_body.AttachEventHandler("onpropertychange", OnValueChange);
 		}

@@ -29,7 +29,7 @@ namespace SiteSurveyReportMaker.HtmlBinders
 				_tbody = new HtmlGlowableTBody(tbodys[0],_doc);
 			}
 			IHTMLDOMNode tbody = (IHTMLDOMNode)_tbody.Element.DomElement;
-			foreach ( IHTMLDOMNode v in tbody.childNodes)
+			foreach ( IHTMLDOMNode v in (System.Collections.IEnumerable)tbody.childNodes)
 			{
 				tbody.removeChild(v);
 			}

@@ -69,6 +69,7 @@ namespace SiteSurveyReportMaker
                 if (Document.SelfCheck() == false)
                 { }
             }
+            else return;
             MainForm.InitDocumentSetting();
             var SelectedLand = Info.SelectedLandComboBox.Control as ComboBox;
             if (SelectedLand != null)
@@ -131,7 +132,16 @@ namespace SiteSurveyReportMaker
             }
         }
 
-        public static bool IsClickOnceDeployed => System.Deployment.Application.ApplicationDeployment.IsNetworkDeployed;
+        public static bool IsClickOnceDeployed
+        {
+            get
+            {
+                try { return IsNetworkDeployed(); }
+                catch (TypeLoadException) { return false; }  // Mono には ApplicationDeployment がない
+            }
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static bool IsNetworkDeployed() => System.Deployment.Application.ApplicationDeployment.IsNetworkDeployed;
 
         public static string SystemConfigPath
         {

@@ -4,6 +4,9 @@ namespace SiteSurveyReportMaker.Pages.Photo
     {
         FileSelect = 0,
         PointView = 10,
-        Witness = 21
+        Witness = 21,
+        Fit,
+        Large,
+        Explorer
     }
 }

@@ -7,6 +7,7 @@ namespace SiteSurveyReportMaker.TargetObject
 {
 	public class PhotoItem : ListViewItem
 	{
+		private Photo _photo;
 		public PhotoItem( Photo Photo, System.IO.FileInfo fInfo, System.Windows.Forms.ListView listView )
 		{
 			_photo = Photo;

@@ -35,7 +35,8 @@ namespace MinoLia.CustomControl
         {
             mvarBody = body;
 
-            SetWindowTheme(mvarBody.Handle, "", "");
+            try { SetWindowTheme(mvarBody.Handle, "", ""); }
+            catch (DllNotFoundException) { }  // uxtheme.dll のない環境（Mono）
         }
 		public RibbonPage SelectedRibbon
 		{
@@ -198,7 +199,7 @@ namespace MinoLia.CustomControl
 
                     var thisTab = TabPages[this.SelectedIndex];
                     var thisRect = new Rectangle(thisTab.Bounds.X - 2, thisTab.Bounds.Y - 2, thisTab.Bounds.Width + 5, thisTab.Bounds.Height + 5);
-                    TabRenderer.DrawTabPage(e.Graphics, thisRect);
+                    if (TabRenderer.IsSupported) TabRenderer.DrawTabPage(e.Graphics, thisRect);
 
                     for (int i = 0; i < this.TabPages.Count; i++)
                     {
@@ -238,6 +239,7 @@ namespace MinoLia.CustomControl
                         else texsize = tabRect.Size;
 
                         string name = thisTab.Text;
+                        if (texsize.Width <= 0 || texsize.Height <= 0) continue;
                         // Draw string
                         Bitmap bmp = new Bitmap(texsize.Width,texsize.Height);
                         Graphics gx = Graphics.FromImage(bmp);

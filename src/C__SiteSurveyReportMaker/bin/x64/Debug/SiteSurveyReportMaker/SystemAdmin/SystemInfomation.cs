@@ -15,6 +15,7 @@ namespace SiteSurveyReportMaker.SystemAdmin
         {
             _objectValues = new MinoLia.CustomControl.Binding.ObjectValues();
             _objectValues.PropertyChanged += new PropertyChangedEventHandler(ObjectValuesPropertyChanged);
+            PropertyChanged += _Document_PropertyChanged;
             _largeImages = new Pages.Photo.ImageListEx(256, 170);
             _smallImages = new Pages.Photo.ImageListEx(64, 42);
         }

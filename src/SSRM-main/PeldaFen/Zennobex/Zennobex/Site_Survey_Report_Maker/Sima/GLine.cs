@@ -34,7 +34,7 @@ namespace SiteSurveyReportMaker.Sima
             }
         }
 
-        public void Draw(Graphics g, float mag)
+        public void Draw(Graphics g, float mag = 1)
         {
             //補助線　太さ指定
             Pen p;

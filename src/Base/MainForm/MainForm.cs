@@ -1,0 +1,203 @@
+using System;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using MinoLia.Foundation.Forms;
+using SiteSurveyReportMaker.Pages.Files;
+using SiteSurveyReportMaker.Pages.LandRegister;
+using SiteSurveyReportMaker.Pages.Photo;
+using SiteSurveyReportMaker.ReportDocument;
+using SiteSurveyReportMaker.SideTools;
+using SiteSurveyReportMaker.Sima;
+
+namespace SiteSurveyReportMaker
+{
+    /// <summary>
+    /// メインウィンドウ
+    /// </summary>
+    [ComVisible(true)]
+    public class MainForm : MinoLia.Windows.WindowBase, IMainForm, IMessageFilter
+    {
+        protected LandTwinGridContainer _landContainer;
+        protected PersonTwinGridContainer _personContainer;
+        protected LandList _landList;
+        protected PersonList _personList;
+        protected Photo _selectedPicture;
+        protected PictureBox _simaBox;
+
+        /// <summary>
+        /// 配置待ちの写真（SelectedPicture）をカーソルの横に表示する
+        /// </summary>
+        public PictureBox Bx;
+
+        /// <summary>
+        /// Bxの大きさの係数
+        /// </summary>
+        public int FSize = 10;
+
+        /// <summary>
+        /// SIMA表示の上で回されたマウスホイール（SimaBoxのクライアント座標）
+        /// </summary>
+        public event MouseEventHandler SimaMouseWheel;
+
+        public MainForm() : base()
+        {
+            SysAD.MainForm = this;
+            FormBorderStyle = FormBorderStyle.None;
+            Size = new Size(1280, 800);
+            Title = "現地調査書作成";
+
+            Bx = new PictureBox() { Visible = false, BorderStyle = BorderStyle.FixedSingle, SizeMode = PictureBoxSizeMode.Zoom };
+            Controls.Add(Bx);
+
+            // サイドツール
+            SysAD.SideToolTab = new TabControlEX("SideTools", true);
+            SysAD.SideToolTab.AddSideTool(new SideToolPhotoView(new SideToolFolderTools()));
+            SysAD.SideToolTab.AddSideTool(new SideToolPropery());
+            SysAD.SideToolTab.AddSideTool(new SideToolRightsRelation());
+            BaseSplitter.Panel2Contents = SysAD.SideToolTab;
+
+            // 筆一覧のサイドスライダー
+            SysAD.Info.SideTabControl = new SideTabControl();
+            SysAD.Info.SideTabControl.Add(SysAD.Info.LotListContainer, "筆一覧");
+            BaseSplitter.Panel1RightSideContents = SysAD.Info.SideTabControl;
+
+            // 土地一覧と関係者一覧
+            _landContainer = new LandTwinGridContainer() { GridView = _landList = new LandList() };
+            _personContainer = new PersonTwinGridContainer() { GridView = _personList = new PersonList() };
+            var listSplitter = new SplitContainer() { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
+            listSplitter.Panel1.Controls.Add(_landContainer);
+            listSplitter.Panel2.Controls.Add(_personContainer);
+            MainSplitter.Panel1.Controls.Add(listSplitter);
+
+            // ビューページ（リボンより先に作る）
+            SysAD.Pages["PageFiles"] = new PageFiles();
+            SysAD.Pages["PageEdit"] = new PageEdit();
+
+            // リボン（RibbonFileを先頭に）
+            RibbonCtrl.TabPages.AddRange(new TabPage[] {
+                new RibbonFile(),
+                new RibbonLandRegister(),
+                new RibbonReport(),
+                new Ribbon立会証明書() { Name = "立会証明書" },
+                new RibbonPhoto(),
+                new RibbonSIMA()
+            });
+
+            SaveBtn.Click += (s, e) => SysAD.Document?.SaveDocument();
+            UndoBtn.Click += (s, e) => SysAD.Document?.Undo();
+            SaveBtn.DataBindings.Add("Enabled", SysAD.Info, "DocumentIsChanged");
+            UndoBtn.DataBindings.Add("Enabled", SysAD.Info, "DocumentHasHistory");
+
+            Application.AddMessageFilter(this);
+        }
+
+        public string Title
+        {
+            get { return Text; }
+            set
+            {
+                Text = value;
+                ((Form)this).Text = value;
+            }
+        }
+
+        /// <summary>
+        /// 現場を開いた後の設定
+        /// </summary>
+        public void InitDocumentSetting()
+        {
+            CDocument doc = SysAD.Document;
+            Title = string.Format("{0} - {1}", doc.Information.名称, SysAD.Info.DocumentDirectory.Combine(new string[] { "" }));
+
+            SysAD.Info.DataDesigns.GetTableDesign("土地一覧").SetDataGridView(_landList);
+            _landList.DataSource = new BindingSource(doc.Lands.Table.DefaultView, null);
+            doc.Lands.Table.RowChanged += doc.Lands.OnRowChanged;
+            doc.Lands.Table.RowDeleting += doc.Lands.OnRowDeleting;
+            doc.Lands.Table.TableNewRow += doc.Lands.OnTableNewRow;
+            _landContainer.SetColumnVisible();
+
+            SysAD.Info.DataDesigns.GetTableDesign("関係者一覧").SetDataGridView(_personList);
+            _personList.DataSource = new BindingSource(doc.Persons.Table.DefaultView, null);
+            doc.Persons.Table.RowChanged += doc.Persons.OnRowChanged;
+            doc.Persons.Table.RowDeleting += doc.Persons.OnRowDeleting;
+            doc.Persons.Table.TableNewRow += doc.Persons.OnTableNewRow;
+
+            BaseSplitter.Panel2Collapsed = false;
+            MainSplitter.Panel1Collapsed = false;
+        }
+
+        /// <summary>
+        /// リボンの選択に合わせて関連するサイドツールを開く
+        /// </summary>
+        protected override void SelectViewPage(object sednder, MinoLia.CustomControl.ToolStripRibbonControl.SelectViewPageEventArgs e)
+        {
+            base.SelectViewPage(sednder, e);
+            SysAD.Info.SelectedRibbon = RibbonCtrl.SelectedRibbon;
+            if (!string.IsNullOrEmpty(RibbonCtrl.SelectedRibbon?.RelationPage))
+                SysAD.SideToolTab.SelectedKey = RibbonCtrl.SelectedRibbon.RelationPage;
+        }
+
+        /// <summary>
+        /// 配置待ちの写真。設定するとBxに表示し、nullで消す
+        /// </summary>
+        public Photo SelectedPicture
+        {
+            get { return _selectedPicture; }
+            set
+            {
+                _selectedPicture = value;
+                Bx.Image?.Dispose();
+                Bx.Image = null;
+                if (value != null && System.IO.File.Exists(value.OriginalPath))
+                {
+                    using (Image img = Image.FromFile(value.OriginalPath))
+                        Bx.Image = new Bitmap(img, 160, 120);
+                }
+                Bx.Visible = value != null;
+                if (Bx.Visible) Bx.BringToFront();
+            }
+        }
+
+        public PictureBox SimaBox
+        {
+            get { return _simaBox; }
+            set { _simaBox = value; }
+        }
+
+        public bool PreFilterMessage(ref Message m)
+        {
+            const int WM_MOUSEMOVE = 0x0200;
+            const int WM_MOUSEWHEEL = 0x020A;
+            switch (m.Msg)
+            {
+                case WM_MOUSEMOVE:
+                    if (Bx.Visible)
+                    {
+                        Bx.Size = new Size(FSize * 8, FSize * 6);
+                        Bx.Location = PointToClient(Cursor.Position) + new Size(16, 16);
+                    }
+                    break;
+                case WM_MOUSEWHEEL:
+                    if (_simaBox != null && _simaBox.Visible && SimaMouseWheel != null)
+                    {
+                        Point pt = _simaBox.PointToClient(Cursor.Position);
+                        if (_simaBox.ClientRectangle.Contains(pt))
+                        {
+                            int delta = (short)((long)m.WParam >> 16);
+                            SimaMouseWheel(_simaBox, new MouseEventArgs(MouseButtons.None, 0, pt.X, pt.Y, delta));
+                            return true;
+                        }
+                    }
+                    break;
+            }
+            return false;
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            Application.RemoveMessageFilter(this);
+            base.OnFormClosed(e);
+        }
+    }
+}

@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Xml;
+
+namespace MinoLia.XmlExtension
+{
+    /// <summary>
+    /// 変更履歴（元に戻す）付きのXML文書
+    /// </summary>
+    public class XmlDocumentEX : XmlDocument, INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>元に戻せない変更の印</summary>
+        protected List<object> _history = new List<object>();
+        /// <summary>元に戻せる変更</summary>
+        protected List<XmlHistory> _history2 = new List<XmlHistory>();
+
+        public List<XmlHistory> History2 { get { return _history2; } }
+
+        public bool HasHistory { get { return _history2.Count > 0; } }
+
+        public bool IsChanged { get { return _history.Count > 0 || _history2.Count > 0; } }
+
+        public void SetXmlHistory(object history)
+        {
+            _history.Add(history);
+            OnPropertyChanged("IsChanged");
+        }
+
+        public void SetXmlHistory2(XmlHistory history)
+        {
+            //要素の追加・削除は呼び出し側と文書のイベントで二重に記録されるので一度にする
+            if (history is XmlHistoryElement && _history2.Count > 0 && _history2[_history2.Count - 1].GetType() == history.GetType()
+                && ((XmlHistoryElement)_history2[_history2.Count - 1]).Child == ((XmlHistoryElement)history).Child) return;
+            _history2.Add(history);
+            OnPropertyChanged("IsChanged");
+            OnPropertyChanged("HasHistory");
+        }
+
+        public virtual void OnPropertyChanged(string PropertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(PropertyName));
+        }
+    }
+
+    /// <summary>
+    /// 元に戻せる変更の一件
+    /// </summary>
+    public abstract class XmlHistory
+    {
+        /// <summary>変更された要素（要素の追加・削除では親要素）</summary>
+        public XmlNode OldParent;
+        /// <summary>変更された属性名、または親要素名</summary>
+        public string ChangeName;
+
+        public abstract void Undo();
+    }
+
+    /// <summary>
+    /// 属性の設定（空文字は削除）。作成時に変更を行い、元の値を覚える
+    /// </summary>
+    public class XmlHistorySetAttribute : XmlHistory
+    {
+        protected string _oldValue;
+
+        protected XmlHistorySetAttribute() { }
+
+        public XmlHistorySetAttribute(XmlElement element, string name, string value)
+        {
+            OldParent = element;
+            ChangeName = name;
+            _oldValue = element.HasAttribute(name) ? element.GetAttribute(name) : null;
+            if (string.IsNullOrEmpty(value)) element.RemoveAttribute(name);
+            else element.SetAttribute(name, value);
+        }
+
+        public override void Undo()
+        {
+            if (_oldValue == null) ((XmlElement)OldParent).RemoveAttribute(ChangeName);
+            else ((XmlElement)OldParent).SetAttribute(ChangeName, _oldValue);
+        }
+    }
+
+    /// <summary>
+    /// 属性の削除
+    /// </summary>
+    public class XmlHIstoryRemoveAttribute : XmlHistorySetAttribute
+    {
+        public XmlHIstoryRemoveAttribute(XmlElement element, string name) : base(element, name, "") { }
+    }
+
+    /// <summary>
+    /// 要素のテキストの設定
+    /// </summary>
+    public class XmlHistorySetInnerText : XmlHistorySetAttribute
+    {
+        public bool IsChanged { get; }
+
+        public XmlHistorySetInnerText(XmlElement element, string text)
+        {
+            OldParent = element;
+            ChangeName = element.Name;
+            _oldValue = element.InnerText;
+            IsChanged = _oldValue != text;
+            if (IsChanged) element.InnerText = text;
+        }
+
+        public override void Undo()
+        {
+            OldParent.InnerText = _oldValue;
+        }
+    }
+
+    /// <summary>
+    /// 要素の追加・削除（記録のみ。変更は呼び出し側が行う）
+    /// </summary>
+    public abstract class XmlHistoryElement : XmlHistory
+    {
+        public XmlElement Child;
+        protected XmlNode _next;
+
+        protected XmlHistoryElement(XmlNode parent, XmlElement child)
+        {
+            OldParent = parent;
+            ChangeName = parent.LocalName;
+            Child = child;
+            if (child.ParentNode == parent) _next = child.NextSibling;
+        }
+    }
+
+    public class XmlHistoryAppendElement : XmlHistoryElement
+    {
+        public XmlHistoryAppendElement(XmlNode parent, XmlElement child) : base(parent, child) { }
+
+        public override void Undo()
+        {
+            if (Child.ParentNode == OldParent) OldParent.RemoveChild(Child);
+        }
+    }
+
+    public class XmlHistoryRemoveElement : XmlHistoryElement
+    {
+        public XmlHistoryRemoveElement(XmlNode parent, XmlElement child) : base(parent, child) { }
+
+        public override void Undo()
+        {
+            if (Child.ParentNode == null) OldParent.InsertBefore(Child, _next != null && _next.ParentNode == OldParent ? _next : null);
+        }
+    }
+}

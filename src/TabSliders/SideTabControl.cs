@@ -1,0 +1,65 @@
+using System.Windows.Forms;
+using MinoLia.Windows;
+using SiteSurveyReportMaker.SideTools;
+
+namespace SiteSurveyReportMaker
+{
+    /// <summary>
+    /// 縦タブで開閉するサイドスライダー
+    /// </summary>
+    public class SideTabControl : Panel, IPanelSideContainer
+    {
+        protected ToolStrip _tabStrip;
+        protected ExpandableTabContainer _current;
+
+        public SplitContainer ParentSplitter { get; set; }
+
+        public SideTabControl()
+        {
+            _tabStrip = new ToolStrip()
+            {
+                Dock = DockStyle.Left,
+                GripStyle = ToolStripGripStyle.Hidden,
+                LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow,
+                TextDirection = ToolStripTextDirection.Vertical90
+            };
+            Controls.Add(_tabStrip);
+            Width = _tabStrip.Width;
+        }
+
+        /// <summary>
+        /// ペインとそのタブを加える
+        /// </summary>
+        public void Add(ExpandableTabContainer pane, string title)
+        {
+            pane.Dock = DockStyle.Fill;
+            pane.Visible = false;
+            Controls.Add(pane);
+            pane.BringToFront();
+            var tab = new ToolStripButton(title) { TextDirection = ToolStripTextDirection.Vertical90 };
+            tab.Click += (s, e) => { if (_current == pane) Mode0(); else Mode1(pane); };
+            _tabStrip.Items.Add(tab);
+        }
+
+        /// <summary>
+        /// タブだけに畳む
+        /// </summary>
+        public void Mode0()
+        {
+            if (_current != null) _current.Visible = false;
+            _current = null;
+            Width = _tabStrip.Width;
+        }
+
+        /// <summary>
+        /// ペインを既定の幅で開く
+        /// </summary>
+        public void Mode1(ExpandableTabContainer pane)
+        {
+            Mode0();
+            _current = pane;
+            pane.Visible = true;
+            Width = _tabStrip.Width + pane.DefaultWidth;
+        }
+    }
+}
