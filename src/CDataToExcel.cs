@@ -241,7 +241,7 @@ namespace SiteSurveyReportMaker
             // 和暦日付
             if (DateTime.Now.Year >= 2019)
             {
-                if (DateTime.Now.Month >= 5)
+                if (DateTime.Now >= new DateTime(2019, 5, 1))
                 {
                     if (b改行)
                         mvarCell[rowno, colno] = SysAD.Info.Document.Information.年号 + "　　 年\r\n\r\n月　　 日";
@@ -268,7 +268,7 @@ namespace SiteSurveyReportMaker
         //Excelオブジェクトを作成する
         public object CreateObject(string progID)
         {
-            return CreateObject(progID, null);
+            return new Excel.Application(); // Excel の代わり（stubs/Excel）
         }
 
         private object CreateObject(string progID, string serverName)
@@ -315,7 +315,7 @@ namespace SiteSurveyReportMaker
         {
             try
             {
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(obj);
+                if (Marshal.IsComObject(obj)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(obj);
                 obj = null;
             }
             catch (Exception ex)
@@ -339,7 +339,7 @@ namespace SiteSurveyReportMaker
             this.excelApp.DisplayAlerts = true;
 
             this.excelBook.Close();
-            Process.Start(newpath);
+            try { Process.Start(newpath); } catch (Exception) { MsgBox.Show(newpath + " に保存しました。", ""); } // 開くプログラムが無いとき
         }
 
         public void AddSortColumn(DataTable pTBL)

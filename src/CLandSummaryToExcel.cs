@@ -37,6 +37,8 @@ namespace SiteSurveyReportMaker
             foreach (DataRow dr in drs)
             {
                 mvarLand = SysAD.Info.Document.Lands.GetLand((Guid)dr["ID"]);
+                //対象地のみ：整理番号の無い土地は権利者も出力しない
+                if (mvarType != 0 && (dr["整理番号"].ToString() == "" || dr["整理番号"].ToString() == "0")) { _panel.Increment(1); continue; }
 
                 if (mvarLand.権利者一覧.Length != 0)
                 {

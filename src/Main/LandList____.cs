@@ -68,11 +68,11 @@ namespace SiteSurveyReportMaker
                 case ("SelectedLand"):
                     if (SysAD.Info.SelectedLand != null)
                     {
-                        if (CurrentCell != null && !Rows[CurrentCell.RowIndex].Cells["ID"].Value.Equals(SysAD.Info.SelectedLand.ID))
+                        if (CurrentCell != null && !SysAD.Info.SelectedLand.ID.Equals(Rows[CurrentCell.RowIndex].Cells["ID"].Value))
                         {
                             foreach (DataGridViewRow r in Rows)
                             {
-                                if (SysAD.Info.SelectedLand.ID == (Guid)r.Cells["ID"].Value)
+                                if (SysAD.Info.SelectedLand.ID.Equals(r.Cells["ID"].Value))
                                 {
                                     try
                                     {
@@ -122,7 +122,7 @@ namespace SiteSurveyReportMaker
             set {
                 foreach(DataGridViewRow r in Rows)
                 {
-                    if ( (Guid)r.Cells["ID"].Value == value.ID)
+                    if (value.ID.Equals(r.Cells["ID"].Value))
                     {
                         this.CurrentCell = r.Cells["地番"];
                     }

@@ -24,6 +24,8 @@ namespace SiteSurveyReportMaker
             _check基準点測量.Click += _check基準点測量_Click;
             _check一筆測量 = new ToolStripCheckBox { Alignment = ToolStripItemAlignment.Right, Text = "一筆測量" };
             _check一筆測量.Click += _check一筆測量_Click;
+            // Mono ではフォントを設定し直さないとチェックボックスの文字が描かれない
+            _check地域精度区分.Font = _check基準点測量.Font = _check一筆測量.Font = Control.DefaultFont;
 
             TSBtnCopy.Click += TSBtnCopy_Click;
             TSBtnDelete.Click += TSBtnDelete_Click;

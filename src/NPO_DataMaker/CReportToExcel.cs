@@ -12,7 +12,7 @@ namespace SiteSurveyReportMaker
 
             _structurePointIDList = new List<ReportDocument.StructurePoint>();
             foreach(ReportDocument.Lot lot in mvarLand.Land.Lot) {
-                if(lot.LotType == ReportDocument.LotType.本誌 || lot.LotType == ReportDocument.LotType.その他) {
+                if(lot.LotType == ReportDocument.LotType.対象地 || lot.LotType == ReportDocument.LotType.その他) {
                     foreach(ReportDocument.StructurePoint addPoint in lot.PointList) {
                         if(!_structurePointIDList.Contains(addPoint)) _structurePointIDList.Add(addPoint);
                     }

@@ -29,7 +29,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                 string PrinPhotoPath = SysAD.Info.DocumentDirectory.Combine(new string[] { "SystemFiles", "PrintPhoto", ID.ToString() + ".jpg" });
                 if (System.IO.File.Exists(PrinPhotoPath))
                     return PrinPhotoPath;
-              else return System.IO.Path.Combine(((CPhotoData)OwnerDocument).PhotoDirectory, ShortPath.Replace("/", "\\"));
+              else return System.IO.Path.Combine(((CPhotoData)OwnerDocument).PhotoDirectory, ShortPath.Replace('/', System.IO.Path.DirectorySeparatorChar));
             }
         }
 
@@ -73,7 +73,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         public string OriginalPath {
             get {
 
-                return System.IO.Path.Combine(((CPhotoData)OwnerDocument).PhotoDirectory, ShortPath.Replace("/", "\\"));
+                return System.IO.Path.Combine(((CPhotoData)OwnerDocument).PhotoDirectory, ShortPath.Replace('/', System.IO.Path.DirectorySeparatorChar));
             }
             set
             {
@@ -249,7 +249,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         }
         public void LoadExifInfo(System.Drawing.Bitmap bmp)
         {
-            LoadExifSub(new TargetObject.JpegExif(bmp));
+            LoadExifSub(bmp.PropertyItems.Length > 0 ? new TargetObject.JpegExif(bmp) : new TargetObject.JpegExif(OriginalPath)); // Mono はストリームから開いた画像に Exif を持たない
         }
         protected void LoadExifSub(TargetObject.JpegExif exif)
         {
@@ -271,12 +271,12 @@ namespace SiteSurveyReportMaker.ReportDocument
             set
             {
                 System.IO.FileInfo fs = new System.IO.FileInfo(OriginalPath);
-                string oldName = fs.Name.ToLower();
+                string oldName = fs.Name;
                 fs = null;
 
                 try
                 {
-                    string newPath = OriginalPath.ToLower().Replace(oldName, value);
+                    string newPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(OriginalPath), value);
                     System.IO.File.Move(OriginalPath, newPath);
                     if (MinoLia.FileSystem.FileExists(newPath))
                     {

@@ -44,7 +44,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             using (OpenFileDialog dialog = new OpenFileDialog()
             {
                 Title = "SIMAファイルを開く",
-                Filter = "*.SIM|*.SIM",
+                Filter = "SIMA (*.sim)|*.sim;*.SIM",
             })
             {
                 if (dialog.ShowDialog() == DialogResult.OK)
@@ -60,6 +60,8 @@ namespace SiteSurveyReportMaker.ReportDocument
                     lots.求積地接尾 = SysAD.Document.Lots.求積地接尾;
                     lots.残地接頭 = SysAD.Document.Lots.残地接頭;
                     lots.残地接尾 = SysAD.Document.Lots.残地接尾;
+                    foreach (var att in new string[] { "初期杭状態", "初期杭種類", "画像表示数" })
+                        if (SysAD.Document.Lots.HasAttribute(att)) lots.SetAttribute(att, SysAD.Document.Lots.GetAttribute(att));
 
                     Loader.SetValue("SIMAファイルを読み込みます。", 0, 1);
                     StreamReader reader = new StreamReader(dialog.FileName, System.Text.Encoding.GetEncoding("shift_jis"));
@@ -239,6 +241,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     }
                     SysAD.Document.DocumentElement.AppendChild(mainPanel);
                     SysAD.Document.DocumentElement.AppendChild(lots);
+                    SysAD.Document.PointObjects.Clear(); TargetObject.CPoint.Collection.Clear();
                     Loader.SetValue("各種フラグをを設定しています。", 0, SysAD.Document.Lots.ChildNodes.Count + 1);
                     //求積地の隣接地を対象地扱いにする。
                     foreach (XmlNode node in SysAD.Document.Lots.ChildNodes)

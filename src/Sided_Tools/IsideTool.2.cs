@@ -17,5 +17,6 @@ namespace SiteSurveyReportMaker.SideTools
         TextInput  = 4,
         Eraser = 0x40,
         BlackBoard = 0x80,
+        SetLine = 2,
     }
 }

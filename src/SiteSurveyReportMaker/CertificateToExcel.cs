@@ -158,6 +158,8 @@ namespace SiteSurveyReportMaker
                             //line5から書き始め
                             if (mvarRowNo == 5 + 34)
                                 mvarRowNo = 5;
+                            //権利者替え
+                            SetExcellRow(l, excel別紙1Cells, mvarRowNo, 1);
                         }
                         else
                         {
@@ -169,8 +171,10 @@ namespace SiteSurveyReportMaker
                             excel別紙2Cells[2, 5] = s地番;
 
                             //line5から書き始め
-                            if (mvarRowNo == 33)
+                            if (mvarRowNo == 5 + 44)
                                 mvarRowNo = 5;
+                            //権利者替え
+                            SetExcellRow(l, excel別紙2Cells, mvarRowNo, 1);
                         }
 
                         break;
@@ -191,12 +195,12 @@ namespace SiteSurveyReportMaker
                     break;
                 case 別紙.あり1枚:
 
-                    for (int rowno = mvarRowNo; rowno <= 31; rowno += 2)
+                    for (int rowno = mvarRowNo; rowno <= 47; rowno += 2)
                         this.SetDateTime(excel別紙1Cells, rowno, 11);
 
                     break;
                 case 別紙.あり2枚:
-                    for (int rowno = mvarRowNo; rowno <= 31; rowno += 2)
+                    for (int rowno = mvarRowNo; rowno <= 47; rowno += 2)
                         this.SetDateTime(excel別紙2Cells, rowno, 11);
 
 

@@ -21,6 +21,7 @@ namespace SiteSurveyReportMaker
             }
             set
             {
+                if (_elm == null) return;   // ブラウザの無い環境（Document が null）
                 if (value)
                 {
                     if (_elm.Style.IndexOf("DISPLAY: block") > -1)

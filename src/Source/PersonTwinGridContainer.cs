@@ -21,6 +21,7 @@ namespace SiteSurveyReportMaker
         {
             this.Name = "PersonListContainer";
             TSTxtName = new ToolStripTextBox();
+            TSTxtName.TextBox.MinimumSize = new System.Drawing.Size(100, 0);   // Mono では幅が文字数で決まり、空だと見えない
             ToolStripButton tSBtnAdd = new ToolStripButton() { Text = "追加" };
             ToolStripButton tSBtnCopy = new ToolStripButton() { Text = "選択行のコピー" };
             ToolStripButton tSBtnDelete = new ToolStripButton() { Text = "選択行の削除" };
@@ -77,6 +78,9 @@ namespace SiteSurveyReportMaker
                                 case "ID":
                                     id = Guid.NewGuid();
                                     rowNew["ID"] = id;
+                                    break;
+                                case "No":          // 新規行で採番済み
+                                case "ComboView":   // 式の列は書き込めない
                                     break;
                                 default:
                                     rowNew[column.Name] = GridView.CurrentRow.Cells[column.Name].Value;

@@ -23,16 +23,16 @@ namespace SiteSurveyReportMaker
             cmenu.Items.Add("遠景画像を解除する", null, Clear遠景画像).Enabled = TargetBasePoint.遠景ID.HasValue;
             var menu = cmenu.Items.Add("遠景方位を設定する", null) as ToolStripMenuItem;
             menu.Enabled = TargetBasePoint.遠景ID.HasValue;
-            menu.DropDownItems.Add("南 → 北に設定", null, (sender, e) => TargetBasePoint.写真方向 = 0).Enabled = TargetBasePoint.近景ID.HasValue;
-            menu.DropDownItems.Add("南西→北東に設定", null, (sender, e) => TargetBasePoint.写真方向 = 45).Enabled = TargetBasePoint.近景ID.HasValue;
-            menu.DropDownItems.Add("西 → 東に設定", null, (sender, e) => TargetBasePoint.写真方向 = 90).Enabled = TargetBasePoint.近景ID.HasValue;
-            menu.DropDownItems.Add("北西→南東に設定", null, (sender, e) => TargetBasePoint.写真方向 = 135).Enabled = TargetBasePoint.近景ID.HasValue;
-            menu.DropDownItems.Add(" 北 → 南 に設定", null, (sender, e) => TargetBasePoint.写真方向 = 180).Enabled = TargetBasePoint.近景ID.HasValue;
-            menu.DropDownItems.Add("北東→南西に設定", null, (sender, e) => TargetBasePoint.写真方向 = 225).Enabled = TargetBasePoint.近景ID.HasValue;
-            menu.DropDownItems.Add(" 東 → 西 に設定", null, (sender, e) => TargetBasePoint.写真方向 = 270).Enabled = TargetBasePoint.近景ID.HasValue;
-            menu.DropDownItems.Add("南東→北西に設定", null, (sender, e) => TargetBasePoint.写真方向 = 315).Enabled = TargetBasePoint.近景ID.HasValue;
+            menu.DropDownItems.Add("南 → 北に設定", null, (sender, e) => TargetBasePoint.写真方向 = 0).Enabled = TargetBasePoint.遠景ID.HasValue;
+            menu.DropDownItems.Add("南西→北東に設定", null, (sender, e) => TargetBasePoint.写真方向 = 45).Enabled = TargetBasePoint.遠景ID.HasValue;
+            menu.DropDownItems.Add("西 → 東に設定", null, (sender, e) => TargetBasePoint.写真方向 = 90).Enabled = TargetBasePoint.遠景ID.HasValue;
+            menu.DropDownItems.Add("北西→南東に設定", null, (sender, e) => TargetBasePoint.写真方向 = 135).Enabled = TargetBasePoint.遠景ID.HasValue;
+            menu.DropDownItems.Add(" 北 → 南 に設定", null, (sender, e) => TargetBasePoint.写真方向 = 180).Enabled = TargetBasePoint.遠景ID.HasValue;
+            menu.DropDownItems.Add("北東→南西に設定", null, (sender, e) => TargetBasePoint.写真方向 = 225).Enabled = TargetBasePoint.遠景ID.HasValue;
+            menu.DropDownItems.Add(" 東 → 西 に設定", null, (sender, e) => TargetBasePoint.写真方向 = 270).Enabled = TargetBasePoint.遠景ID.HasValue;
+            menu.DropDownItems.Add("南東→北西に設定", null, (sender, e) => TargetBasePoint.写真方向 = 315).Enabled = TargetBasePoint.遠景ID.HasValue;
             menu.DropDownItems.Add(new ToolStripSeparator());
-            menu.DropDownItems.Add("解除する", null, (sender, e) => TargetBasePoint.写真方向 = -1).Enabled = TargetBasePoint.近景ID.HasValue;
+            menu.DropDownItems.Add("解除する", null, (sender, e) => TargetBasePoint.写真方向 = -1).Enabled = TargetBasePoint.遠景ID.HasValue;
 
             cmenu.Items.Add("近景画像を解除する", null, Clear近景画像).Enabled = TargetBasePoint.近景ID.HasValue;
             cmenu.Items.Add(new ToolStripSeparator());
@@ -63,7 +63,7 @@ namespace SiteSurveyReportMaker
             var report = pageEdit.SubPages["実地調査書"] as SubPageReport;
             var browser = report.Brs;
             var doc = browser.Document;
-            var element = doc.GetElementById(string.Format("{0}", _point.ID));
+            var element = doc?.GetElementById(string.Format("{0}", _point.ID));
             if (element != null)
                 element.ScrollIntoView(true);
         }

@@ -84,6 +84,7 @@ namespace SiteSurveyReportMaker
             {
                 case Keys.F4:
                     _tableViewMenu.ShowDropDown();
+                    if (brs.Document == null) break;
                     foreach (ToolStripItem t in _tableViewMenu.DropDownItems)
                     {
                         ToolStripMenuItem mnu;
@@ -164,10 +165,10 @@ namespace SiteSurveyReportMaker
                 {
                     MsgBox.Show(exp, "");
                 }
-                foreach (var id in new string[] { "0", "1", "2" })
+                foreach (var id in new string[] { "0", "1", "2", "3" })
                 {
                     var ele = doc.GetElementById("05TBInputCol" + id);
-                    ele.Style = ele.Style.Replace("60pt", "0pt");
+                    ele.Style = System.Text.RegularExpressions.Regex.Replace(ele.Style, @"\d+pt", "0pt");
                 }
             }
         }

@@ -148,10 +148,10 @@ namespace SiteSurveyReportMaker.SideTools
         private void _treeView_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             _treeView.SelectedNode = e.Node;
-            PropertyChanged.Invoke(this, new PropertyChangedEventArgs("ItemsSelected"));
-            PropertyChanged.Invoke(this, new PropertyChangedEventArgs("SelectedText"));
-            PropertyChanged.Invoke(this, new PropertyChangedEventArgs("SelectedNumerator"));
-            PropertyChanged.Invoke(this, new PropertyChangedEventArgs("SelectedDenominator"));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ItemsSelected"));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("SelectedText"));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("SelectedNumerator"));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("SelectedDenominator"));
         }
         /// <summary>
         /// 調整ボタン押下
@@ -279,8 +279,8 @@ namespace SiteSurveyReportMaker.SideTools
             catch (Exception er)
             {
                 MinoLia.MsgBox.Show(er);
-                PropertyChanged.Invoke(this, new PropertyChangedEventArgs("ItemsSelected"));
-                PropertyChanged.Invoke(this, new PropertyChangedEventArgs("SelectedText"));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ItemsSelected"));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("SelectedText"));
             }
         }
 
@@ -309,7 +309,7 @@ namespace SiteSurveyReportMaker.SideTools
             switch (e.PropertyName)
             {
                 case "Document":
-                    if (_comboBox.ComboBox.DataSource == null)
+                    // 現場を開くたびに、その現場の関係者で作り直す
                     {
                         _comboBox.ComboBox.DataSource = new DataView(
                            SysAD.Document.Persons.Table,
@@ -336,7 +336,7 @@ namespace SiteSurveyReportMaker.SideTools
         private void CreateList()
         {
             _treeView.Nodes.Clear();
-            foreach (var L in SysAD.Document.Lands)
+            foreach (Land L in SysAD.Document.Lands)
             {
                 _treeView.Nodes.Add(new Node筆(L));
             }

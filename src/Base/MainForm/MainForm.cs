@@ -89,6 +89,7 @@ namespace SiteSurveyReportMaker
             SaveBtn.DataBindings.Add("Enabled", SysAD.Info, "DocumentIsChanged");
             UndoBtn.DataBindings.Add("Enabled", SysAD.Info, "DocumentHasHistory");
 
+            RibbonCtrl.Body.SizeChanged += (s, e) => FitRibbon();
             Application.AddMessageFilter(this);
         }
 
@@ -115,6 +116,7 @@ namespace SiteSurveyReportMaker
             doc.Lands.Table.RowChanged += doc.Lands.OnRowChanged;
             doc.Lands.Table.RowDeleting += doc.Lands.OnRowDeleting;
             doc.Lands.Table.TableNewRow += doc.Lands.OnTableNewRow;
+            doc.Lands.Table.TableNewRow += (s, e) => e.Row["ID"] = Guid.NewGuid();   // Mono では NewRowNeeded が来ないので新規行のIDをここで振る
             _landContainer.SetColumnVisible();
 
             SysAD.Info.DataDesigns.GetTableDesign("関係者一覧").SetDataGridView(_personList);
@@ -122,6 +124,7 @@ namespace SiteSurveyReportMaker
             doc.Persons.Table.RowChanged += doc.Persons.OnRowChanged;
             doc.Persons.Table.RowDeleting += doc.Persons.OnRowDeleting;
             doc.Persons.Table.TableNewRow += doc.Persons.OnTableNewRow;
+            doc.Persons.Table.TableNewRow += (s, e) => { e.Row["ID"] = Guid.NewGuid(); e.Row["No"] = doc.Persons.Table.Rows.Count + 1; };
 
             BaseSplitter.Panel2Collapsed = false;
             MainSplitter.Panel1Collapsed = false;
@@ -192,6 +195,29 @@ namespace SiteSurveyReportMaker
                     break;
             }
             return false;
+        }
+
+        // Mono はツールストリップに載せたリボンの大きさを変えないので、ウィンドウの幅とリボンの高さに合わせる
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            FitRibbon();
+        }
+
+        protected void FitRibbon()
+        {
+            if (RibbonCtrl == null) return;
+            RibbonCtrl.AutoSize = false;
+            RibbonCtrl.Body.Width = ClientSize.Width - 16;
+            RibbonCtrl.Size = RibbonCtrl.Body.Size;
+            toolStripMain.AutoSize = false;
+            toolStripMain.Size = new Size(ClientSize.Width, RibbonCtrl.Body.Height + 4);
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            BaseSplitter.SplitterDistance = BaseSplitter.Width - 320;  // サイドツールの幅
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

@@ -21,7 +21,7 @@ namespace SiteSurveyReportMaker
                 excelCell[136 + ICnt, 10] = kvPair.Key[2];
                 excelCell[137 + ICnt, 10] = kvPair.Key[3];
                 excelCell[136 + ICnt, 30] = kvPair.Value[2];
-                excelCell[137 + ICnt, 30] = kvPair.Value[0];
+                excelCell[137 + ICnt, 30] = kvPair.Value[3];
                 nCnt++;
             }
             string ReferencePointSurveyInfo = mvarLand.Land.ReferencePointSurveyInfo.InnerText;//基準点測量情報

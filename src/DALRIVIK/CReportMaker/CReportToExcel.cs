@@ -34,15 +34,15 @@ namespace SiteSurveyReportMaker
                 switch (nLine)
                 {
                     case 1:
-                        s存在地 = remark.GetAttributeHelper("Param1", "");
+                        s存在地 = remark.GetAttributeHelper<string>("Param1", "");
                         break;
                     case 2:
-                        s証言者 = remark.GetAttributeHelper("Param1", "");
-                        s存在地 = remark.GetAttributeHelper("Param2", "");
+                        s証言者 = remark.GetAttributeHelper<string>("Param1", "");
+                        s存在地 = remark.GetAttributeHelper<string>("Param2", "");
                         break;
                     default:
-                        s証言者 = remark.GetAttributeHelper("Param1", "");
-                        s存在地 = remark.GetAttributeHelper("Param2", "");
+                        s証言者 = remark.GetAttributeHelper<string>("Param1", "");
+                        s存在地 = remark.GetAttributeHelper<string>("Param2", "");
                         break;
                 }
                 // 関連資料類の証言タグ
@@ -84,7 +84,7 @@ namespace SiteSurveyReportMaker
 
                 bool bAddRow = false;
                 bool flag = false;
-                string s地積測量図整合性 = land.GetAttributeHelper("地積測量図整合性内容", "");
+                string s地積測量図整合性 = land.GetAttributeHelper<string>("地積測量図整合性内容", "");
 
                 //地積測量図土地所在図であり、地積測量図作成年月日/地積測量図求積方法/s地積測量図整合性 のいずれかが入っている場合
                 if (s資料名 == "地積測量図土地所在図" && ((land.地積測量図作成年月日 + land.地積測量図求積方法 + s地積測量図整合性) != ""))
@@ -125,7 +125,7 @@ namespace SiteSurveyReportMaker
                 {
                     if (s資料名 == "地積測量図土地所在図")
                     {
-                        string sIntegrity2 = v.Land.GetAttributeHelper("地積測量図整合性内容", "");
+                        string sIntegrity2 = v.Land.GetAttributeHelper<string>("地積測量図整合性内容", "");
                         //地積測量図土地所在図であり、地積測量図作成年月日/地積測量図求積方法/s地積測量図整合性 のいずれかが入っている場合
                         if ((v.Land.地積測量図作成年月日 + v.Land.地積測量図求積方法 + sIntegrity2.ToString()) != "")
                         {

@@ -65,10 +65,8 @@ namespace SiteSurveyReportMaker
                 {
                     case ".jpg":
                     case ".jpeg":
-                        string target_path = SysAD.PhotoData.GetRelativePath(fi.FullName).ToLower();
                         string filename = fi.Name.Substring(0, fi.Name.Length - fi.Extension.Length).ToLower();
-                        var r = SysAD.PhotoData.SelectNodes($"//Photo[translate(@Uri,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz') = {XPathLiteral(target_path)}]");
-                        if( r.Count > 0 && ( photoData = r[0] as Photo) != null)
+                        if( ( photoData = SysAD.PhotoData.GetItem(fi.FullName, false)) != null)
                         {
                             if (!photoData.HasExifInfo)
                             {
@@ -90,7 +88,7 @@ namespace SiteSurveyReportMaker
                                 }
                                 if (filename.ToLower().EndsWith(SysAD.Document.Points.遠景写真接尾.ToLower()))
                                 {
-                                    string adjustedName = filename.Substring(0, filename.Length - 1);
+                                    string adjustedName = filename.Substring(0, filename.Length - SysAD.Document.Points.遠景写真接尾.Length);
                                     ReportDocument.PointSIMA r1 = null;
                                     if ((r1 = SysAD.Document.Points.SelectSingleNode($"Point[translate(@PointName,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName)}]") as ReportDocument.PointSIMA) != null)
                                     {
@@ -107,7 +105,7 @@ namespace SiteSurveyReportMaker
                                 }
                                 if (filename.ToLower().EndsWith(SysAD.Document.Points.近景写真接尾.ToLower()))
                                 {
-                                    string adjustedName1 = filename.Substring(0, filename.Length - 1);
+                                    string adjustedName1 = filename.Substring(0, filename.Length - SysAD.Document.Points.近景写真接尾.Length);
                                     ReportDocument.PointSIMA r3 = null;
                                     if ((r3 = SysAD.Document.Points.SelectSingleNode($"Point[translate(@PointName,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName1)}]") as ReportDocument.PointSIMA) != null)
                                     {
@@ -124,7 +122,7 @@ namespace SiteSurveyReportMaker
                                 }
                                 if( fn_ex.ToLower().EndsWith(SysAD.Document.Points.立会写真接尾.ToLower()))
                                 {
-                                    string adjustedName2 = fn_ex.Substring(0, fn_ex.Length - 1);
+                                    string adjustedName2 = fn_ex.Substring(0, fn_ex.Length - SysAD.Document.Points.立会写真接尾.Length);
                                     var l =SysAD.Document.SelectNodes($"//StructurePoint[translate(@StructurePointName,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName2)}]");
                                     foreach( System.Xml.XmlNode t in l )
                                     {

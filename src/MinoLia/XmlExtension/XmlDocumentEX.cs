@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Xml;
 
@@ -63,6 +64,8 @@ namespace MinoLia.XmlExtension
     public class XmlHistorySetAttribute : XmlHistory
     {
         protected string _oldValue;
+        /// <summary>元の属性の位置（削除を戻す時に同じ位置へ入れる）</summary>
+        protected int _index;
 
         protected XmlHistorySetAttribute() { }
 
@@ -70,15 +73,24 @@ namespace MinoLia.XmlExtension
         {
             OldParent = element;
             ChangeName = name;
-            _oldValue = element.HasAttribute(name) ? element.GetAttribute(name) : null;
+            XmlAttribute old = element.GetAttributeNode(name);
+            _oldValue = old?.Value;
+            _index = old == null ? -1 : element.Attributes.Cast<XmlAttribute>().ToList().IndexOf(old);
             if (string.IsNullOrEmpty(value)) element.RemoveAttribute(name);
             else element.SetAttribute(name, value);
         }
 
         public override void Undo()
         {
-            if (_oldValue == null) ((XmlElement)OldParent).RemoveAttribute(ChangeName);
-            else ((XmlElement)OldParent).SetAttribute(ChangeName, _oldValue);
+            var element = (XmlElement)OldParent;
+            if (_oldValue == null) element.RemoveAttribute(ChangeName);
+            else if (element.HasAttribute(ChangeName) || _index >= element.Attributes.Count) element.SetAttribute(ChangeName, _oldValue);
+            else
+            {
+                XmlAttribute attr = element.OwnerDocument.CreateAttribute(ChangeName);
+                attr.Value = _oldValue;
+                element.Attributes.InsertBefore(attr, element.Attributes[_index]);
+            }
         }
     }
 

@@ -57,8 +57,8 @@ namespace SiteSurveyReportMaker.Pages.Files
 
 			pLabel.Text = Mess;
 
-			PBar.Value   = value;
 			PBar.Maximum = maximum;
+			PBar.Value   = value;
 			this.Refresh();
 
 			Application.DoEvents();

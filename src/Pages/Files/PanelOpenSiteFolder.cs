@@ -263,7 +263,7 @@ namespace SiteSurveyReportMaker.Pages.Files
 			}
 
 			foreach (ColumnHeader c in OpenFileList.Columns) c.Width = -1;
-			OpenFileList.ListViewItemSorter = new ListViewItemComparer(2);
+			OpenFileList.ListViewItemSorter = new ListViewItemComparer(3);
 		}
 
 

@@ -387,7 +387,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
                     }
                     else if (test.Item != null && Directory.Exists(test.Item.Name))
                     {
-                        DirectoryChange(new DirectoryInfo(test.Item.Name));
+                        SysAD.Info.SelectedPictureDirectory = new PictureDirectoryNode(test.Item.Name);
                     }
                     else
                     {
@@ -418,7 +418,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
 
         private void FileSelecterMenu_Click(object sender, EventArgs e)
         {
-            if (sender is ToolStripMenuItem item && item.GetCurrentParent().Tag is Photo Photo)
+            if (sender is ToolStripMenuItem item && item.GetCurrentParent().Tag is ReportDocument.Photo Photo)
             {
                 switch ((sender as ToolStripMenuItem).Text)
                 {

@@ -25,22 +25,22 @@ namespace SiteSurveyReportMaker.Pages.Photo
 
         private void Watcher_Renamed(object sender, RenamedEventArgs e)
         {
-            LoadTree();
+            SysAD.Info.OnPropertyChanged("Directory");
         }
 
         private void Watcher_Deleted(object sender, FileSystemEventArgs e)
         {
-            LoadTree();
+            SysAD.Info.OnPropertyChanged("Directory");
         }
 
         private void Watcher_Created(object sender, FileSystemEventArgs e)
         {
-            LoadTree();
+            SysAD.Info.OnPropertyChanged("Directory");
         }
 
         private void Watcher_Changed(object sender, FileSystemEventArgs e)
         {
-            LoadTree();
+            SysAD.Info.OnPropertyChanged("Directory");
         }
 
         /// <summary>写真の保存先フォルダ</summary>

@@ -101,16 +101,16 @@ namespace SiteSurveyReportMaker
                 switch (Info.画像表示数) {
                     case 3:
                         range = null;
-                        range = excelSheet.Range[string.Format("{0}:{1}", rowno + ICnt, rowno + 4 + ICnt)];//3つ対応
+                        range = excelSheet.Range[string.Format("{0}:{1}", rowno + nICnt, rowno + 4 + nICnt)];//3つ対応
                         range.Delete();
-                        ICnt -= 5;
+                        if (b) ICnt -= 5;
                         break;
 
                     default:
                         range = null;
-                        range = excelSheet.Range[string.Format("{0}:{1}", rowno + ICnt + 5, rowno + 9 + ICnt)];
+                        range = excelSheet.Range[string.Format("{0}:{1}", rowno + nICnt + 5, rowno + 9 + nICnt)];
                         range.Delete();
-                        ICnt -= 5;
+                        if (b) ICnt -= 5;
                         break;
                 }
             #endregion

@@ -17,7 +17,7 @@ namespace SiteSurveyReportMaker
         bool addflag = false;
         public CImportExcel()
         {
-
+            listLands = new List<string>();
         }
 
         public DataTable ReadExcel((int Type, string Row, bool Header) nParam)
@@ -420,8 +420,8 @@ namespace SiteSurveyReportMaker
             DataTable dt = new DataTable();
             foreach (DataColumn dc in SysAD.Document.Lands.Table.Columns)
             {
-                if (dc.ColumnName == "Remarks") dc.ColumnName = "備考";
                 if (dt.Columns.Contains(dc.ColumnName) == false) SetDataColumn(dc, dt, "ID", "ID");
+                if (dc.ColumnName == "Remarks") dt.Columns["Remarks"].ColumnName = "備考";
             }
             foreach (DataColumn dc in SysAD.Document.Persons.Table.Columns)
             {
@@ -485,7 +485,7 @@ namespace SiteSurveyReportMaker
                 {
                     DataRow drrows = dt.NewRow();
                     //  土地情報を書き出し
-                    foreach (DataColumn dc in SysAD.Document.Lands.Table.Columns) drrows[dc.ColumnName] = dr[dc.ColumnName];
+                    foreach (DataColumn dc in SysAD.Document.Lands.Table.Columns) drrows[dc.ColumnName == "Remarks" ? "備考" : dc.ColumnName] = dr[dc.ColumnName];
                     dt.Rows.Add(drrows);
                 }
             }
@@ -644,7 +644,7 @@ namespace SiteSurveyReportMaker
         {
             foreach (string c in candidates)
             {
-                string value = person.Element.GetAttributeHelper(c, "");
+                string value = person.Element.GetAttributeHelper<string>(c, "");
                 if (value != (null) && value != "")
                 {
                     if (value == "")

@@ -159,7 +159,7 @@ namespace SiteSurveyReportMaker
 			frmDocumentTemplate form = new frmDocumentTemplate()
 			{
 				ActiveText = "",
-				SelectedLand = SysAD.Info.SelectedLand.Land,
+				SelectedLand = SysAD.Info.SelectedLand?.Land,
 				TemplatePath = "土地実地調査書/K07現地の状況/確認の状況",
 			};
 			if (form.ShowDialog() == DialogResult.OK)
@@ -308,7 +308,7 @@ namespace SiteSurveyReportMaker
 					{
 						if (nFind >= FindList.Length) nFind = 0;
 						_treeLotList.SelectedNode = FindList[nFind.Value];
-						var parent = FindList[0].Parent;
+						var parent = FindList[nFind.Value].Parent;
 						if (parent != null && !parent.IsExpanded) parent.Expand();
 						nFind = nFind + 1;
 					}

@@ -48,20 +48,11 @@ namespace SiteSurveyReportMaker
 			switch (_mode)
 			{
 				case "立会":
-					var n = sp.SelectNodes("WitnessPhoto");
-					int i = 0;
-					foreach (XmlNode node in n)
-					{
-						XmlElement xe;
-						if ((xe = node as XmlElement) != null && xe.HasAttribute("立会ID"))
-							i++;
-						else
-						{   // 立会いIDがついていないものは削除
-							sp.RemoveChild(node);
-						}
-					}
+					// 点の立会ID（SetPhotographが書く）と立会ID付きのWitnessPhotoを数える。描画中には消さない
+					var n = sp.SelectNodes("WitnessPhoto[@立会ID]");
+					int i = n.Count + (ptid != null ? 1 : 0);
 
-					if (i > 0) e.Graphics.DrawString(string.Format("{0:D2}", n.Count), fnt, Brushes.Red, e.Bounds.X + _x + 24, e.Bounds.Y);
+					if (i > 0) e.Graphics.DrawString(string.Format("{0:D2}", i), fnt, Brushes.Red, e.Bounds.X + _x + 24, e.Bounds.Y);
 					break;
 				default:
 					if (ptid != null)
@@ -89,6 +80,7 @@ namespace SiteSurveyReportMaker
 			_lot = lot;
 			Name = string.Format("F{0}", _lot.ID);
 			Text = _lot.LotName;
+			Tag = _lot;
 			_lot.SetTreeNode(this);
 		}
 

@@ -215,7 +215,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     {
                         if (land.ID == (Guid)(e.Row["ID"]))
                         {
-                            land.RowValueChange(e.Row);
+                            if (e.Action != DataRowAction.Add) land.RowValueChange(e.Row);   // 開いた時の行の読込は書き戻さない
                             return;
                         }
                     }

@@ -44,7 +44,7 @@ namespace SiteSurveyReportMaker.ReportDocument
 		public float FontSize => GetAttributeHelper<float>("FontSize", 10);
 
 		public System.Drawing.Color FontColor => GetAttributeHelper<System.Drawing.Color>("FontColor", System.Drawing.Color.White);
-		public float X => GetAttributeHelper<int>("X", 0);
+		public float X => GetAttributeHelper<float>("X", 0);
 		public float Y => GetAttributeHelper<float>("Y", 0);
 
 		public bool Transparent

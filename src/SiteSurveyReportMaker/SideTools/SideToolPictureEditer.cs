@@ -504,6 +504,7 @@ namespace SiteSurveyReportMaker.SideTools
         /// </summary>
         private void Pct_Paint(object sender, PaintEventArgs e)
         {
+            if (_photo == null) return;
             Graphics Gr = e.Graphics;
             foreach (XmlNode n in _photo.BlackBoards.ChildNodes)
             {

@@ -234,7 +234,7 @@ namespace SiteSurveyReportMaker.Sima
             }
             using (SaveFileDialog dlg = new SaveFileDialog
             {
-                Filter = "*.SIM|*.SIM",
+                Filter = "SIMA (*.sim)|*.sim;*.SIM",
             })
             {
                 if (dlg.ShowDialog() == DialogResult.OK)
@@ -264,6 +264,7 @@ namespace SiteSurveyReportMaker.Sima
                 SysAD.Document.Points.RemoveChild(n);
             }
             SysAD.Document.OnPropertyChanged("Points");
+            p1.Refresh();
         }
 
         private void DelLot(object sender, EventArgs e)
@@ -275,6 +276,8 @@ namespace SiteSurveyReportMaker.Sima
                     if (MinoLia.MsgBox.Show($"{l.LotName}を削除しますか", "図形から削除", MessageBoxButtons.YesNo) == DialogResult.Yes)
                     {
                         SysAD.Document.Lots.RemoveChild(l);
+                        SysAD.Info.SelectedLot = null; LotSelectList.Clear(); lNameSelectID = 0;
+                        p1.Refresh(); SysAD.Info.LotListContainer.LotList.Init();
                     }
                 }
             }
@@ -306,6 +309,7 @@ namespace SiteSurveyReportMaker.Sima
 
             SetViewCalcOrigin(0);
             ViewParams.SetScale(1000);
+            SetViewCenter((float)ViewParams.CenterX, (float)ViewParams.CenterY);
             Refresh();
         }
 
@@ -393,7 +397,7 @@ namespace SiteSurveyReportMaker.Sima
                             lLotSelectID = SearchLandIDToLotID(SysAD.Info.SelectedLand.ID);
                         }
                         PointF ptLot = GetLotIDToNameLocation(lLotSelectID);
-                        SetViewLotAutoScale(ptLot.X, ptLot.Y, lLotSelectID);
+                        if (lLotSelectID > 0) SetViewLotAutoScale(ptLot.X, ptLot.Y, lLotSelectID);
                         Refresh();
                     }
                     break;
@@ -405,6 +409,8 @@ namespace SiteSurveyReportMaker.Sima
                 case "写真方向表示":
                 case "選択筆に絞る":
                 case "点記号を表示する":
+                case "求積地を表示する":
+                case "対象地に絞る":
                     this.Refresh();
                     break;
                 default:
@@ -609,7 +615,7 @@ namespace SiteSurveyReportMaker.Sima
                     {
                         if (e.Button == System.Windows.Forms.MouseButtons.Left
                             && e.Delta == 0 && !bScrool && !bNameSet
-                            && (Math.Abs(fMouseX - ptMap.X) > 5 || Math.Abs(fMouseY - ptMap.Y) > 5))
+                            && (Math.Abs(fMouseX - ptMap.X) > 5 / ViewParams.Mag || Math.Abs(fMouseY - ptMap.Y) > 5 / ViewParams.Mag))
                         {
                             fMouseX = ptMap.X;
                             fMouseY = ptMap.Y;
@@ -622,7 +628,7 @@ namespace SiteSurveyReportMaker.Sima
                 case ToolStripButtonX.MODE.POINT_SELECT:
                     if (e.Button == System.Windows.Forms.MouseButtons.Left
                         && e.Delta == 0 && !bScrool
-                        && (Math.Abs(fMouseX - ptMap.X) > 5 || Math.Abs(fMouseY - ptMap.Y) > 5))
+                        && (Math.Abs(fMouseX - ptMap.X) > 5 / ViewParams.Mag || Math.Abs(fMouseY - ptMap.Y) > 5 / ViewParams.Mag))
                     {
                         fMouseX = ptMap.X;
                         fMouseY = ptMap.Y;
@@ -1044,7 +1050,9 @@ namespace SiteSurveyReportMaker.Sima
             {
                 if (xn is Lot lt)
                 {
-                    if (lt.LotType == LotType.非表示)
+                    if (lt.LotType == LotType.非表示
+                        || (lt.LotType == LotType.求積地 && !(bool)SysAD.Info["求積地を表示する"])
+                        || (lt.対象地 == null && (bool)SysAD.Info["対象地に絞る"]))
                     {
                         continue;
                     }
@@ -1138,6 +1146,17 @@ namespace SiteSurveyReportMaker.Sima
                             SizeF sp = g.MeasureString(lt.LotName, this.Font);
                             rcLotNames.Add(new GRectangle(lt.ID, ptDraw.X - 4, ptDraw.Y - 4, sp.Width + 4, sp.Height + 4));
                         }
+                    }
+                    // 面積・地目・名前（権利者）を地番の下に１行ずつ
+                    if (!lt.NameLocation.IsEmpty)
+                    {
+                        var land = lt.対象地;
+                        ptDraw = CalcPointXY(lt.NameLocation);
+                        foreach (var s in new string[] {
+                            (bool)SysAD.Info["面積を表示する"] && lt.IsClose == 1 ? string.Format("{0:F2}㎡", CalcArea(lt.StructurePointList)) : null,
+                            (bool)SysAD.Info["地目を表示する"] ? land?.地目 : null,
+                            (bool)SysAD.Info["名前を表示する"] && land != null ? string.Join(",", land.SelectNodes("RightsRelationalPersons/RightsHolderInfo").OfType<RightsHolderInfo>().Select(h => h.Person?.氏名)) : null })
+                            if (!string.IsNullOrEmpty(s)) g.DrawString(s, this.Font, brushN, ptDraw.X, ptDraw.Y += this.Font.Height);
                     }
                 }
             }
@@ -1425,6 +1444,17 @@ namespace SiteSurveyReportMaker.Sima
             ptG.X = (float)Pxg;
             ptG.Y = (float)Pyg;
             return ptG;
+        }
+
+        /// <summary>
+        /// 座標法による面積（㎡）
+        /// </summary>
+        public double CalcArea(PointF[] PointFs)
+        {
+            double S = 0;
+            for (int i = 0; i < PointFs.Length; i++)
+                S += (double)PointFs[i].X * PointFs[(i + 1) % PointFs.Length].Y - (double)PointFs[(i + 1) % PointFs.Length].X * PointFs[i].Y;
+            return Math.Abs(S) / 2;
         }
 
         public bool CheckPointFsToXY(float fx, float fy, PointF[] PointFs)

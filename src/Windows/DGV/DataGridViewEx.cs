@@ -249,7 +249,7 @@ namespace MinoLia.Windows
             string r = "";
             try
             {// Excelを起動する
-                excel = Activator.CreateInstance(Type.GetTypeFromProgID("Excel.Application"));
+                excel = new Excel.Application(); // Excel の代わり（stubs/Excel）
 
                 // ワークブックを追加する
                 wkbks = excel.Workbooks;
@@ -323,28 +323,28 @@ namespace MinoLia.Windows
             finally
             {
                 // 開始セルを解放する
-                if (csStart != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(csStart);
+                if (csStart != null && System.Runtime.InteropServices.Marshal.IsComObject(csStart)) System.Runtime.InteropServices.Marshal.ReleaseComObject(csStart);
 
                 // 終了セルを解放する
-                if (csEnd != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(csEnd);
+                if (csEnd != null && System.Runtime.InteropServices.Marshal.IsComObject(csEnd)) System.Runtime.InteropServices.Marshal.ReleaseComObject(csEnd);
 
                 // 範囲を解放する
-                if (cse != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(cse);
+                if (cse != null && System.Runtime.InteropServices.Marshal.IsComObject(cse)) System.Runtime.InteropServices.Marshal.ReleaseComObject(cse);
 
                 // セルを解放する
-                if (cs != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(cs);
+                if (cs != null && System.Runtime.InteropServices.Marshal.IsComObject(cs)) System.Runtime.InteropServices.Marshal.ReleaseComObject(cs);
 
                 // ワークシートを解放する
-                if (wsp != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(wsp);
+                if (wsp != null && System.Runtime.InteropServices.Marshal.IsComObject(wsp)) System.Runtime.InteropServices.Marshal.ReleaseComObject(wsp);
 
                 // ワークブックを解放する
-                if (wkbk != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(wkbk);
+                if (wkbk != null && System.Runtime.InteropServices.Marshal.IsComObject(wkbk)) System.Runtime.InteropServices.Marshal.ReleaseComObject(wkbk);
 
                 // ワークブックコレクションを解放する
-                if (wkbks != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(wkbks);
+                if (wkbks != null && System.Runtime.InteropServices.Marshal.IsComObject(wkbks)) System.Runtime.InteropServices.Marshal.ReleaseComObject(wkbks);
 
                 // Excelを解放する
-                if (excel != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(excel);
+                if (excel != null && System.Runtime.InteropServices.Marshal.IsComObject(excel)) System.Runtime.InteropServices.Marshal.ReleaseComObject(excel);
 
                 // Excelプロセスを開放する
                 System.GC.Collect();

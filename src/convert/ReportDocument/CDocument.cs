@@ -34,6 +34,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             if (nengou == "") {
                 Information.SetAttribute("年号", "平成");
             }
+            if (!Information.HasAttribute("ID")) Information.SetAttribute("ID", Guid.NewGuid().ToString());
             return true;
                 }
 
@@ -88,14 +89,14 @@ namespace SiteSurveyReportMaker.ReportDocument
         private void XmlDocumentEX_NodeChanged(object sender, XmlNodeChangedEventArgs e)
         {
 
-            if (e.Node is XmlAttribute att && e.Node.ParentNode is XmlElement el)
+            if ((e.Node as XmlAttribute ?? e.Node.ParentNode as XmlAttribute) is XmlAttribute att && att.OwnerElement is XmlElement el)
             {
                 if (el is ItemBase p1)
                 {
                     p1.OnPropertyChanged(p1, att.Name);
                 }
               
-                SysAD.Info.OnPropertyChanged(e.Node.ParentNode, e.Node.LocalName);
+                SysAD.Info.OnPropertyChanged(el, att.LocalName);
             }
 
             else if (e.Node is XmlText && e.Node.ParentNode.ParentNode is ItemBase p2)
@@ -207,6 +208,7 @@ namespace SiteSurveyReportMaker.ReportDocument
           
             AppendChild(dec);
             AppendChild(si);
+            si.SetAttribute("ID", Guid.NewGuid().ToString());
 
             Lands lands = (Lands)CreateElement("Lands");
             si.AppendChild(lands);
@@ -241,6 +243,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             _loading = true;
             string fileName = SysAD.Info.DocumentDirectory.Combine(new string[] { "SystemFiles", "Data.XML" });
             if (System.IO.File.Exists(fileName)) Load(fileName);
+            TargetObject.CPoint.Collection.Clear();
 
             //UsedPointが削除されない不具合の対応
             var nl = SelectNodes("//UsedPoint[not(@Name)]");
@@ -309,6 +312,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             if (SelectNodes(string.Format("//Point[@遠景ID='{0}']", id)).Count > 0) return true;
             if (SelectNodes(string.Format("//Point[@近景ID='{0}']", id)).Count > 0) return true;
             if (SelectNodes(string.Format("//Point[@立会ID='{0}']", id)).Count > 0) return true;
+            if (SelectNodes(string.Format("//Land[@現況ID='{0}' or @立会ID='{0}' or @調査図ID='{0}'] | //WitnessPhoto[@立会ID='{0}']", id)).Count > 0) return true;
             return false;
         }
 

@@ -114,6 +114,8 @@ namespace SiteSurveyReportMaker.ReportDocument
                     return new LineShape(this);
                 case "TextShape":
                     return new TextShape(this, "", 0, 0, 10, "White", true, 0);
+                case "BlackBoard":
+                    return new BlackBoard(this);
 
             }
 

@@ -26,10 +26,11 @@ namespace SiteSurveyReportMaker.Pages.Photo
 			Orientation = Orientation.Horizontal;
 			Panel1MinSize = 0;
 			Panel2MinSize = 0;
+			FixedPanel = FixedPanel.Panel2;
 
 			var Ctainer = new ToolStripContainer() { Dock = DockStyle.Fill };
 
-			var toolStrip = new MinoLia.CustomControl.ToolStripGroupEX() { GripStyle = ToolStripGripStyle.Hidden, Stretch = true };
+			var toolStrip = new Sima.ToolStripGroup() { GripStyle = ToolStripGripStyle.Hidden, Stretch = true };
 			var TUp = new ToolStripButton { DisplayStyle = ToolStripItemDisplayStyle.Image, Image = SSRM.folder_Parent_16xLG };
 			var TVL = new ToolStripButton { DisplayStyle = ToolStripItemDisplayStyle.Image, Image = SSRM.LargeItemListView_16x };
 			var TVS = new ToolStripButton { DisplayStyle = ToolStripItemDisplayStyle.Image, Image = SSRM.ItemListView_16x };
@@ -73,6 +74,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
 			ListViewMode.Panel1.Controls.Add(Ctainer);
 			ListViewMode.Panel2.Controls.Add(SysAD.Info.FileSelecter.PhotoViewer);
 			Panel1.Controls.Add(mvarListViewMode);
+			Panel2.Controls.Add(folderView);
 
 			mvarDirectoryName.SelectedIndexChanged += MvarFolderName_SelectedIndexChanged;
 			TUp.Click += TUp_Click;
@@ -87,7 +89,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
 			{
 				var dI = new DirectoryInfo(SysAD.Info.FileSelecter.ActiveDirectory);
 				if(dI.Parent.FullName.Length >= SysAD.PhotoData.PhotoDirectory.Length)
-					SysAD.Info.FileSelecter.DirectoryChange(dI.Parent);
+					SysAD.Info.SelectedPictureDirectory = new PictureDirectoryNode(dI.Parent);
 			}
 		}
 
@@ -97,7 +99,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
 			InfoDirectoryItem item;
 			if ((item = obj as InfoDirectoryItem) != null)
 			{
-				SysAD.Info.FileSelecter.DirectoryChange(item.Directory);
+				SysAD.Info.SelectedPictureDirectory = new PictureDirectoryNode(item.Directory);
 			}
 		}
 

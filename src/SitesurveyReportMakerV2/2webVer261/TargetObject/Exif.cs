@@ -16,6 +16,7 @@ namespace SiteSurveyReportMaker.TargetObject
 		{
 			_fullPath = FullPath;
 			Data = new Dictionary<int, byte[]>();
+			LoadData();
 		}
 		public JpegExif(Bitmap bmp)
 		{
@@ -26,9 +27,7 @@ namespace SiteSurveyReportMaker.TargetObject
 		{
 			if (File.Exists(_fullPath))
 			{
-				var fs = new FileStream(_fullPath, FileMode.Open, FileAccess.Read);
-				var img = new Bitmap(fs);
-				fs.Close();
+				var img = new Bitmap(_fullPath); // Mono（libgdiplus）はストリームから開くと Exif を読まない
 
 				// Exif情報の取得
 				foreach (var item in img.PropertyItems)

@@ -31,6 +31,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         }
         public void CreateSubDirectory(string SubDirectoryPath)
         {
+            CreateSubDirectory(new string[] { SubDirectoryPath });
         }
 
         public DirectoryInfo[] GetDirectories(string SearchPattern="")

@@ -140,10 +140,10 @@ namespace SiteSurveyReportMaker
             finally
             {
                 if (excelApp != null) excelApp.Quit();
-                if (sheets != null) Marshal.ReleaseComObject(sheets);
-                if (objBook != null) Marshal.ReleaseComObject(objBook);
-                if (wkbk != null) Marshal.ReleaseComObject(wkbk);
-                if (excelApp != null) Marshal.ReleaseComObject(excelApp);
+                if (sheets != null && Marshal.IsComObject(sheets)) Marshal.ReleaseComObject(sheets);
+                if (objBook != null && Marshal.IsComObject(objBook)) Marshal.ReleaseComObject(objBook);
+                if (wkbk != null && Marshal.IsComObject(wkbk)) Marshal.ReleaseComObject(wkbk);
+                if (excelApp != null && Marshal.IsComObject(excelApp)) Marshal.ReleaseComObject(excelApp);
                 sheets = null;
                 objBook = null;
                 wkbk = null;
@@ -263,7 +263,7 @@ namespace SiteSurveyReportMaker
                     oBook.GetType().InvokeMember("Close", System.Reflection.BindingFlags.InvokeMethod, null, oBook, null);
                     // Excelを終了
                     oExcel.GetType().InvokeMember("Quit", System.Reflection.BindingFlags.InvokeMethod, null, oExcel, null);
-                    System.Diagnostics.Process.Start(strPath);
+                    try { System.Diagnostics.Process.Start(strPath); } catch (Exception) { MsgBox.Show(strPath + " に保存しました。", ""); } // 開くプログラムが無いとき
                     pPanel.Clear();
                 }
                 catch (Exception e)
@@ -272,12 +272,12 @@ namespace SiteSurveyReportMaker
                 }
                 finally
                 {
-                    if (oExcel != null) { Marshal.FinalReleaseComObject(oExcel); }
-                    if (oBooks != null) { Marshal.FinalReleaseComObject(oBooks); }
-                    if (oBook != null) { Marshal.FinalReleaseComObject(oBook); }
-                    if (oSheets != null) { Marshal.FinalReleaseComObject(oSheets); }
-                    if (oSheet != null) { Marshal.FinalReleaseComObject(oSheet); }
-                    if (oRange != null) { Marshal.FinalReleaseComObject(oRange); }
+                    if (oExcel != null && Marshal.IsComObject(oExcel)) { Marshal.FinalReleaseComObject(oExcel); }
+                    if (oBooks != null && Marshal.IsComObject(oBooks)) { Marshal.FinalReleaseComObject(oBooks); }
+                    if (oBook != null && Marshal.IsComObject(oBook)) { Marshal.FinalReleaseComObject(oBook); }
+                    if (oSheets != null && Marshal.IsComObject(oSheets)) { Marshal.FinalReleaseComObject(oSheets); }
+                    if (oSheet != null && Marshal.IsComObject(oSheet)) { Marshal.FinalReleaseComObject(oSheet); }
+                    if (oRange != null && Marshal.IsComObject(oRange)) { Marshal.FinalReleaseComObject(oRange); }
                     oExcel = null;
                     oBooks = null;
                     oBook = null;
@@ -315,7 +315,7 @@ namespace SiteSurveyReportMaker
         /// <returns>COMオブジェクト</returns>
         private object CreateObject(string progID)
         {
-            return CreateObject(progID, null);
+            return new Excel.Application(); // Excel の代わり（stubs/Excel）
         }
 
         /// <summary>

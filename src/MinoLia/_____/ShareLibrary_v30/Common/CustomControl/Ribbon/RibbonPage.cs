@@ -65,9 +65,14 @@ namespace MinoLia.CustomControl.Ribbon
 				Checked = bChecked,
 				Margin = new Padding(0, 0, 0, 0),
 			};
-			ctl.DataBindings.Add(new Binding.ObjectValueBinding("Checked", DataSource, bindingKey));
 			if(DataSource is Binding.IInfomationBase o)
-				if (o.ObjectValues != null) o.ObjectValues[bindingKey] = bChecked;
+				if (o.ObjectValues != null)
+				{
+					o.ObjectValues[bindingKey] = bChecked;
+					// 読み取り専用の ObjectValues へのバインドの代わりに、チェックと値を直接つなぐ
+					ctl.CheckedChanged += (s, e) => o.ObjectValues[bindingKey] = ctl.Checked;
+					o.ObjectValues.PropertyChanged += (s, e) => { if (e.PropertyName == bindingKey) ctl.Checked = (bool)o.ObjectValues[bindingKey]; };
+				}
 
 			return ctl;
 		}

@@ -29,7 +29,7 @@ namespace SiteSurveyReportMaker.Sima
             );
             AddGroup("表示図形",
                 CreateBindingCheckBox(true, SysAD.Info, "点記号を表示する", "点記号を表示する"),
-                CreateBindingCheckBox(false,SysAD.Info, "求積地を表示する", "求積地を表示する"),
+                CreateBindingCheckBox(true, SysAD.Info, "求積地を表示する", "求積地を表示する"),
                 CreateBindingCheckBox(false,SysAD.Info, "対象地に絞る", "対象地に絞る")
             );
             AddGroup("表示文字",
@@ -164,6 +164,7 @@ namespace SiteSurveyReportMaker.Sima
 
                 SysAD.Document.Lands.Table.Rows.Add(rLand);
             }
+            if (pLot.LotType != LotType.対象地) pLot.LotType = LotType.その他;//画地になるように
             return true;
         }
     }

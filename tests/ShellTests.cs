@@ -1,0 +1,63 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace SiteSurveyReportMaker.Tests
+{
+    public class ShellTests
+    {
+        [Fact]
+        public void 起動するとページとリボンとサイドツールが登録される()
+        {
+            App.Run(() =>
+            {
+                Assert.Same(App.Form, SysAD.MainForm);
+                Assert.NotNull(SysAD.Pages.GetPage("PageFiles"));
+                Assert.IsType<PageEdit>(SysAD.Pages.GetPage("PageEdit"));
+                Assert.Null(SysAD.Pages.GetPage("無い"));
+
+                var ribbons = App.Form.RibbonCtrl.TabPages.Cast<TabPage>().Select(t => t.Name).ToArray();
+                Assert.Equal(new[] { "RibbonFile1", "土地一覧", "土地実地調査書", "立会証明書" }, ribbons.Take(4));
+                Assert.Contains("SIMA", ribbons);
+                Assert.Equal(6, ribbons.Length);
+
+                var tools = SysAD.SideToolTab.TabPages.Cast<TabPage>().Select(t => t.Name).ToArray();
+                Assert.Equal(new[] { "PhotoView", "プロパティ", "RightsRelation" }, tools);
+
+                var sub = ((PageEdit)SysAD.Pages["PageEdit"]).SubPages;
+                Assert.Same(sub, SysAD.Info.SubPages);
+                Assert.IsType<SubPageReport>(sub["実地調査書"]);
+                Assert.IsType<SubPageWitnessCertificate>(sub["立会証明書"]);
+                Assert.IsType<Sima.SubPageSIMA>(sub["SIMA"]);
+                Assert.Null(sub["写真加工"].Parent);   // 写真加工は使うまで隠れている
+                Assert.Null(sub["土地リスト"]);
+            });
+        }
+
+        [Fact]
+        public void 現場を開いていなければファイル以外のタブは開かない()
+        {
+            App.Run(() =>
+            {
+                SysAD.Info.Document = null;
+                App.Form.RibbonCtrl.SetActiveRibbon("RibbonFile1");
+                App.Form.RibbonCtrl.Body.SelectedTab = App.Form.RibbonCtrl.TabPages["土地一覧"];
+                Assert.Equal("RibbonFile1", App.Form.RibbonCtrl.SelectedRibbon.Name);
+            });
+        }
+
+        [Fact]
+        public void 写真加工のサブページは表示と非表示を切り替える()
+        {
+            App.Run(() =>
+            {
+                var sub = SysAD.Info.SubPages;
+                sub.SetVisible("写真加工", true);
+                var tab = (TabControl)sub["写真加工"].Parent;
+                Assert.Same(sub["写真加工"], tab.SelectedTab);
+                sub.SetVisible("写真加工", false);
+                Assert.Null(sub["写真加工"].Parent);
+            });
+        }
+    }
+}
