@@ -90,6 +90,8 @@ namespace SiteSurveyReportMaker
                 else
                 {
                     SetLandInfo(dr, true);
+                    //コピーした行の権利者欄を消す
+                    for (int i = 16; i <= 20; i++) excelCell[8 + ICnt, i] = "";
                 }
 
                 _panel.Increment(1);

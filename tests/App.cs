@@ -16,6 +16,11 @@ namespace SiteSurveyReportMaker.Tests
         static Exception _error;
         static readonly object _lock = new object();
 
+        /// <summary>
+        /// 起動直後（現場なし）に「土地一覧」タブを押した後で選ばれていたリボン
+        /// </summary>
+        public static string RibbonWithoutSite { get; private set; }
+
         public static MainForm Form
         {
             get
@@ -30,7 +35,14 @@ namespace SiteSurveyReportMaker.Tests
                             try
                             {
                                 var form = new MainForm();
-                                form.Shown += (s, e) => { _form = form; ready.Set(); };
+                                form.Shown += (s, e) =>
+                                {
+                                    // 現場を開く前に「土地一覧」タブを押しておく（開かないはず）
+                                    form.RibbonCtrl.Body.SelectedTab = form.RibbonCtrl.TabPages["土地一覧"];
+                                    RibbonWithoutSite = form.RibbonCtrl.SelectedRibbon.Name;
+                                    _form = form;
+                                    ready.Set();
+                                };
                                 Application.Run(form);
                             }
                             catch (Exception ex) { _error = ex; ready.Set(); }

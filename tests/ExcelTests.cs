@@ -100,7 +100,7 @@ namespace SiteSurveyReportMaker.Tests
             using (var p = Read(Path.Combine(dir, "Output", "土地実地調査書(12-3).xlsx")))
             {
                 var ws = p.Workbook.Worksheets.First();
-                Assert.Equal(2, p.Workbook.Worksheets.Count);   // 表７の別紙は削除、表11の別紙が残る
+                Assert.Equal(1, p.Workbook.Worksheets.Count);   // 使わない別紙は削除
                 Assert.Equal("1:12-3", ws.HeaderFooter.OddHeader.RightAlignedText);
                 Assert.Contains("■分筆", ws.Cells["F14"].Text);
                 Assert.Equal("12-3", ws.Cells["R19"].Text);
@@ -306,7 +306,9 @@ namespace SiteSurveyReportMaker.Tests
         static void Ribbon(string tab, string text) => App.Run(() =>
         {
             var page = (MinoLia.CustomControl.Ribbon.RibbonPage)App.Form.RibbonCtrl.TabPages[tab];
-            page.DoCommand(All(page).OfType<MinoLia.CustomControl.Ribbon.RibbonButton>().First(b => b.Text.Trim() == text), EventArgs.Empty);
+            var buttons = All(page).OfType<MinoLia.CustomControl.Ribbon.RibbonButton>().ToArray();
+            Assert.True(buttons.Any(b => b.Text.TrimStart('＿').Trim() == text), string.Join(",", buttons.Select(b => "[" + b.Text + "]")));
+            page.DoCommand(buttons.First(b => b.Text.TrimStart('＿').Trim() == text), EventArgs.Empty);
         });
 
         static void Click(Form f, string text) => All(f).OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();

@@ -37,13 +37,8 @@ namespace SiteSurveyReportMaker.Tests
         [Fact]
         public void 現場を開いていなければファイル以外のタブは開かない()
         {
-            App.Run(() =>
-            {
-                SysAD.Info.Document = null;
-                App.Form.RibbonCtrl.SetActiveRibbon("RibbonFile1");
-                App.Form.RibbonCtrl.Body.SelectedTab = App.Form.RibbonCtrl.TabPages["土地一覧"];
-                Assert.Equal("RibbonFile1", App.Form.RibbonCtrl.SelectedRibbon.Name);
-            });
+            Assert.NotNull(App.Form);
+            Assert.Equal("RibbonFile1", App.RibbonWithoutSite);
         }
 
         [Fact]

@@ -51,9 +51,9 @@ namespace SiteSurveyReportMaker
 
         private void LandList_RowHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            // 土地を選択したら、選択インスタンスにその土地を設定する。
-            if (CurrentCell != null) {
-                if (CurrentCell.OwningRow.DataBoundItem is DataRowView drv) {
+            // 土地を選択したら、選択インスタンスにその土地を設定する。（Mono では行ヘッダのクリックで CurrentCell が動かないので e.RowIndex の行）
+            if (e.RowIndex >= 0) {
+                if (Rows[e.RowIndex].DataBoundItem is DataRowView drv) {
                     var targetLand = TargetObject.CLand.LandDictionary.GetLandByID((Guid)drv["ID"]);
                     if (targetLand != SysAD.Infomation.SelectedLand)
                         SysAD.Infomation.SelectedLand = targetLand;

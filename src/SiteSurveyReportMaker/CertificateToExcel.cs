@@ -129,7 +129,7 @@ namespace SiteSurveyReportMaker
                             excel別紙1Cells[2, 5] = s地番;
 
                             //line5から書き始め
-                            if (mvarRowNo == 5 + 34)
+                            if (nLoop == 9)
                                 mvarRowNo = 5;
                             //権利者替え
                             SetExcellRow(l, excel別紙1Cells, mvarRowNo, 1);
@@ -156,7 +156,7 @@ namespace SiteSurveyReportMaker
                             excel別紙1Cells[2, 5] = s地番;
 
                             //line5から書き始め
-                            if (mvarRowNo == 5 + 34)
+                            if (nLoop == 9)
                                 mvarRowNo = 5;
                             //権利者替え
                             SetExcellRow(l, excel別紙1Cells, mvarRowNo, 1);
@@ -171,7 +171,7 @@ namespace SiteSurveyReportMaker
                             excel別紙2Cells[2, 5] = s地番;
 
                             //line5から書き始め
-                            if (mvarRowNo == 5 + 44)
+                            if (nLoop == 31)
                                 mvarRowNo = 5;
                             //権利者替え
                             SetExcellRow(l, excel別紙2Cells, mvarRowNo, 1);

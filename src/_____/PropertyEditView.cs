@@ -240,6 +240,8 @@ namespace SiteSurveyReportMaker.SideTools
                     {
                         label.Width = labelWidth;
                     }
+                    // Mono では隠れたタブで作ったバインドが動き出さないので、BindingContext を与えて結び付ける
+                    inner.BindingContext = new BindingContext();
                 }
             }
         }

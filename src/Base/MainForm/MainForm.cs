@@ -111,15 +111,21 @@ namespace SiteSurveyReportMaker
             CDocument doc = SysAD.Document;
             Title = string.Format("{0} - {1}", doc.Information.名称, SysAD.Info.DocumentDirectory.Combine(new string[] { "" }));
 
-            SysAD.Info.DataDesigns.GetTableDesign("土地一覧").SetDataGridView(_landList);
-            _landList.DataSource = new BindingSource(doc.Lands.Table.DefaultView, null);
-            doc.Lands.Table.RowChanged += doc.Lands.OnRowChanged;
-            doc.Lands.Table.RowDeleting += doc.Lands.OnRowDeleting;
-            doc.Lands.Table.TableNewRow += doc.Lands.OnTableNewRow;
-            doc.Lands.Table.TableNewRow += (s, e) => e.Row["ID"] = Guid.NewGuid();   // Mono では NewRowNeeded が来ないので新規行のIDをここで振る
-            _landContainer.SetColumnVisible();
+            // 列は最初の一度だけ作る（作り直すと外した自動補完列のイベントが残り、次の現場で落ちる）
+            if (_landList.Columns.Count == 0) SysAD.Info.DataDesigns.GetTableDesign("土地一覧").SetDataGridView(_landList);
+            // 土地の表は LoadSiteDocument の最後（SetTableData）で埋まるので、埋まってから結び付ける
+            //（Mono の DataGridView は結び付けた後に足された行で空の新規行を作ってしまう）
+            BeginInvoke((Action)(() =>
+            {
+                _landList.DataSource = new BindingSource(doc.Lands.Table.DefaultView, null);
+                doc.Lands.Table.RowChanged += doc.Lands.OnRowChanged;
+                doc.Lands.Table.RowDeleting += doc.Lands.OnRowDeleting;
+                doc.Lands.Table.TableNewRow += doc.Lands.OnTableNewRow;
+                doc.Lands.Table.TableNewRow += (s, e) => e.Row["ID"] = Guid.NewGuid();   // Mono では NewRowNeeded が来ないので新規行のIDをここで振る
+                _landContainer.SetColumnVisible();
+            }));
 
-            SysAD.Info.DataDesigns.GetTableDesign("関係者一覧").SetDataGridView(_personList);
+            if (_personList.Columns.Count == 0) SysAD.Info.DataDesigns.GetTableDesign("関係者一覧").SetDataGridView(_personList);
             _personList.DataSource = new BindingSource(doc.Persons.Table.DefaultView, null);
             doc.Persons.Table.RowChanged += doc.Persons.OnRowChanged;
             doc.Persons.Table.RowDeleting += doc.Persons.OnRowDeleting;

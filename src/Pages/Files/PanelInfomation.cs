@@ -82,6 +82,7 @@ namespace SiteSurveyReportMaker.Pages.Files
 				if (DataSource is Infomation info)
 				{					
 					info.Params[_dataMember] = cevent.Value;					
+					cevent.Value = info.Params;  // Paramsには自分自身を戻す（Mono は型の違う値を書き戻そうとする）
 				}			
 			}
 		}

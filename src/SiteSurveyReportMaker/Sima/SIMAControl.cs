@@ -202,6 +202,15 @@ namespace SiteSurveyReportMaker.Sima
             p1.ContextMenuStrip = menu;
         }
 
+        /// <summary>
+        /// Mono では子コントロールが再描画されないので、図面も描き直す
+        /// </summary>
+        public override void Refresh()
+        {
+            base.Refresh();
+            p1.Refresh();
+        }
+
         private void SaveSIMA(object sender, EventArgs e)
         {
             StringBuilder sb = new StringBuilder();
@@ -1674,6 +1683,7 @@ namespace SiteSurveyReportMaker.Sima
             nViewHeight = p1.Height;
 
             ViewParams.SetScale((long)ViewParams.ViewScale);
+            SetViewCenter((float)((dlMaxY + dlMaxX) / 2), (float)((dlMinY + dlMinX) / 2));   // 全体の中央を画面の中央に
         }
     }
 }

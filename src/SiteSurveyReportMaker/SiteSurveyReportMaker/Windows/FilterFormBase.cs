@@ -71,7 +71,8 @@ namespace MinoLia.Windows
         {
             ClickOK();
             this.Capturing = false;
-            this.Hide();
+            // Hide で閉じると Mono では呼び出し元のウィンドウが無効のまま残るので DialogResult で閉じる
+            DialogResult = DialogResult.OK;
         }
 
         /// <summary>
@@ -82,7 +83,7 @@ namespace MinoLia.Windows
         private void BtnCancel_Click(object sender, EventArgs e)
         {
             Capturing = false;
-            this.Hide();
+            DialogResult = DialogResult.Cancel;
         }
 
         /// <summary>
@@ -162,7 +163,7 @@ namespace MinoLia.Windows
         private void FilterForm_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
-                Hide();
+                DialogResult = DialogResult.Cancel;
         }
 
         /// <summary>
@@ -173,7 +174,7 @@ namespace MinoLia.Windows
         private void FilterForm_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
-                Hide();
+                DialogResult = DialogResult.Cancel;
         }
 
         /// <summary>
@@ -187,7 +188,7 @@ namespace MinoLia.Windows
             if (Capturing && !this.Bounds.Contains(PointToScreen(e.Location)))
             {
                 Capturing = false;
-                this.Hide();
+                DialogResult = DialogResult.Cancel;
             }                
         }
 

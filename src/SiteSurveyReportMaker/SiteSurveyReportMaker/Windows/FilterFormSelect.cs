@@ -297,7 +297,7 @@ namespace MinoLia.Windows
         private void FilterForm_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
-                Hide();
+                DialogResult = DialogResult.Cancel;
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace MinoLia.Windows
         private void FilterForm_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
-                Hide();
+                DialogResult = DialogResult.Cancel;
         }
 
         /// <summary>

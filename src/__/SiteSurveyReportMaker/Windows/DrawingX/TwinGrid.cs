@@ -25,12 +25,32 @@ namespace SiteSurveyReportMaker
         void TwinGridBase_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
             if (e.Button == System.Windows.Forms.MouseButtons.Right)
-                this.CellRightClick(e.Location);
+                this.CellRightClick(PointToClient(Cursor.Position));   // e.Location はセル内の座標
         }
 
         void TwinGridBase_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
             
+        }
+
+        // Mono は新規行に入った時点でここへ来て、編集中の行を外して AddNew するので行が崩れる（空の行が確定する・範囲外で落ちる）。
+        // Mono では利用者が入ったときだけ表へ直接一行足して（IDは表の TableNewRow で振る）、その行の同じ列へ移る
+        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+        {
+            if (System.Type.GetType("Mono.Runtime") == null || !(DataSource is BindingSource bs && bs.DataSource is DataView dv))
+            {
+                base.OnUserAddedRow(e);
+                return;
+            }
+            if (!ContainsFocus) return;   // 表に行が足されて新規行へ押し出されただけのとき
+            int col = System.Math.Max(CurrentCellAddress.X, 0);
+            DataRow row = dv.Table.NewRow();
+            dv.Table.Rows.Add(row);
+            BeginInvoke((System.Action)(() =>
+            {
+                foreach (DataGridViewRow r in Rows)
+                    if ((r.DataBoundItem as DataRowView)?.Row == row) CurrentCell = r.Cells[col];
+            }));
         }
 
         public new object DataSource

@@ -41,9 +41,12 @@ namespace SiteSurveyReportMaker.Sima
                 CreateBindingCheckBox(false, SysAD.Info, "選択筆に絞る", "選択筆に絞る")
             );
 
+            var btnAdd = AddButton("筆一覧に追加", null, new Binding("Enabled", SysAD.Info, "IsLotSelected"));
             AddGroup("筆操作",
-                AddButton("筆一覧に追加", null, new Binding("Enabled", SysAD.Info, "IsLotSelected"))
+                btnAdd
             );
+            // Mono の Binding は PropertyChanged で更新されないので、選択の変化で直接切り替える
+            SysAD.Info.PropertyChanged += (s, e) => { if (e.PropertyName == "IsLotSelected") btnAdd.Enabled = SysAD.Info.IsLotSelected; };
 
             AddGroup("写真",
                 CreateBindingCheckBox(false, SysAD.Info, "写真方向表示", "写真方向表示")
