@@ -69,7 +69,7 @@ namespace SiteSurveyReportMaker.Tests
         /// <summary>
         /// 開いたダイアログに答える：ファイルの選択ならパスを入れて確定、それ以外は OK で閉じる
         /// </summary>
-        static IDisposable AnswerDialogs(string path = null)
+        static IDisposable AnswerDialogs(string path = null, string select = null)
         {
             return App.Run(() =>
             {
@@ -79,7 +79,15 @@ namespace SiteSurveyReportMaker.Tests
                     foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                     {
                         if (f == App.Form || !f.Visible || !f.Modal) continue;
-                        ComboBox name = All(f).OfType<ComboBox>().FirstOrDefault();
+                        if (f is SelectLandsToExcelForm)
+                        {
+                            // 出力土地選択：select で終わる土地所在の行に印を付けて「印刷」
+                            foreach (DataGridViewRow row in All(f).OfType<DataGridView>().Single().Rows)
+                                row.Cells["選択"].Value = select != null && row.Cells["土地所在"].Value.ToString().EndsWith(select);
+                            All(f).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text == "印刷").PerformClick();
+                            continue;
+                        }
+                        ComboBox name = All(f).OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));   // Mono のファイル名欄
                         if (path != null && name != null && f.AcceptButton is Button ok) { name.Text = path; ok.PerformClick(); }
                         else { f.DialogResult = DialogResult.OK; f.Close(); }
                     }
@@ -95,8 +103,8 @@ namespace SiteSurveyReportMaker.Tests
         public void 土地実地調査書を出力する()
         {
             string dir = OpenSite();
-            using (AnswerDialogs())
-                App.Run(() => new CReportToExcel(Land(L1), "SiteSurveyReport.xlsx").ReportToExcel());
+            using (AnswerDialogs(select: "12-3"))
+                Ribbon("土地実地調査書", "Excel出力");
             using (var p = Read(Path.Combine(dir, "Output", "土地実地調査書(12-3).xlsx")))
             {
                 var ws = p.Workbook.Worksheets.First();
@@ -122,6 +130,15 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 土地を選ばなければ何も書かない()
+        {
+            string dir = OpenSite();
+            using (AnswerDialogs())
+                Ribbon("土地実地調査書", "Excel出力");
+            Assert.False(Directory.Exists(Path.Combine(dir, "Output")));
+        }
+
+        [Fact]
         public void 様式が無ければ何も書かない()
         {
             string dir = OpenSite();
@@ -134,8 +151,9 @@ namespace SiteSurveyReportMaker.Tests
         public void 立会証明書を出力する()
         {
             string dir = OpenSite();
+            App.Run(() => SysAD.Info.SelectedLand = Land(L1));
             using (AnswerDialogs())
-                App.Run(() => new CCertificateToExcel(Land(L1), "WitnessCertificate.xlsx").ReportToExcel());
+                Ribbon("立会証明書", "選択土地の出力");
             using (var p = Read(Path.Combine(dir, "Output", "立会証明書(12-3).xlsx")))
             {
                 Assert.Equal(1, p.Workbook.Worksheets.Count);
@@ -214,6 +232,35 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 土地一覧の右クリックでエクセル出力する()
+        {
+            OpenSite();
+            string docs = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            string[] before = Directory.Exists(docs) ? Directory.GetFiles(docs, "Book*.xlsx") : new string[0];
+            using (AnswerDialogs())
+                App.Run(() =>
+                {
+                    SysAD.MainRibbon.SetActiveRibbon("土地一覧");
+                    var grid = All(App.Form).OfType<MinoLia.Windows.DataGridViewEx>().First(g => g.DataViewSource?.Table == SysAD.Document.Lands.Table);
+                    grid.ExcelOutPut_Click(null, EventArgs.Empty);
+                });
+            string book = Directory.GetFiles(docs, "Book*.xlsx").Except(before).Single();   // Excel の代わりはドキュメントに保存する
+            try
+            {
+                using (var p = Read(book))
+                {
+                    var ws = p.Workbook.Worksheets.First();
+                    string[] head = Enumerable.Range(1, ws.Dimension.End.Column).Select(c => ws.Cells[1, c].Text).ToArray();
+                    Assert.Contains("地番", head);
+                    int 地番 = Array.IndexOf(head, "地番") + 1;
+                    Assert.Equal(new[] { "12-3", "12-4", "13" }, Enumerable.Range(2, 3).Select(r => ws.Cells[r, 地番].Text).OrderBy(t => t));
+                    Assert.Equal(4, ws.Dimension.End.Row);
+                }
+            }
+            finally { File.Delete(book); }
+        }
+
+        [Fact]
         public void 固定フォームで出力し直したものを取り込む()
         {
             string dir = OpenSite();
@@ -267,7 +314,8 @@ namespace SiteSurveyReportMaker.Tests
                 p.SaveAs(new FileInfo(path));
             }
             int before = App.Run(() => SysAD.Document.Lands.Table.Rows.Count);
-            Import(1, path);
+            // 持分は対応する列が無いので、見出しで対応を付ける
+            Import(1, path, grid => grid.Columns["持分"].HeaderText = "持分 => 人:持分");
             App.Run(() =>
             {
                 Assert.Equal(before + 1, SysAD.Document.Lands.Table.Rows.Count);
@@ -316,7 +364,7 @@ namespace SiteSurveyReportMaker.Tests
         /// <summary>
         /// 取り込み画面で読込とインポートを押す
         /// </summary>
-        static void Import(int type, string path)
+        static void Import(int type, string path, Action<DataGridView> edit = null)
         {
             using (AnswerDialogs(path))
                 App.Run(() =>
@@ -324,6 +372,7 @@ namespace SiteSurveyReportMaker.Tests
                     var f = new IOForm(type);
                     f.Show();
                     Click(f, "読込");
+                    edit?.Invoke(All(f).OfType<DataGridView>().Single());
                     Click(f, "インポート");
                     Assert.True(f.IsDisposed);
                 });

@@ -154,7 +154,7 @@ namespace SiteSurveyReportMaker.Tests
                 "D00,3,5-3B,1,\r\nB01,1,K1,\r\nB01,2,K2,\r\nB01,3,K3,\r\nD99,\r\n" +
                 "D00,4,9-9,1,\r\nB01,1,K1,\r\nB01,2,K2,\r\nB01,3,K3,\r\nD99,\r\n";
             string path = NewSite(sima, "5-3");
-            App.Run(() => SysAD.Info.求積地接頭 = "Q");
+            App.Run(() => { SysAD.Info.求積地接頭 = "Q"; SysAD.Info.初期杭種類 = "金属標"; });
             OpenSima(path);
             App.Run(() =>
             {
@@ -163,6 +163,8 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Equal(LotType.残地, LotByName("5-3B").LotType);
                 Assert.Null(LotByName("9-9").LandID);         // 土地の無い筆は結び付かない
                 Assert.Equal("Q", SysAD.Info.求積地接頭);       // 設定は読込で消えない
+                Assert.Equal("金属標", SysAD.Info.初期杭種類);
+                Assert.Equal("金属標", Doc.Points.GetPointSIMA(1).境界標);
             });
         }
 

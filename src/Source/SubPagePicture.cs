@@ -25,8 +25,6 @@ namespace SiteSurveyReportMaker
 
         private void Editer_Close(object sender, EventArgs e)
         {
-            // Mono は選択中のタブを外すと落ちるので、先に先頭のタブを選ぶ
-            if (Parent is TabControl tab) tab.SelectedIndex = 0;
             SysAD.Info.SubPages.SetVisible("写真加工", false);
         }
         public override object DoCommand(string Command, params object[] Param)

@@ -46,8 +46,11 @@ namespace SiteSurveyReportMaker
                 if (page.Parent == null) _host.TabPages.Add(page);
                 ((TabControl)page.Parent).SelectedTab = page;
             }
-            else
-                (page.Parent as TabControl)?.TabPages.Remove(page);
+            else if (page.Parent is TabControl tab)
+            {
+                if (tab.SelectedTab == page) tab.SelectedIndex = 0;  // Mono は選択中のタブを外すと例外になる
+                tab.TabPages.Remove(page);
+            }
         }
     }
 }

@@ -34,6 +34,7 @@ namespace SiteSurveyReportMaker.SystemAdmin
         }
         public class DataColumnXX:DataColumn
         {
+            public DataColumnXX() { } // DataView.ToTable が列を複製するときに使う
             public DataColumnXX(ColumnDesign cd)
             {
                 ColumnName = cd.GetAttributeHelper<string>("Name",null);

@@ -78,6 +78,9 @@ namespace SiteSurveyReportMaker.SystemAdmin
                 case "HasHistory":
                     OnPropertyChanged("DocumentHasHistory");
                     break;
+                case "Document":
+                    OnPropertyChanged("DocumentIsChanged", "DocumentHasHistory");
+                    break;
             }
         }
         public Pages.Photo.ImageListEx LargeImages
