@@ -9,19 +9,18 @@ namespace SiteSurveyReportMaker
     /// </summary>
     public class SideTabControl : Panel, IPanelSideContainer
     {
-        protected ToolStrip _tabStrip;
+        protected FlowLayoutPanel _tabStrip;
         protected ExpandableTabContainer _current;
 
         public SplitContainer ParentSplitter { get; set; }
 
         public SideTabControl()
         {
-            _tabStrip = new ToolStrip()
+            _tabStrip = new FlowLayoutPanel()
             {
                 Dock = DockStyle.Left,
-                GripStyle = ToolStripGripStyle.Hidden,
-                LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow,
-                TextDirection = ToolStripTextDirection.Vertical90
+                FlowDirection = FlowDirection.TopDown,
+                Width = 24
             };
             Controls.Add(_tabStrip);
             Width = _tabStrip.Width;
@@ -36,9 +35,11 @@ namespace SiteSurveyReportMaker
             pane.Visible = false;
             Controls.Add(pane);
             pane.BringToFront();
-            var tab = new ToolStripButton(title) { TextDirection = ToolStripTextDirection.Vertical90 };
+            // 縦書きのタブ（一文字ずつ改行する）
+            var tab = new Label() { Text = string.Join("\n", title.ToCharArray()), BorderStyle = BorderStyle.FixedSingle, Cursor = Cursors.Hand };
+            tab.Size = new System.Drawing.Size(20, tab.Font.Height * title.Length + 6);
             tab.Click += (s, e) => { if (_current == pane) Mode0(); else Mode1(pane); };
-            _tabStrip.Items.Add(tab);
+            _tabStrip.Controls.Add(tab);
         }
 
         /// <summary>

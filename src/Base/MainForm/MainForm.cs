@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -133,6 +134,7 @@ namespace SiteSurveyReportMaker
             doc.Persons.Table.TableNewRow += (s, e) => { e.Row["ID"] = Guid.NewGuid(); e.Row["No"] = doc.Persons.Table.Rows.Count + 1; };
 
             BaseSplitter.Panel2Collapsed = false;
+            BaseSplitter.SplitterDistance = BaseSplitter.Width - 320;  // サイドツールの幅
             MainSplitter.Panel1Collapsed = false;
         }
 
@@ -220,16 +222,30 @@ namespace SiteSurveyReportMaker
             toolStripMain.Size = new Size(ClientSize.Width, RibbonCtrl.Body.Height + 4);
         }
 
-        protected override void OnShown(EventArgs e)
-        {
-            base.OnShown(e);
-            BaseSplitter.SplitterDistance = BaseSplitter.Width - 320;  // サイドツールの幅
-        }
-
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             Application.RemoveMessageFilter(this);
+            DisposeHostedControls(this);
             base.OnFormClosed(e);
+        }
+
+        // Mono はツールストリップに載せたコントロールを破棄せず、終了時のファイナライザで落ちるので、閉じるときに破棄する
+        protected static void DisposeHostedControls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is ToolStrip ts) DisposeHostedItems(ts.Items);
+                DisposeHostedControls(c);
+            }
+        }
+
+        protected static void DisposeHostedItems(ToolStripItemCollection items)
+        {
+            foreach (ToolStripItem item in items.Cast<ToolStripItem>().ToArray())
+            {
+                if (item is ToolStripDropDownItem dd) DisposeHostedItems(dd.DropDownItems);
+                if (item is ToolStripControlHost) item.Dispose();
+            }
         }
     }
 }
