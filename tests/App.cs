@@ -34,6 +34,9 @@ namespace SiteSurveyReportMaker.Tests
                         {
                             try
                             {
+                                // UIスレッドの例外でメッセージループが終わらないようにする（例外は Invoke の呼び出し元に返る）
+                                Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+                                Application.ThreadException += (s, e) => Console.Error.WriteLine(e.Exception);
                                 var form = new MainForm();
                                 form.Shown += (s, e) =>
                                 {

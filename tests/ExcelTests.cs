@@ -13,8 +13,17 @@ namespace SiteSurveyReportMaker.Tests
     /// <summary>
     /// Excel の出力と取り込み（Excel の代わりは stubs/Excel）。書かれた .xlsx を EPPlus で読み返して確かめる
     /// </summary>
-    public class ExcelTests
+    public class ExcelTests : IDisposable
     {
+        /// <summary>
+        /// 出力はリボンとファイルページの表示を変えるので、ファイル≫新規の表示に戻す（他のテストが新規で現場を作る）
+        /// </summary>
+        public void Dispose() => App.Run(() =>
+        {
+            SysAD.MainRibbon.SetActiveRibbon("RibbonFile1");
+            ((SiteSurveyReportMaker.Pages.Files.PageFiles)SysAD.Pages["PageFiles"]).list.SetItemVisible("新規");
+        });
+
         const string L1 = "11111111-0000-0000-0000-000000000001", L2 = "11111111-0000-0000-0000-000000000002", L3 = "11111111-0000-0000-0000-000000000003";
         const string P1 = "22222222-0000-0000-0000-000000000001", P2 = "22222222-0000-0000-0000-000000000002", P3 = "22222222-0000-0000-0000-000000000003";
         static readonly string[] 写真 = { "33333333-0000-0000-0000-000000000001", "33333333-0000-0000-0000-000000000002", "33333333-0000-0000-0000-000000000003" };
@@ -84,7 +93,10 @@ namespace SiteSurveyReportMaker.Tests
                             // 出力土地選択：select で終わる土地所在の行に印を付けて「印刷」
                             foreach (DataGridViewRow row in All(f).OfType<DataGridView>().Single().Rows)
                                 row.Cells["選択"].Value = select != null && row.Cells["土地所在"].Value.ToString().EndsWith(select);
-                            All(f).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text == "印刷").PerformClick();
+                            // タイマーの外で押す（出力中のメッセージもこのタイマーが閉じる）
+                            var print = All(f).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text == "印刷");
+                            f.BeginInvoke((Action)print.PerformClick);
+                            f.Visible = false;
                             continue;
                         }
                         ComboBox name = All(f).OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));   // Mono のファイル名欄
