@@ -261,7 +261,7 @@ namespace MinoLia.Windows
                 // セルを取得する
                 cs = wsp.Cells;
 
-                object[,] array = new object[Rows.Count, 1];
+                object[,] array = new object[dt.Rows.Count, 1];
 
                 int sheetNo = 1;
                 int colNo = 1;
@@ -277,7 +277,7 @@ namespace MinoLia.Windows
                         sheetNo++;
 
                         #region 値を配列に格納
-                        for (int j = 0; j <= Rows.Count - 1; j++)
+                        for (int j = 0; j <= dt.Rows.Count - 1; j++)
                         {
                             array[j, 0] = this[i, j].FormattedValue;
                         }
