@@ -82,6 +82,7 @@ namespace SiteSurveyReportMaker
 
 			TBSeachText = new ToolStripTextBox();
 			TBSeachText.KeyDown += TBSeachText_KeyDown; ;
+			TBSeachText.TextBox.MinimumSize = new System.Drawing.Size(100, 0);   // Mono では幅が文字数で決まり、空だと見えない
 
 			Font = new System.Drawing.Font(Font.FontFamily, 12);
 			toolStrip.Items.AddRange(new ToolStripItem[] {
