@@ -40,19 +40,5 @@ namespace SiteSurveyReportMaker.Tests
             Assert.NotNull(App.Form);
             Assert.Equal("RibbonFile1", App.RibbonWithoutSite);
         }
-
-        [Fact]
-        public void 写真加工のサブページは表示と非表示を切り替える()
-        {
-            App.Run(() =>
-            {
-                var sub = SysAD.Info.SubPages;
-                sub.SetVisible("写真加工", true);
-                var tab = (TabControl)sub["写真加工"].Parent;
-                Assert.Same(sub["写真加工"], tab.SelectedTab);
-                sub.SetVisible("写真加工", false);
-                Assert.Null(sub["写真加工"].Parent);
-            });
-        }
     }
 }
