@@ -25,6 +25,7 @@ namespace SiteSurveyReportMaker
             
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Application.ThreadException += (s, e) => MinoLia.MsgBox.Show(e.Exception, "エラー");
             Application.Run(new MainForm());
         }
 
