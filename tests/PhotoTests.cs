@@ -105,6 +105,25 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 大きいアイコンでは画像でないjpgを飛ばして他のサムネイルを描く()
+        {
+            string photos = NewSite();
+            File.WriteAllText(Path.Combine(photos, "bad.jpg"), "not an image");
+            App.Run(() =>
+            {
+                List.LargeViewButton.PerformClick();
+                List.DirectoryChange(new DirectoryInfo(photos));
+                var dock = List.Dock;
+                List.Dock = DockStyle.None;
+                List.Size = new Size(220, 900);     // 4つとも見える高さ
+                List.Refresh();
+                Application.DoEvents();
+                List.Dock = dock;
+                Assert.True(SysAD.Info.LargeImages.Images.ContainsKey(Path.Combine(photos, "K1N.jpg")), string.Join("|", SysAD.Info.LargeImages.Images.Keys.Cast<string>()));
+            });
+        }
+
+        [Fact]
         public void ディスクで作ったフォルダがフォルダの一覧とツリーに出る()
         {
             string photos = NewSite();

@@ -224,9 +224,24 @@ namespace SiteSurveyReportMaker
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
+            DisposeOnClose();
+            base.OnFormClosed(e);
+        }
+
+        // Mono の Application.Exit は FormClosing だけを起こし FormClosed を起こさないので、ここでも後始末をする
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            if (!e.Cancel && e.CloseReason == CloseReason.ApplicationExitCall) DisposeOnClose();
+        }
+
+        // 表示していないビューページとサブページはコントロールの木から外れているので、それぞれ破棄する
+        protected void DisposeOnClose()
+        {
             Application.RemoveMessageFilter(this);
             DisposeHostedControls(this);
-            base.OnFormClosed(e);
+            foreach (Control page in SysAD.Pages.Values) DisposeHostedControls(page);
+            foreach (Control page in SysAD.Info.SubPages.Values) DisposeHostedControls(page);
         }
 
         // Mono はツールストリップに載せたコントロールを破棄せず、終了時のファイナライザで落ちるので、閉じるときに破棄する

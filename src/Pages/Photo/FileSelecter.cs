@@ -239,24 +239,30 @@ namespace SiteSurveyReportMaker.Pages.Photo
                         }
                         break;
                     case View.LargeIcon:
-                        // サムネイルが無い場合は登録する
-                        if (!SysAD.Info.LargeImages.Images.ContainsKey(pItem.Photo.OriginalPath)) SysAD.Info.LargeImages.Add(pItem.Photo.OriginalPath);
+                        try
+                        {
+                            // サムネイルが無い場合は登録する
+                            if (!SysAD.Info.LargeImages.Images.ContainsKey(pItem.Photo.OriginalPath)) SysAD.Info.LargeImages.Add(pItem.Photo.OriginalPath);
 
-                        if ((e.State & ListViewItemStates.Hot) == ListViewItemStates.Hot)
-                            // ホット状態の背景色
-                            e.Graphics.FillRectangle(Brushes.AliceBlue, e.Bounds);
+                            if ((e.State & ListViewItemStates.Hot) == ListViewItemStates.Hot)
+                                // ホット状態の背景色
+                                e.Graphics.FillRectangle(Brushes.AliceBlue, e.Bounds);
 
-                        if ((e.State & ListViewItemStates.Focused) == ListViewItemStates.Focused)
-                            // フォーカス時の背景色
-                            e.Graphics.FillRectangle(Brushes.Aqua, e.Bounds);
+                            if ((e.State & ListViewItemStates.Focused) == ListViewItemStates.Focused)
+                                // フォーカス時の背景色
+                                e.Graphics.FillRectangle(Brushes.Aqua, e.Bounds);
 
-                        // サムネイルを描写する
-                        e.Graphics.DrawImage(SysAD.Info.LargeImages.Images[pItem.Photo.OriginalPath], new Point(e.Bounds.X, e.Bounds.Y));
-                        // ファイル名を描写する
-                        e.Graphics.DrawString(e.Item.Text, Font, Brushes.Black, e.Bounds.X + 21, e.Bounds.Y + 171);
-                        // アイテム選択時の枠線を引く処理
-                        if ((e.State & ListViewItemStates.Selected) == ListViewItemStates.Selected) e.DrawFocusRectangle();
-
+                            // サムネイルを描写する
+                            e.Graphics.DrawImage(SysAD.Info.LargeImages.Images[pItem.Photo.OriginalPath], new Point(e.Bounds.X, e.Bounds.Y));
+                            // ファイル名を描写する
+                            e.Graphics.DrawString(e.Item.Text, Font, Brushes.Black, e.Bounds.X + 21, e.Bounds.Y + 171);
+                            // アイテム選択時の枠線を引く処理
+                            if ((e.State & ListViewItemStates.Selected) == ListViewItemStates.Selected) e.DrawFocusRectangle();
+                        }
+                        catch (Exception ex)
+                        {
+                            MsgBox.DebugShow(ex);
+                        }
                         break;
                     case View.List:
                         break;
