@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using SiteSurveyReportMaker.Pages.Files;
@@ -123,6 +125,101 @@ namespace SiteSurveyReportMaker.Tests
                 TitleButton("SaveButton1").PerformClick();
             });
             Assert.Equal(before, DataXml(site));
+        }
+        [Fact]
+        public void 新規の項目名はパネルの文字の高さで描かれる()
+        {
+            App.Run(() =>
+            {
+                var panel = (PanelAddNew)Files.list.GetPanel("新規");
+                var labels = panel.Controls.OfType<Label>().Where(l => !l.AutoSize).ToArray();
+                Assert.Contains("フォルダ作成場所", labels.Select(l => l.Text));
+                Assert.All(labels, l => Assert.True(l.Height >= l.Font.Height, l.Text));   // Mono は低いラベルを描かない
+            });
+        }
+
+        [Fact]
+        public void 開けない現場を開いても開いている現場のまま保存できる()
+        {
+            string a = App.CreateSite(App.TempDir(), "現場A");
+            string gone = App.CreateSite(App.TempDir(), "消える現場");
+            string notSite = App.TempDir();
+            Directory.CreateDirectory(Path.Combine(notSite, "SystemFiles"));
+            File.WriteAllText(Path.Combine(notSite, "SystemFiles", "Data.XML"), "現場ではない");
+            using (App.AnswerDialogs())
+                App.Run(() =>
+                {
+                    SysAD.LoadSiteDocument(a);
+                    SysAD.MainRibbon.SetActiveRibbon("RibbonFile1");
+                    var panel = (PanelOpenSiteDirectory)Files.list.GetPanel("開く");
+                    panel.ReLoad();
+                    Directory.Delete(gone, true);
+                    // 最近の一覧で消えた現場を二度クリックする
+                    var list = panel.Controls.OfType<ListView>().First();
+                    var item = list.Items.Cast<ListViewItem>().First(i => i.SubItems[1].Text == gone);
+                    item.Selected = true;
+                    var click = new MouseEventArgs(MouseButtons.Left, 1, 100, item.Bounds.Top + item.Bounds.Height / 2, 0);
+                    var onClick = typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                    onClick.Invoke(list, new object[] { click });
+                    onClick.Invoke(list, new object[] { click });
+                    Assert.Equal("RibbonFile1", SysAD.MainRibbon.SelectedRibbon.Name);
+                    // Data.XML が現場の文書でない
+                    Assert.ThrowsAny<Exception>(() => SysAD.LoadSiteDocument(notSite));
+
+                    Assert.Equal("現場A", SysAD.Document.Information.名称);
+                    SysAD.Document.Information.工事番号 = "R6-999";
+                    TitleButton("SaveButton1").PerformClick();
+                });
+            Assert.Contains("工事番号=\"R6-999\"", DataXml(a));
+            Assert.Equal("現場ではない", File.ReadAllText(Path.Combine(notSite, "SystemFiles", "Data.XML")));
+        }
+
+        [Fact]
+        public void 元に戻すと一覧と情報と詳細情報の表示も一回の編集ずつ戻る()
+        {
+            string site = Path.Combine(App.TempDir(), "Site");
+            Directory.CreateDirectory(Path.Combine(site, "SystemFiles"));
+            File.WriteAllText(Path.Combine(site, "SystemFiles", "Data.XML"), "<SiteInformation 名称=\"現場\" 年号=\"令和\">" +
+                "<Lands><Land ID=\"fc2d654a-8766-4b05-85ee-af168be23f1a\" 整理番号=\"8\" /></Lands>" +
+                "<Persons><Person ID=\"ca5aef90-409f-4e35-9161-2648de691087\" 氏名=\"山田太郎\" 住所=\"東町1\" /></Persons><Points /><Lots /></SiteInformation>");
+            App.Run(() => SysAD.LoadSiteDocument(site));
+            App.Run(() =>
+            {
+                var undo = TitleButton("UndoButton1");
+                var land = SysAD.Document.Lands.Table.Rows[0];
+                SysAD.Info.SelectedLand = SysAD.Document.Lands.GetLand((Guid)land["ID"]);
+                var prop = App.Form.Controls.Find("プロパティ", true).OfType<SideTools.SideToolPropery>().First();
+                var 地番 = prop.ContentPanel.Controls[0].Controls.Cast<Control>().SkipWhile(c => c.Text != "地番").OfType<TextBox>().First();
+
+                land["整理番号"] = "9";   // 初めての編集は数値の列の既定値も書く
+                undo.PerformClick();
+                Assert.Equal("8", land["整理番号"]);
+                land["地番"] = "200-5";
+                Assert.Equal("200-5", 地番.Text);
+                undo.PerformClick();
+                Assert.Equal("", land["地番"].ToString());
+                Assert.Equal("", 地番.Text);
+
+                var person = SysAD.Document.Persons.Table.Rows[0];
+                person["住所"] = "";   // 属性を消す
+                undo.PerformClick();
+                Assert.Equal("東町1", person["住所"]);
+
+                Files.list.SetItemVisible("情報");
+                var 備考 = ((PanelInfomation)Files.list.GetPanel("情報")).Controls.OfType<TextBox>().Last();
+                備考.Text = "境界確認済";
+                undo.PerformClick();
+                Assert.Equal("", 備考.Text);
+
+                Assert.False(SysAD.Document.HasHistory);
+                TitleButton("SaveButton1").PerformClick();
+            });
+            var x = new XmlDocument();
+            x.LoadXml(DataXml(site));
+            Assert.Equal(new[] { "ID", "整理番号" }, x.SelectSingleNode("//Land").Attributes.Cast<XmlAttribute>().Select(at => at.Name));
+            Assert.Equal("8", ((XmlElement)x.SelectSingleNode("//Land")).GetAttribute("整理番号"));
+            Assert.Equal("東町1", ((XmlElement)x.SelectSingleNode("//Person")).GetAttribute("住所"));
+            Assert.False(x.DocumentElement.HasAttribute("備考"));
         }
     }
 }

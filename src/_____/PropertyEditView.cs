@@ -242,6 +242,8 @@ namespace SiteSurveyReportMaker.SideTools
                     }
                     // Mono では隠れたタブで作ったバインドが動き出さないので、BindingContext を与えて結び付ける
                     inner.BindingContext = new BindingContext();
+                    // 変わった（元に戻した）値を読み直す（Mono のバインドは PropertyChanged で読み直さない）
+                    if (value is INotifyPropertyChanged changed) changed.PropertyChanged += (s, e) => { if (_object == s) foreach (Control c in inner.Controls) foreach (Binding b in c.DataBindings) if (b.BindingMemberInfo.BindingField == e.PropertyName) b.ReadValue(); };
                 }
             }
         }

@@ -39,6 +39,17 @@ namespace MinoLia.XmlExtension
             OnPropertyChanged("HasHistory");
         }
 
+        /// <summary>
+        /// count件目より後の変更を、一度に元に戻す一件にまとめる
+        /// </summary>
+        public void GroupXmlHistory2(int count)
+        {
+            if (_history2.Count - count < 2) return;
+            var group = new XmlHistoryGroup { Items = _history2.GetRange(count, _history2.Count - count) };
+            _history2.RemoveRange(count, group.Items.Count);
+            _history2.Add(group);
+        }
+
         public virtual void OnPropertyChanged(string PropertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(PropertyName));
@@ -121,6 +132,19 @@ namespace MinoLia.XmlExtension
         public override void Undo()
         {
             OldParent.InnerText = _oldValue;
+        }
+    }
+
+    /// <summary>
+    /// 一度の操作で記録した複数の変更
+    /// </summary>
+    public class XmlHistoryGroup : XmlHistory
+    {
+        public List<XmlHistory> Items;
+
+        public override void Undo()
+        {
+            for (int i = Items.Count - 1; i >= 0; i--) Items[i].Undo();
         }
     }
 

@@ -26,8 +26,8 @@ namespace SiteSurveyReportMaker.Pages.Files
 		public Control AddCtrl(Control ctrl, bool LineBreak = false)
 		{
 			SetFlowBreak(ctrl, LineBreak);
-			if (ctrl is Label l && !l.AutoSize) l.Height = l.PreferredHeight;  // Mono は収まらない行を描かない
 			this.Controls.Add(ctrl);
+			if (ctrl is Label l && !l.AutoSize) l.Height = l.PreferredHeight;  // Mono は収まらない行を描かない
 			return ctrl;
 		}
 	}

@@ -36,6 +36,8 @@ namespace SiteSurveyReportMaker.Pages.Files
 
 			SetFlowBreak(bottom, true);
 
+			// 開いた現場や元に戻した値を表示する（Mono のバインドは PropertyChanged で読み直さない）
+			SysAD.Info.PropertyChanged += (s, e) => { if (s is ReportDocument.SiteInformation || e.PropertyName == "Document") foreach (Control c in Controls) foreach (Binding b in c.DataBindings) b.ReadValue(); };
 		}
 
 		public void CreateProperty(string labelName, string MemberName, int width = 450, int height = 0)

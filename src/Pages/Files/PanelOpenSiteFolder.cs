@@ -162,7 +162,7 @@ namespace SiteSurveyReportMaker.Pages.Files
 				}
 
 
-				SysAD.LoadSiteDocument(f.SelectedPath);
+				if (!SysAD.LoadSiteDocument(f.SelectedPath)) return;
 				selectItem = null;
 				SysAD.MainRibbon.SetActiveRibbon("土地一覧");
 
@@ -286,9 +286,9 @@ namespace SiteSurveyReportMaker.Pages.Files
 								selectItem = info.Item;
 							else
 							{
-								SysAD.LoadSiteDocument(selectItem.SubItems[1].Text);
+								bool opened = SysAD.LoadSiteDocument(selectItem.SubItems[1].Text);
 								selectItem = null;
-								SysAD.MainRibbon.SetActiveRibbon("土地一覧");
+								if (opened) SysAD.MainRibbon.SetActiveRibbon("土地一覧");
 							}
 						}
 

@@ -215,7 +215,9 @@ namespace SiteSurveyReportMaker.ReportDocument
                     {
                         if (land.ID == (Guid)(e.Row["ID"]))
                         {
+                            int count = Document.History2.Count;
                             if (e.Action != DataRowAction.Add) land.RowValueChange(e.Row);   // 開いた時の行の読込は書き戻さない
+                            Document.GroupXmlHistory2(count);  // 一行の編集は一度に元に戻す
                             return;
                         }
                     }
@@ -291,6 +293,18 @@ namespace SiteSurveyReportMaker.ReportDocument
             {
                 _row = value;
                 _row.Table.ColumnChanged += Table_ColumnChanged;
+                PropertyChanged += Person_PropertyChanged;
+            }
+        }
+
+        //元に戻した属性を行に映す（行と同じ値の時、削除した行には何もしない）
+        private void Person_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (_row.RowState != DataRowState.Detached && _row.Table.Columns.Contains(e.PropertyName) && !Equals(_row[e.PropertyName].ToString(), GetAttributeHelper<string>(e.PropertyName)))
+            {
+                _loading = true;
+                _row[e.PropertyName] = GetAttributeHelper<string>(e.PropertyName);
+                _loading = false;
             }
         }
 
@@ -606,7 +620,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     _SetPropertyChanging = true;
                     if (SysAD.Document.Lands.Table.Columns.Contains(e.PropertyName))
                     {
-                        row[e.PropertyName] = GetAttributeHelper<string>(e.PropertyName);
+                        row[e.PropertyName] = HasAttribute(e.PropertyName) ? GetAttributeHelper<string>(e.PropertyName) : (object)DBNull.Value;
 
                     }
 

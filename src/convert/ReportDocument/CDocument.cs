@@ -166,7 +166,14 @@ namespace SiteSurveyReportMaker.ReportDocument
             if (History2.Count > 0)
             {
                 XmlHistory lastUndo = History2[History2.Count - 1];
-                if (lastUndo is XmlHistoryAppendElement)
+                if (lastUndo is XmlHistoryGroup group)
+                {
+                    // まとめた変更は記録に戻して一件ずつ戻す
+                    History2.Remove(group);
+                    History2.AddRange(group.Items);
+                    foreach (XmlHistory item in group.Items) Undo();
+                }
+                else if (lastUndo is XmlHistoryAppendElement)
                 {
                     isUndo = true;
                     XmlHistoryAppendElement xhan = (XmlHistoryAppendElement)lastUndo;
@@ -182,6 +189,8 @@ namespace SiteSurveyReportMaker.ReportDocument
                     XmlHistorySetAttribute xhsa = (XmlHistorySetAttribute)lastUndo;
                     xhsa.Undo();
                     History2.Remove(lastUndo);
+                    (xhsa.OldParent as XmlElementEX)?.OnPropertyChanged(xhsa.OldParent, xhsa.ChangeName);
+                    SysAD.Info.OnPropertyChanged(xhsa.OldParent, xhsa.ChangeName);
                     OnPropertyChanged("HasHistory");
                     isUndo = false;
                 }
@@ -241,7 +250,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         public  CDocument(DocumentDirectory directory):this(new DataSet())
         {
             _loading = true;
-            string fileName = SysAD.Info.DocumentDirectory.Combine(new string[] { "SystemFiles", "Data.XML" });
+            string fileName = directory.Combine(new string[] { "SystemFiles", "Data.XML" });
             if (System.IO.File.Exists(fileName)) Load(fileName);
             TargetObject.CPoint.Collection.Clear();
 

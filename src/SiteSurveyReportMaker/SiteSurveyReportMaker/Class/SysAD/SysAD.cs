@@ -55,21 +55,24 @@ namespace SiteSurveyReportMaker
         /// <summary>
         /// DirectoryNameの情報からドキュメントデータを記録するためのフォルダを探索して接続する
         /// </summary>
-        public static void LoadSiteDocument(string DirectoryName)
+        public static bool LoadSiteDocument(string DirectoryName)
         {
 
             Boolean isDocument;//得られた実地調査書が有効か返してくれる
-            Info.DocumentDirectory = new DocumentDirectory(DirectoryName, DirectoryOpenMode.Open, out isDocument);
+            DocumentDirectory doc = new DocumentDirectory(DirectoryName, DirectoryOpenMode.Open, out isDocument);
 
             if (isDocument)
             {
-                DocumentDirectory doc = Info.DocumentDirectory;
-                PhotoData = new CPhotoData(doc);
-                Infomation.Document = new CDocument(doc);
-                if (Document.SelfCheck() == false)
+                // 読めない時（現場でないData.XML）は例外になり、開いている現場はそのまま
+                CPhotoData photoData = new CPhotoData(doc);
+                CDocument document = new CDocument(doc);
+                if (document.SelfCheck() == false)
                 { }
+                Info.DocumentDirectory = doc;
+                PhotoData = photoData;
+                Infomation.Document = document;
             }
-            else return;
+            else return false;
             MainForm.InitDocumentSetting();
             var SelectedLand = Info.SelectedLandComboBox.Control as ComboBox;
             if (SelectedLand != null)
@@ -84,7 +87,7 @@ namespace SiteSurveyReportMaker
             {
                 CtrlBase.InitDocumentData();
             }
-
+            return true;
 
         }
 
