@@ -63,6 +63,7 @@ namespace SiteSurveyReportMaker
         private void TSBtnPrint_Click(object sender, EventArgs e)
         {
             this.Hide();
+            this.DialogResult = DialogResult.OK;   // Mono では Hide で ShowDialog が終わらず、メインウィンドウが無効のまま残る
             foreach (DataGridViewRow item in pGrid.Rows)
             {
                 if (item.Cells["選択"].Value != null && (bool)item.Cells["選択"].Value == true)

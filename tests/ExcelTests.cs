@@ -96,7 +96,6 @@ namespace SiteSurveyReportMaker.Tests
                             // タイマーの外で押す（出力中のメッセージもこのタイマーが閉じる）
                             var print = All(f).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text == "印刷");
                             f.BeginInvoke((Action)print.PerformClick);
-                            f.Visible = false;
                             continue;
                         }
                         ComboBox name = All(f).OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));   // Mono のファイル名欄
@@ -117,6 +116,7 @@ namespace SiteSurveyReportMaker.Tests
             string dir = OpenSite();
             using (AnswerDialogs(select: "12-3"))
                 Ribbon("土地実地調査書", "Excel出力");
+            Assert.True(App.Run(() => App.Form.Enabled));   // 出力土地選択が閉じてメインウィンドウが使える
             using (var p = Read(Path.Combine(dir, "Output", "土地実地調査書(12-3).xlsx")))
             {
                 var ws = p.Workbook.Worksheets.First();
@@ -175,6 +175,23 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Equal("12-4", ws.Cells["A23"].Text);
                 Assert.Equal("佐藤一郎", ws.Cells["G23"].Text);
                 Assert.Equal("13", ws.Cells["A25"].Text);
+                Assert.StartsWith("令和", ws.Cells["K37"].Text);
+            }
+        }
+
+        [Fact]
+        public void 隣接地の無い土地の立会証明書は隣接地の欄が空()
+        {
+            string dir = OpenSite();
+            using (AnswerDialogs(select: "13"))
+                Ribbon("立会証明書", "Excel出力");
+            Assert.True(App.Run(() => App.Form.Enabled));
+            using (var p = Read(Path.Combine(dir, "Output", "立会証明書(13).xlsx")))
+            {
+                var ws = p.Workbook.Worksheets.Single();
+                Assert.Equal("大字甲13", ws.Cells["D5"].Text);
+                Assert.Equal("", ws.Cells["A23"].Text);
+                Assert.StartsWith("令和", ws.Cells["K23"].Text);
                 Assert.StartsWith("令和", ws.Cells["K37"].Text);
             }
         }

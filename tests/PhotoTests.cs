@@ -27,9 +27,9 @@ namespace SiteSurveyReportMaker.Tests
         static System.Collections.Generic.IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
         /// <summary>
-        /// 小さな JPEG を書く。date があれば EXIF（撮影日 0x9003）の APP1 を差し込む
+        /// 小さな JPEG を書く。date があれば EXIF（撮影日 0x9003）、direction があれば GPS（撮影方向 0x11）の APP1 を、bigEndian ならバイト順 "MM" で差し込む
         /// </summary>
-        static void Jpeg(string path, string date = null)
+        static void Jpeg(string path, string date = null, uint direction = 0, bool bigEndian = false)
         {
             byte[] jpg;
             using (var bmp = new Bitmap(320, 240))
@@ -39,14 +39,14 @@ namespace SiteSurveyReportMaker.Tests
                 bmp.Save(ms, ImageFormat.Jpeg);
                 jpg = ms.ToArray();
             }
-            if (date != null)
+            if (date != null || direction != 0)
             {
                 var tiff = new MemoryStream();
-                var w = new BinaryWriter(tiff);     // リトルエンディアン
-                w.Write(Encoding.ASCII.GetBytes("II")); w.Write((ushort)42); w.Write(8u);
-                w.Write((ushort)1); w.Write((ushort)0x8769); w.Write((ushort)4); w.Write(1u); w.Write(26u); w.Write(0u);
-                w.Write((ushort)1); w.Write((ushort)0x9003); w.Write((ushort)2); w.Write(20u); w.Write(44u); w.Write(0u);
-                w.Write(Encoding.ASCII.GetBytes(date + "\0"));
+                void W(uint v, int size) { var b = BitConverter.GetBytes(v).Take(size).ToArray(); if (bigEndian) Array.Reverse(b); tiff.Write(b, 0, size); }
+                tiff.Write(Encoding.ASCII.GetBytes(bigEndian ? "MM" : "II"), 0, 2); W(42, 2); W(8, 4);
+                W(1, 2); W(date != null ? 0x8769u : 0x8825u, 2); W(4, 2); W(1, 4); W(26, 4); W(0, 4);
+                W(1, 2); W(date != null ? 0x9003u : 0x11u, 2); W(date != null ? 2u : 5u, 2); W(date != null ? 20u : 1u, 4); W(44, 4); W(0, 4);
+                if (date != null) tiff.Write(Encoding.ASCII.GetBytes(date + "\0"), 0, 20); else { W(direction, 4); W(1, 4); }
                 byte[] app1 = Encoding.ASCII.GetBytes("Exif\0\0").Concat(tiff.ToArray()).ToArray();
                 int len = app1.Length + 2;
                 jpg = jpg.Take(2).Concat(new byte[] { 0xFF, 0xE1, (byte)(len >> 8), (byte)len }).Concat(app1).Concat(jpg.Skip(2)).ToArray();
@@ -145,6 +145,25 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Equal(new DateTime(2024, 5, 10, 9, 30, 0), photo.撮影日);
                 Assert.True(photo.HasExifInfo);
                 Assert.Equal(new DateTime(2024, 5, 10, 9, 30, 0), new TargetObject.JpegExif(photo.OriginalPath).撮影日時);
+            });
+        }
+
+        [Fact]
+        public void 撮影方向はバイト順MMの写真もIIの写真も読む()
+        {
+            string photos = NewSite();
+            Jpeg(Path.Combine(photos, "MM.jpg"), direction: 270, bigEndian: true);
+            Jpeg(Path.Combine(photos, "II.jpg"), direction: 90);
+            App.Run(() =>
+            {
+                List.DirectoryChange(new DirectoryInfo(photos));
+                var mm = PhotoOf(Path.Combine(photos, "MM.jpg"));
+                var ii = PhotoOf(Path.Combine(photos, "II.jpg"));
+                List.PhotoViewer.LoadPhoto(mm);
+                List.PhotoViewer.LoadPhoto(ii);
+                Assert.Equal(270f, mm.撮影方向);
+                Assert.Equal(" 東 → 西 ", mm.撮影方位);
+                Assert.Equal(90f, ii.撮影方向);
             });
         }
 

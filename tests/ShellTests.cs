@@ -1,5 +1,7 @@
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using MinoLia.CustomControl.Ribbon;
 using Xunit;
 
 namespace SiteSurveyReportMaker.Tests
@@ -33,6 +35,32 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Null(sub["土地リスト"]);
             });
         }
+
+        [Fact]
+        public void リボンのどのページもボタンと欄とチェックが全部見えて押せる()
+        {
+            App.CreateSite(App.TempDir());
+            App.Run(() =>
+            {
+                var body = App.Form.RibbonCtrl.Body;
+                foreach (TabPage page in body.TabPages)
+                {
+                    body.SelectedTab = page;
+                    Application.DoEvents();
+                    foreach (Control c in All(page).Where(c => c is RibbonButton || c is RibbonTextBox || c is CheckBox))
+                    {
+                        // 右下の角を押すと、そのコントロール（か中の欄）に当たる。文字は切れない
+                        Point corner = c.PointToScreen(new Point(c.Width - 2, c.Height - 2));
+                        Control hit = page;
+                        while (hit.GetChildAtPoint(hit.PointToClient(corner)) is Control next) hit = next;
+                        Assert.True(hit == c || hit.Parent == c, page.Text + " " + c.Text + " " + hit);
+                        if (!(c is RibbonTextBox)) Assert.True(c.Width >= c.PreferredSize.Width, page.Text + " " + c.Text);
+                    }
+                }
+            });
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
         [Fact]
         public void 現場を開いていなければファイル以外のタブは開かない()

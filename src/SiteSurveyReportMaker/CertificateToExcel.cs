@@ -190,7 +190,7 @@ namespace SiteSurveyReportMaker
             switch (mvar別紙)
             {
                 case 別紙.なし:
-                    for (int rowno = mvarRowNo; rowno <= 37; rowno += 2)
+                    for (int rowno = (mvarRowNo == 0 ? 23 : mvarRowNo); rowno <= 37; rowno += 2)
                         this.SetDateTime(excelCell, rowno, 11);
                     break;
                 case 別紙.あり1枚:

@@ -28,14 +28,31 @@ namespace SiteSurveyReportMaker.TargetObject
 			if (File.Exists(_fullPath))
 			{
 				var img = new Bitmap(_fullPath); // Mono（libgdiplus）はストリームから開くと Exif を読まない
+				using (var fs = File.OpenRead(_fullPath))
+				{
+					var head = new byte[65536];
+					int n = fs.Read(head, 0, head.Length);
+					int i = Encoding.ASCII.GetString(head, 0, n).IndexOf("Exif\0\0");
+					_bigEndian = Type.GetType("Mono.Runtime") != null && i >= 0 && i + 6 < n && head[i + 6] == 'M';
+				}
 
 				// Exif情報の取得
 				foreach (var item in img.PropertyItems)
 				{
-					Data.Add(item.Id, item.Value);
+					Data.Add(item.Id, GetValue(item));
 				}
 				img.Dispose();
 			}
+		}
+
+		// Mono（libgdiplus）は値をファイルのバイト順のまま渡す（GDI+ はリトルエンディアン）。TIFF ヘッダーが "MM" ならリトルエンディアンに直す
+		protected bool _bigEndian;
+		protected byte[] GetValue(PropertyItem item)
+		{
+			int size = item.Type == 3 ? 2 : item.Type == 4 || item.Type == 5 || item.Type == 9 || item.Type == 10 ? 4 : 1;
+			var value = (byte[])item.Value.Clone();
+			if (_bigEndian) for (int i = 0; i + size <= value.Length; i += size) Array.Reverse(value, i, size);
+			return value;
 		}
 
 		protected void LoadData(Bitmap bmp)
@@ -141,6 +158,7 @@ namespace SiteSurveyReportMaker.TargetObject
 				//プロパティの数を反復する
 				foreach (var item in img.PropertyItems)
 				{
+					item.Value = GetValue(item);
 					switch (item.Id)
 					{
 						case 0x0:

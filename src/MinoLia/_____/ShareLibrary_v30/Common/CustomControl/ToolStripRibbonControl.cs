@@ -179,7 +179,7 @@ namespace MinoLia.CustomControl
                     mvarExpanded = value;
 					if( mvarExpanded == bExpand )
 					{
-						this.Height = 140;
+						this.Height = 163;
 						if( SelectedTab != null) SelectedTab.Refresh();
 						return;
 					}

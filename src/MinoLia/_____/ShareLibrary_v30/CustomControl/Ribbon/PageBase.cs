@@ -64,13 +64,14 @@ namespace MinoLia.CustomControl.Ribbon
 
             Controls.AddRange(
                 new Control[] {
-                    label,
                     panel,
+                    label,
                     new PictureBox() { BackColor = Color.Gray, BorderStyle = BorderStyle.None, Dock = DockStyle.Right, Width = 1 }
                 }
             );
             if (GroupText.Length > 0)
                 label.Text = GroupText;
+            this.Height += label.Height;
 			int width = 0;
             foreach (Control ctrl in controls) {
 				panel.Controls.Add(ctrl);
@@ -80,18 +81,12 @@ namespace MinoLia.CustomControl.Ribbon
 			}
             this.Width = width;
 
-            panel.SizeChanged += Panel_SizeChanged;
+            panel.Layout += Panel_SizeChanged;
         }
 
         private void Panel_SizeChanged(object sender, EventArgs e)
         {
-            var width = 0;
-            foreach (Control ctrl in panel.Controls)
-            {
-                if (ctrl.Right > width)
-                    width = ctrl.Right + 8;
-                Width = width;
-            }
+            Width = panel.GetPreferredSize(new Size(0, panel.Height)).Width + 1;
         }
 
         public string Text

@@ -63,6 +63,7 @@ namespace MinoLia.CustomControl.Ribbon
 			{
 				Text = text,
 				Checked = bChecked,
+				AutoSize = true,
 				Margin = new Padding(0, 0, 0, 0),
 			};
 			if(DataSource is Binding.IInfomationBase o)
@@ -168,7 +169,7 @@ namespace MinoLia.CustomControl.Ribbon
 			Margin = new Padding(0,2,0,2);
 			Padding = new Padding(0,2,0,2);
 			FlatStyle = FlatStyle.Flat;
-			this.Dock = DockStyle.Fill;
+			this.Anchor = AnchorStyles.Left | AnchorStyles.Right;
 		    this.MouseHover += new EventHandler(RibbonButton_MouseHover);
 			this.MouseLeave += new EventHandler(RibbonButton_MouseLeave);
 		}
