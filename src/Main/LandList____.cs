@@ -12,9 +12,23 @@ namespace SiteSurveyReportMaker
         {
             EnableHeadersVisualStyles = false;
             RowHeaderMouseClick += LandList_RowHeaderMouseClick;
+            // Mono は行ヘッダのクリックで RowHeaderMouseClick を出さない
+            MouseClick += (s, e) => { var h = HitTest(e.X, e.Y); if (h.Type == DataGridViewHitTestType.RowHeader) LandList_RowHeaderMouseClick(s, new DataGridViewCellMouseEventArgs(-1, h.RowIndex, e.X, e.Y, e)); };
             NewRowNeeded += LandList_NewRowNeeded;
             SysAD.Info.PropertyChanged += Info_PropertyChanged;
-            CurrentCellChanged += LandList_CurrentCellChanged;
+            // Mono は選択を広げる前に CurrentCellChanged を出すので、選択が済んでから埋める
+            CurrentCellChanged += (s, e) => { if (IsHandleCreated) BeginInvoke((EventHandler)LandList_CurrentCellChanged, s, e); };
+        }
+
+        // Mono は行が変わると選択を解いてしまう（OnListPositionChanged）ので、Shift＋矢印ではそれまでの選択を戻す
+        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+        {
+            var cells = new DataGridViewCell[SelectedCells.Count];
+            SelectedCells.CopyTo(cells, 0);
+            bool r = base.ProcessDataGridViewKey(e);
+            if (e.Shift && Type.GetType("Mono.Runtime") != null)
+                foreach (var c in cells) if (c.RowIndex >= 0) c.Selected = true;
+            return r;
         }
 
         private void LandList_CurrentCellChanged(object sender,EventArgs e)

@@ -19,11 +19,11 @@ namespace SiteSurveyReportMaker
             ToolStripButton TSBtnDelete = new ToolStripButton { Text = "選択行の削除" };
             ToolStripSizeChangeButton TBBig = new ToolStripSizeChangeButton(ToolStripItemAlignment.Right);
             _check地域精度区分 = new ToolStripCheckBox { Alignment = ToolStripItemAlignment.Right, Text = "地域精度区分" };
-            _check地域精度区分.Click += _check地域精度区分_Click;
+            _check地域精度区分.SelectedChanged += _check地域精度区分_Click;   // Mono はチェックボックスを押しても Click を出さない
             _check基準点測量 = new ToolStripCheckBox { Alignment = ToolStripItemAlignment.Right, Text = "基準点測量" };
-            _check基準点測量.Click += _check基準点測量_Click;
+            _check基準点測量.SelectedChanged += _check基準点測量_Click;   // Mono はチェックボックスを押しても Click を出さない
             _check一筆測量 = new ToolStripCheckBox { Alignment = ToolStripItemAlignment.Right, Text = "一筆測量" };
-            _check一筆測量.Click += _check一筆測量_Click;
+            _check一筆測量.SelectedChanged += _check一筆測量_Click;   // Mono はチェックボックスを押しても Click を出さない
             // Mono ではフォントを設定し直さないとチェックボックスの文字が描かれない
             _check地域精度区分.Font = _check基準点測量.Font = _check一筆測量.Font = Control.DefaultFont;
 

@@ -110,6 +110,7 @@ namespace SiteSurveyReportMaker.SideTools
             _textDenominator= new ToolStripBindableNumericTextBox() { AutoSize = false, Width = 50, TextBoxTextAlign = HorizontalAlignment.Right, Text="" };
             _textDenominator.DataBindings.Add("Text", this, nameof(SelectedDenominator));
             _textDenominator.DataBindings.Add("Enabled", this, nameof(ItemsSelected));
+            _textNumerator.TextBox.MinimumSize = _textDenominator.TextBox.MinimumSize = new Size(50, 0);   // Mono では幅が文字数で決まり、空だと見えない
 
             _equityButton = new ToolStripBindableButton { Text = "設定" };
             _equityButton.DataBindings.Add("Enabled", this, nameof(ItemsSelected));

@@ -352,6 +352,9 @@ namespace SiteSurveyReportMaker.ReportDocument
                     switch (dc.ColumnName)
                     {
 
+                        case "No":   // 行へは書き戻さない（int は読むたびに別の箱になり、書き戻すと RowChanged が回り続ける）
+                            base.SetAttributeHelper(dc.ColumnName, row[dc.ColumnName]);
+                            break;
                         case "ID":
                         case "氏名":
                         case "住所":

@@ -59,6 +59,7 @@ namespace MinoLia.Windows
         /// </summary>
         public override void ClickOK()
         {
+            _grid.EndEdit();   // 選んだばかりの並び順がまだ編集中のことがある
             SortBuilder sortBuilder = _dgv.SortBuilder;
             sortBuilder.Rows.Clear();
             foreach (DataGridViewRow row in _grid.Rows)

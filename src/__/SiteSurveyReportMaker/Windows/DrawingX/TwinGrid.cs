@@ -34,7 +34,7 @@ namespace SiteSurveyReportMaker
         }
 
         // Mono は新規行に入った時点でここへ来て、編集中の行を外して AddNew するので行が崩れる（空の行が確定する・範囲外で落ちる）。
-        // Mono では利用者が入ったときだけ表へ直接一行足して（IDは表の TableNewRow で振る）、その行の同じ列へ移る
+        // Mono では新規行に入っただけでは何もせず、そこで入力が始まったときに表へ直接一行足して（IDは表の TableNewRow で振る）、その行の同じ列で入力する
         protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
         {
             if (System.Type.GetType("Mono.Runtime") == null || !(DataSource is BindingSource bs && bs.DataSource is DataView dv))
@@ -42,15 +42,28 @@ namespace SiteSurveyReportMaker
                 base.OnUserAddedRow(e);
                 return;
             }
-            if (!ContainsFocus) return;   // 表に行が足されて新規行へ押し出されただけのとき
-            int col = System.Math.Max(CurrentCellAddress.X, 0);
+            if (CurrentCellAddress.Y != NewRowIndex)   // 行の位置が表の最後の行に戻され、現在のセルもそこへ動いたとき
+                CurrentCell = Rows[NewRowIndex].Cells[System.Math.Max(CurrentCellAddress.X, 0)];
+        }
+
+        protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
+        {
+            if (System.Type.GetType("Mono.Runtime") == null || !(DataSource is BindingSource bs && bs.DataSource is DataView dv) || e.RowIndex != NewRowIndex)
+            {
+                base.OnCellBeginEdit(e);
+                return;
+            }
             DataRow row = dv.Table.NewRow();
             dv.Table.Rows.Add(row);
-            BeginInvoke((System.Action)(() =>
-            {
-                foreach (DataGridViewRow r in Rows)
-                    if ((r.DataBoundItem as DataRowView)?.Row == row) CurrentCell = r.Cells[col];
-            }));
+            e.Cancel = true;
+            foreach (DataGridViewRow r in Rows)
+                if ((r.DataBoundItem as DataRowView)?.Row == row)
+                {
+                    CurrentCell = r.Cells[e.ColumnIndex];
+                    BeginEdit(true);   // 打たれたキーはこのセルの編集へ渡る
+                    return;
+                }
+            dv.Table.Rows.Remove(row);   // 絞り込みで見えない行は足さない
         }
 
         public new object DataSource
