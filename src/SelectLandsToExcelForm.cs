@@ -62,6 +62,7 @@ namespace SiteSurveyReportMaker
         #region "イベント処理"
         private void TSBtnPrint_Click(object sender, EventArgs e)
         {
+            pGrid.EndEdit();   // 最後に付けたチェックはまだ編集中で、値に入っていない
             this.Hide();
             this.DialogResult = DialogResult.OK;   // Mono では Hide で ShowDialog が終わらず、メインウィンドウが無効のまま残る
             foreach (DataGridViewRow item in pGrid.Rows)

@@ -16,6 +16,11 @@ namespace SiteSurveyReportMaker.Tests
     public class ExcelTests : IDisposable
     {
         /// <summary>
+        /// Mono のファイルダイアログは初期フォルダ（デスクトップ）が無いと警告を出すので、新しい機械でも作っておく
+        /// </summary>
+        public ExcelTests() => Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory, Environment.SpecialFolderOption.DoNotVerify));
+
+        /// <summary>
         /// 出力はリボンとファイルページの表示を変えるので、ファイル≫新規の表示に戻す（他のテストが新規で現場を作る）
         /// </summary>
         public void Dispose() => App.Run(() =>
@@ -90,9 +95,16 @@ namespace SiteSurveyReportMaker.Tests
                         if (f == App.Form || !f.Visible || !f.Modal) continue;
                         if (f is SelectLandsToExcelForm)
                         {
-                            // 出力土地選択：select で終わる土地所在の行に印を付けて「印刷」
-                            foreach (DataGridViewRow row in All(f).OfType<DataGridView>().Single().Rows)
-                                row.Cells["選択"].Value = select != null && row.Cells["土地所在"].Value.ToString().EndsWith(select);
+                            // 出力土地選択：select で終わる土地所在の行に印を付けて（利用者が押したときと同じく編集中のまま）「印刷」
+                            var grid = All(f).OfType<DataGridView>().Single();
+                            foreach (DataGridViewRow row in grid.Rows)
+                                if (select != null && row.Cells["土地所在"].Value.ToString().EndsWith(select))
+                                {
+                                    grid.CurrentCell = row.Cells["選択"];
+                                    grid.BeginEdit(false);
+                                    ((IDataGridViewEditingCell)grid.CurrentCell).EditingCellFormattedValue = true;
+                                    grid.NotifyCurrentCellDirty(true);
+                                }
                             // タイマーの外で押す（出力中のメッセージもこのタイマーが閉じる）
                             var print = All(f).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text == "印刷");
                             f.BeginInvoke((Action)print.PerformClick);
