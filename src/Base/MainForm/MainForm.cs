@@ -86,7 +86,7 @@ namespace SiteSurveyReportMaker
             });
 
             SaveBtn.Click += (s, e) => SysAD.Document?.SaveDocument();
-            UndoBtn.Click += (s, e) => SysAD.Document?.Undo();
+            UndoBtn.Click += (s, e) => { _landList.EndRowEdit(); _personList.EndRowEdit(); SysAD.Document?.Undo(); };   // 入力中の値は確定して戻す（入力中の行が消えると Mono は落ちる）
             SaveBtn.DataBindings.Add("Enabled", SysAD.Info, "DocumentIsChanged");
             UndoBtn.DataBindings.Add("Enabled", SysAD.Info, "DocumentHasHistory");
 

@@ -74,10 +74,10 @@ namespace SiteSurveyReportMaker.ReportDocument
 
         }
 
-        public void SetTableData()
+        public void SetTableData(System.Collections.IEnumerable nodes = null)   // nodes: 元に戻して入れ直した土地だけ行にする
         {
             System.Collections.Generic.List<XmlNode> lostNodes = new System.Collections.Generic.List<XmlNode>();
-            foreach (XmlNode node in ChildNodes)
+            foreach (XmlNode node in nodes ?? ChildNodes)
             {
                 Land land;
                 if ((land = node as Land) != null)
@@ -174,7 +174,7 @@ namespace SiteSurveyReportMaker.ReportDocument
 
             }
 
-            (OwnerDocument as CDocument).DSet.Tables.Add(mvarTable);
+            if (nodes == null) (OwnerDocument as CDocument).DSet.Tables.Add(mvarTable);
         }
 
         public SiteSurveyReportMaker.TargetObject.CLand GetLand(Guid gID)
@@ -229,7 +229,9 @@ namespace SiteSurveyReportMaker.ReportDocument
                 }
 
             }
-            AppendChild(new Land(this.OwnerDocument, e.Row));
+            int added = Document.History2.Count;
+            AppendElement(new Land(this.OwnerDocument, e.Row));
+            Document.GroupXmlHistory2(added);  // 足した行は一度で元に戻す
 
 
 
@@ -274,6 +276,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         {
             _row = row;
             this.RowValueChange(row);
+            PropertyChanged += Person_PropertyChanged;   // 元に戻した値を行に映す（開いた時の関係者と同じ）
 
         }
 
@@ -460,9 +463,19 @@ namespace SiteSurveyReportMaker.ReportDocument
                 {
 
                     mvarTable = SysAD.Info.DataDesigns.GetTableDesign("関係者一覧").CreateTable("Persons");
-                    int seq = 1;
+                    SetTableData(ChildNodes, 1);
+                    (OwnerDocument as CDocument).DSet.Tables.Add(mvarTable);
 
-                    foreach (XmlNode node in ChildNodes)
+                }
+
+                return mvarTable;
+            }
+        }
+
+        // 関係者の行を作る（開いた時は全員を No 1 から。元に戻して入れ直した関係者はその人だけを元の No で）
+        public void SetTableData(System.Collections.IEnumerable nodes, int seq)
+        {
+                    foreach (XmlNode node in nodes)
                     {
 
                         Person person;
@@ -532,12 +545,6 @@ namespace SiteSurveyReportMaker.ReportDocument
                             mvarTable.Rows.Add(row);
                         }
                     }
-                    (OwnerDocument as CDocument).DSet.Tables.Add(mvarTable);
-
-                }
-
-                return mvarTable;
-            }
         }
 
         public void OnTableNewRow(object sender, DataTableNewRowEventArgs e)
@@ -567,7 +574,9 @@ namespace SiteSurveyReportMaker.ReportDocument
 
                 }
             }
-            AppendChild(new Person(this.OwnerDocument, e.Row));
+            int added = Document.History2.Count;
+            AppendElement(new Person(this.OwnerDocument, e.Row));
+            Document.GroupXmlHistory2(added);  // 足した行は一度で元に戻す
 
         }
 
@@ -714,6 +723,9 @@ namespace SiteSurveyReportMaker.ReportDocument
         public Land(XmlDocument doc, DataRow row) : base("Land", doc)
         {
             RowValueChange(row);
+            // 元に戻した値を行に映す（開いた時の土地と同じ。行から作っている間に映すと同じ行の土地がもう一つ作られるので、作った後で）
+            PropertyChanged += Land_PropertyChanged;
+            SysAD.Info.PropertyChanged += Info_PropertyChanged;
         }
 
         public bool IsSelected

@@ -56,6 +56,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                         case "Lands":
                             if (e.Node is Land land2)
                             {
+                                if (isUndo) Lands.SetTableData(new[] { land2 });   // 元に戻して入れ直した土地を一覧に戻す
                                 SysAD.Info.OnPropertyChanged("筆一覧");
 
                             }
@@ -79,6 +80,7 @@ namespace SiteSurveyReportMaker.ReportDocument
 
                 else if (DocumentElement != null && e.Node is ItemBase ib3 && e.NewParent is ItemCollectionBase  icb)
                 {
+                    if (isUndo && ib3 is Person person) Persons.SetTableData(new[] { person }, person.No);   // 元に戻して入れ直した関係者を一覧に戻す
                     icb.OnPropertyChanged(icb, ib3.Name);
                 }
 
@@ -145,6 +147,12 @@ namespace SiteSurveyReportMaker.ReportDocument
                       
                         if (e.OldParent.ParentNode is Land land)
                             land.OnPropertyChanged(land, "RightsRelationalPersons");
+                        break;
+                    case "Lands":   // 元に戻して外した土地・関係者の行を消す（選択行の削除と同じ）
+                        Lands.Table.Rows.Remove(Lands.Table.Select($"[ID] = '{((Land)e.Node).ID}'")[0]);
+                        break;
+                    case "Persons":
+                        Persons.Table.Rows.Remove(Persons.Table.Select($"[ID] = '{((Person)e.Node).ID}'")[0]);
                         break;
                     default:
                         

@@ -66,6 +66,35 @@ namespace SiteSurveyReportMaker
             dv.Table.Rows.Remove(row);   // 絞り込みで見えない行は足さない
         }
 
+        // Mono は行の編集を始めずにセルの値を入れるので、絞り込みから外れた行が編集中に消えて落ちる（DetachEditingControl）。
+        // また移り先を決めてから行を確定するので、消えた行の分だけ移り先が表の外を指して落ちる（CurrencyManager.Current）。
+        // .NET と同じく値は行の編集として入れ、キー・クリック・表を離れる前に確定する（絞り込みから外れた行はここで消える）
+        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Tab || (e.KeyCode >= Keys.PageUp && e.KeyCode <= Keys.Down)) EndRowEdit();   // 移るキー
+            return base.ProcessDataGridViewKey(e);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            EndRowEdit();
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnLeave(System.EventArgs e)
+        {
+            EndRowEdit();
+            base.OnLeave(e);
+        }
+
+        public void EndRowEdit()
+        {
+            if (System.Type.GetType("Mono.Runtime") == null || !IsCurrentCellInEditMode || !(CurrentRow.DataBoundItem is DataRowView view)) return;
+            view.BeginEdit();
+            if (EndEdit()) view.EndEdit();
+            if (CurrentCell != null) SetCurrentCellAddressCore(CurrentCell.ColumnIndex, CurrentCell.RowIndex, false, false, false);   // 消えた行の分だけ詰まった位置にする
+        }
+
         public new object DataSource
         {
             get { return base.DataSource; }
