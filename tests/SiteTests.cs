@@ -126,6 +126,7 @@ namespace SiteSurveyReportMaker.Tests
             });
             Assert.Equal(before, DataXml(site));
         }
+
         [Fact]
         public void 新規の項目名はパネルの文字の高さで描かれる()
         {
