@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MinoLia.CustomControl.Ribbon;
 using Xunit;
@@ -61,6 +62,37 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         static System.Collections.Generic.IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        [Fact]
+        public void 出力の後で畳まれたリボンはタブを押すと開く()
+        {
+            App.CreateSite(App.TempDir());
+            App.Run(() =>
+            {
+                var body = App.Form.RibbonCtrl.Body;
+                _ = SysAD.Info.ProgressPanel;   // Excel出力・SIMA読込の進み具合。リボンはファイルに切り替わって畳まれる
+                Assert.Equal(22, body.Height);
+                // タブを押すと、そのタブが選ばれてから Click が来る
+                body.SelectedTab = body.TabPages["土地実地調査書"];
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(body, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                Assert.Equal(163, body.Height);
+            });
+        }
+
+        [Fact]
+        public void タブの見出しは一行で全部見える()
+        {
+            App.Run(() =>
+            {
+                var body = App.Form.RibbonCtrl.Body;
+                using (var g = body.CreateGraphics())
+                    for (int i = 0; i < body.TabCount; i++)
+                    {
+                        SizeF size = g.MeasureString(body.TabPages[i].Text, body.TabPages[i].Font);
+                        Assert.True(size.Width <= body.GetTabRect(i).Width, body.TabPages[i].Text + " " + size.Width + " > " + body.GetTabRect(i).Width);
+                    }
+            });
+        }
 
         [Fact]
         public void 現場を開いていなければファイル以外のタブは開かない()

@@ -155,7 +155,7 @@ namespace MinoLia.CustomControl
                 this.ResizeRedraw = true;
                 this.Click += TabCtrl_Click;
                 SizeMode = TabSizeMode.Fixed;
-                ItemSize = new Size(80, 19);
+                ItemSize = new Size(96, 19);
                 Appearance = TabAppearance.Normal;
                 Multiline = false;
             }
@@ -183,6 +183,7 @@ namespace MinoLia.CustomControl
 						if( SelectedTab != null) SelectedTab.Refresh();
 						return;
 					}
+				beforeHeight = this.Height;
 				this.Height = 22;
 				}
             }
