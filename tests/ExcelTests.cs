@@ -81,9 +81,9 @@ namespace SiteSurveyReportMaker.Tests
         static string Output(string dir, string prefix) => Directory.GetFiles(Path.Combine(dir, "Output"), prefix + "*.xlsx").Single();
 
         /// <summary>
-        /// 開いたダイアログに答える：ファイルの選択ならパスを入れて確定、それ以外は OK で閉じる
+        /// 開いたダイアログに答える：ファイルの選択ならパスを入れて確定、入力ダイアログなら input を入れて、それ以外も OK で閉じる
         /// </summary>
-        static IDisposable AnswerDialogs(string path = null, string select = null)
+        static IDisposable AnswerDialogs(string path = null, string select = null, string input = null)
         {
             return App.Run(() =>
             {
@@ -111,6 +111,7 @@ namespace SiteSurveyReportMaker.Tests
                             continue;
                         }
                         ComboBox name = All(f).OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));   // Mono のファイル名欄
+                        if (input != null && f is FenvaRa.Windows.Dialog.InputTextDialog) All(f).OfType<TextBox>().Single().Text = input;
                         if (path != null && name != null && f.AcceptButton is Button ok) { name.Text = path; ok.PerformClick(); }
                         else { f.DialogResult = DialogResult.OK; f.Close(); }
                     }
@@ -371,6 +372,25 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 自由フォームの見出しをダブルクリックして対応を付けた列を取り込む()
+        {
+            string dir = OpenSite();
+            string path = Path.Combine(dir, "地番号.xlsx");
+            using (var p = new ExcelPackage())
+            {
+                var ws = p.Workbook.Worksheets.Add("Sheet1");
+                ws.Cells["A1"].Value = "大字"; ws.Cells["B1"].Value = "地番号";
+                ws.Cells["A2"].Value = "大字乙"; ws.Cells["B2"].Value = "77-1";
+                p.SaveAs(new FileInfo(path));
+            }
+            // 地番号 に合う列は無いので、見出しのダブルクリックで開く 列の対応 に打ち込む
+            Import(1, path, grid => typeof(DataGridView).GetMethod("OnMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid,
+                new object[] { new MouseEventArgs(MouseButtons.Left, 2, grid.GetColumnDisplayRectangle(grid.Columns["地番号"].Index, true).X + 5, grid.ColumnHeadersHeight / 2, 0) }), "地番号 => 土:地番");
+            App.Run(() => SysAD.Document.SaveDocument());
+            Assert.Contains("地番=\"77-1\"", File.ReadAllText(Path.Combine(dir, "SystemFiles", "Data.XML")));
+        }
+
+        [Fact]
         public void ファイルを選ばなければ何も取り込まない()
         {
             OpenSite();
@@ -405,9 +425,9 @@ namespace SiteSurveyReportMaker.Tests
         /// <summary>
         /// 取り込み画面で読込とインポートを押す
         /// </summary>
-        static void Import(int type, string path, Action<DataGridView> edit = null)
+        static void Import(int type, string path, Action<DataGridView> edit = null, string input = null)
         {
-            using (AnswerDialogs(path))
+            using (AnswerDialogs(path, input: input))
                 App.Run(() =>
                 {
                     var f = new IOForm(type);

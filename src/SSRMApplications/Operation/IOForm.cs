@@ -29,9 +29,12 @@ namespace SiteSurveyReportMaker
             TStrip.Items.Add(TSTextRow);
             TStrip.Items.Add("インポート", null, TSBtnImport_Click);
             //列見出しのダブルクリックで対応（列 => 土:列 / 人:列）を編集
-            pGrid.ColumnHeaderMouseDoubleClick += (s, e) =>
+            //（Mono の DataGridView は ColumnHeaderMouseDoubleClick を起こさないので MouseDoubleClick で見出しを調べる）
+            pGrid.MouseDoubleClick += (s, e) =>
             {
-                DataGridViewColumn col = pGrid.Columns[e.ColumnIndex];
+                DataGridView.HitTestInfo hit = pGrid.HitTest(e.X, e.Y);
+                if (hit.Type != DataGridViewHitTestType.ColumnHeader) return;
+                DataGridViewColumn col = pGrid.Columns[hit.ColumnIndex];
                 string s対応 = Microsoft.VisualBasic.Interaction.InputBox("列の対応（列 => 土:列 / 人:列）", "列の対応", col.HeaderText);
                 if (s対応 != "") col.HeaderText = s対応;
             };

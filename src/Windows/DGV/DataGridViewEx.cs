@@ -55,12 +55,6 @@ namespace MinoLia.Windows
                 //貼り付け
                 PasteKey_Click(sender, e);
             }
-            else if (e.Control && e.KeyCode == Keys.C)
-            {
-                //コピー
-                CopyKey_Click(sender, e);
-                e.Handled = true;
-            }
             else if (e.KeyCode == Keys.Delete || e.KeyCode == Keys.Back)
             {
                 //読み取り専用でなければクリアする
@@ -69,6 +63,14 @@ namespace MinoLia.Windows
                     dataGridView[c, r].Value = Convert.DBNull;
                 }
             }
+        }
+
+        //コピー（KeyDown より前で受ける。Mono は Ctrl+C でもセルの編集を始めて編集用の TextBox にもコピーさせ、その後は外のプログラムの文字が貼り付けられなくなる）
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData != (Keys.Control | Keys.C) || IsCurrentCellInEditMode) return base.ProcessCmdKey(ref msg, keyData);
+            CopyKey_Click(this, EventArgs.Empty);
+            return true;
         }
 
         private void DataGridViewEx_DataSourceChanged(object sender, EventArgs e)
@@ -211,7 +213,7 @@ namespace MinoLia.Windows
                     Clipboard.SetDataObject(CurrentCell.Value.ToString());
                     break;
                 default:
-                    Clipboard.SetDataObject(GetClipboardContent());
+                    Clipboard.SetDataObject(GetClipboardContent().GetText());   // 文字列だけ置く（Mono は置いた DataObject の形式の名前で外の文字を逆シリアル化しようとして落ちる）
                     break;
             }
         }
