@@ -55,6 +55,12 @@ namespace MinoLia.Windows
                 //貼り付け
                 PasteKey_Click(sender, e);
             }
+            else if (e.Control && e.KeyCode == Keys.C)
+            {
+                //コピー
+                CopyKey_Click(sender, e);
+                e.Handled = true;
+            }
             else if (e.KeyCode == Keys.Delete || e.KeyCode == Keys.Back)
             {
                 //読み取り専用でなければクリアする
