@@ -118,7 +118,9 @@ namespace SiteSurveyReportMaker
             //（Mono の DataGridView は結び付けた後に足された行で空の新規行を作ってしまう）
             BeginInvoke((Action)(() =>
             {
-                _landList.DataSource = new BindingSource(doc.Lands.Table.DefaultView, null);
+                // 一覧は自分の DataView で（既定の DataView には実地調査書の土地の選択が結び付いていて、Mono ではその選択より上の行が消えると
+                // そこで例外になり、同じ DataView の一覧には行が消えたことが届かない）
+                _landList.DataSource = new BindingSource(new System.Data.DataView(doc.Lands.Table), null);
                 doc.Lands.Table.RowChanged += doc.Lands.OnRowChanged;
                 doc.Lands.Table.RowDeleting += doc.Lands.OnRowDeleting;
                 doc.Lands.Table.TableNewRow += doc.Lands.OnTableNewRow;
@@ -131,7 +133,7 @@ namespace SiteSurveyReportMaker
             doc.Persons.Table.RowChanged += doc.Persons.OnRowChanged;
             doc.Persons.Table.RowDeleting += doc.Persons.OnRowDeleting;
             doc.Persons.Table.TableNewRow += doc.Persons.OnTableNewRow;
-            doc.Persons.Table.TableNewRow += (s, e) => { e.Row["ID"] = Guid.NewGuid(); e.Row["No"] = doc.Persons.Table.Rows.Count + 1; };
+            doc.Persons.Table.TableNewRow += (s, e) => { e.Row["ID"] = Guid.NewGuid(); e.Row["No"] = (doc.Persons.Table.Compute("Max(No)", "") as int? ?? 0) + 1; };   // 一番大きい No の次（削除の後でも重ならない）
 
             BaseSplitter.Panel2Collapsed = false;
             BaseSplitter.SplitterDistance = BaseSplitter.Width - 320;  // サイドツールの幅

@@ -72,6 +72,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                 else if (!isUndo && DocumentElement != null && e.Node is XmlAttribute att &&e.NewParent is ItemBase ib1)
                 {
                     ib1.OnPropertyChanged(att, att.Name);
+                    SysAD.Info.OnPropertyChanged(ib1, att.Name);   // 新しい属性も変わった属性と同じく知らせる（土地一覧の行に映る）
                 }
                 else if (!isUndo && DocumentElement != null && e.Node is XmlAttribute att2 && e.NewParent is ItemBase ib2)
                 {
@@ -162,6 +163,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             else if (e.Node is XmlAttribute && e.OldParent is ItemBase p1)
             {
                 p1.OnPropertyChanged(p1, e.Node.Name);
+                SysAD.Info.OnPropertyChanged(p1, e.Node.Name);   // 消した属性（空にした値）も一覧の行に映す
            
             }
             
