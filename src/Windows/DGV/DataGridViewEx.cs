@@ -74,8 +74,9 @@ namespace MinoLia.Windows
         //コピー（KeyDown より前で受ける。Mono は Ctrl+C でもセルの編集を始めて編集用の TextBox にもコピーさせ、その後は外のプログラムの文字が貼り付けられなくなる）
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            if (keyData != (Keys.Control | Keys.C) || IsCurrentCellInEditMode) return base.ProcessCmdKey(ref msg, keyData);
-            CopyKey_Click(this, EventArgs.Empty);
+            if (keyData != (Keys.Control | Keys.C)) return base.ProcessCmdKey(ref msg, keyData);
+            if (IsCurrentCellInEditMode && EditingControl is TextBoxBase tb) { if (tb.SelectionLength > 0) Clipboard.SetDataObject(tb.SelectedText); }   // 編集中は選んだ文字を文字列で
+            else CopyKey_Click(this, EventArgs.Empty);
             return true;
         }
 
