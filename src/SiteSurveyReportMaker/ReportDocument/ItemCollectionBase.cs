@@ -475,76 +475,76 @@ namespace SiteSurveyReportMaker.ReportDocument
         // 関係者の行を作る（開いた時は全員を No 1 から。元に戻して入れ直した関係者はその人だけを元の No で）
         public void SetTableData(System.Collections.IEnumerable nodes, int seq)
         {
-            foreach (XmlNode node in nodes)
-            {
-
-                Person person;
-                if ((person = node as Person) != null)
-                {
-                    DataRow row = mvarTable.NewRow();
-
-                    person.Row = row;
-                    person.Loading = true;
-
-                    foreach (DataColumn column in mvarTable.Columns)
+                    foreach (XmlNode node in nodes)
                     {
-                        switch (column.DataType.Name)
+
+                        Person person;
+                        if ((person = node as Person) != null)
                         {
-                            case "Guid":
-                                Guid gKey;
-                                if (Guid.TryParse(person.GetAttribute(column.ColumnName), out gKey))
-                                    row[column.ColumnName] = gKey;
-                                else
-                                    row[column.ColumnName] = DBNull.Value;
-                                break;
+                            DataRow row = mvarTable.NewRow();
 
-                            case "Decimal":
-                                decimal decVal;
-                                if (decimal.TryParse(person.GetAttribute(column.ColumnName), out decVal))
-                                    row[column.ColumnName] = decVal;
-                                else
-                                    row[column.ColumnName] = 0;
-                                break;
+                            person.Row = row;
+                            person.Loading = true;
 
-                            case "Int32":
-                            case "Integer":
-                                if (column.ColumnName == "No")
+                            foreach (DataColumn column in mvarTable.Columns)
+                            {
+                                switch (column.DataType.Name)
                                 {
-                                    person.SetAttribute("No", seq.ToString());
-                                    row[column.ColumnName] = seq;
-                                    seq++;
+                                    case "Guid":
+                                        Guid gKey;
+                                        if (Guid.TryParse(person.GetAttribute(column.ColumnName), out gKey))
+                                            row[column.ColumnName] = gKey;
+                                        else
+                                            row[column.ColumnName] = DBNull.Value;
+                                        break;
+
+                                    case "Decimal":
+                                        decimal decVal;
+                                        if (decimal.TryParse(person.GetAttribute(column.ColumnName), out decVal))
+                                            row[column.ColumnName] = decVal;
+                                        else
+                                            row[column.ColumnName] = 0;
+                                        break;
+
+                                    case "Int32":
+                                    case "Integer":
+                                        if (column.ColumnName == "No")
+                                        {
+                                            person.SetAttribute("No", seq.ToString());
+                                            row[column.ColumnName] = seq;
+                                            seq++;
+
+
+                                        }
+                                        else
+                                        {
+                                            int i;
+                                            if (int.TryParse(person.GetAttribute(column.ColumnName), out i))
+                                                row[column.ColumnName] = i;
+                                            else
+                                                row[column.ColumnName] = 0;
+
+                                        }
+
+                                        break;
+
+                                    case "String":
+                                        row[column.ColumnName] = person.GetAttributeHelper<string>(column.ColumnName);
+                                        break;
+
+                                    default:
+                                        row[column.ColumnName] = person.GetAttribute(column.ColumnName);
+
+                                        break;
 
 
                                 }
-                                else
-                                {
-                                    int i;
-                                    if (int.TryParse(person.GetAttribute(column.ColumnName), out i))
-                                        row[column.ColumnName] = i;
-                                    else
-                                        row[column.ColumnName] = 0;
 
-                                }
-
-                                break;
-
-                            case "String":
-                                row[column.ColumnName] = person.GetAttributeHelper<string>(column.ColumnName);
-                                break;
-
-                            default:
-                                row[column.ColumnName] = person.GetAttribute(column.ColumnName);
-
-                                break;
-
-
+                            }
+                            person.Loading = false;
+                            mvarTable.Rows.Add(row);
                         }
-
                     }
-                    person.Loading = false;
-                    mvarTable.Rows.Add(row);
-                }
-            }
         }
 
         public void OnTableNewRow(object sender, DataTableNewRowEventArgs e)
