@@ -151,5 +151,17 @@ namespace SiteSurveyReportMaker.Tests
             var states = data.SelectNodes("//Lot/Structure/StructurePoint").Cast<XmlElement>().Select(e => e.GetAttribute("確認の状況")).ToArray();
             Assert.Equal(new[] { "境界標を確認した", "", "境界標を確認した" }, states);
         }
+
+        [Fact]
+        public void 地積測量図の地番は親番が枝番の前に並ぶ()
+        {
+            using (App.AnswerDialogs())
+                App.Run(() =>
+                {
+                    var 図 = new HtmlBinders.土地HtmlBinders.C地積測量図("", "", "", "5-1");
+                    図.Add("5");
+                    Assert.Equal("5、5-1", ((Tuple<int, string, string, string, string>)図.Value(1)).Item4);
+                });
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
 			var e = tr9.CreateCell("Border:L,R","tx-align:LeftTop").Element;
 			var eb = _document.CreateElement("button");
-			eb.SetAttribute("value", "▼");
+			eb.InnerText = "▼";
 			eb.Style = "width:100%;font-size:9px;height:100%";
 			eb.Click += TemplateInput;
 			e.AppendChild(eb);

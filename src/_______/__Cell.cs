@@ -69,6 +69,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 					if (controls[0] is DateTimePicker cal)
 					{
 						SetValue(cal.Value);
+						mvarValue = cal.Value;
 						span.InnerText = cal.Value.ToLongDateString();
 						f.Close();
 					}
@@ -102,7 +103,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 			var button = doc.CreateElement("input");
 			button.SetAttribute("type", "Button");
 			button.Style = "font-size:80%;height:100%;position:relative;align:right;vertical-align:top;top:-2px;";
-			button.InnerText = "暦";
+			button.SetAttribute("value", "暦");
 			button.Click += Button_Click;
 
 			AppendChild(span);
@@ -138,7 +139,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 			HtmlElement button = doc.CreateElement("input");
 			button.SetAttribute("type", "Button");
 			button.Style = "font-size:80%;height:100%;position:relative;align:right;vertical-align:top;top:-2px;";
-			button.InnerText = "暦";
+			button.SetAttribute("value", "暦");
 			button.Click += Button_Click;
 
 			AppendChild(span);
@@ -163,7 +164,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 			HtmlElement button = doc.CreateElement("input");
 			button.SetAttribute("type", "Button");
 			button.Style = "font-size:80%;height:100%;position:relative;align:right;vertical-align:top;top:-2px;";
-			button.InnerText = "暦";
+			button.SetAttribute("value", "暦");
 			button.Click += Button_Click;
 
 			AppendChild(span);

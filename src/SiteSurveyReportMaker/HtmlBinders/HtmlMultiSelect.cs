@@ -46,7 +46,7 @@ namespace SiteSurveyReportMaker.HtmlBinders
                 _body.AppendChild(sp);
                 _textPlusOne = _cell.Document.CreateElement("input");
                 _textPlusOne.SetAttribute("type", "text");
-                _textPlusOne.InnerText = value;
+                _textPlusOne.SetAttribute("value", value);
                 _textPlusOne.AttachEventHandler("onchange",OnTextChange);
                 _body.AppendChild(_textPlusOne);
 

@@ -34,10 +34,10 @@ namespace SiteSurveyReportMaker.HtmlBinders
             }
             if (plusOne.Length > 0)
             {
-                string val = "";
+                string val = _items.Contains(value) ? "" : value;
                 _textPlusOne = _cell.Document.CreateElement("input");
                 _textPlusOne.SetAttribute("type", "text");
-                _textPlusOne.InnerText = val;
+                _textPlusOne.SetAttribute("value", val);
                 _textPlusOne.AttachEventHandler("onchange", OnTextChange);
                 _cell.AppendChild(_textPlusOne);
             }
@@ -47,10 +47,13 @@ namespace SiteSurveyReportMaker.HtmlBinders
         {
             var radio = _cell.Document.CreateElement("input");
             radio.SetAttribute("type", "radio");
-            radio.Id = _id.ToString();
+            radio.SetAttribute("name", _id.ToString());
             radio.SetAttribute("value", value);
-            radio.InnerText = value;
+            radio.AttachEventHandler("onclick", (sender, e) => _target.SetAttributeHelper(_member, value));
             _cell.AppendChild(radio);
+            var label = _cell.Document.CreateElement("span");
+            label.InnerText = value;
+            _cell.AppendChild(label);
             _buttons.Add(value, radio);
             if (Checked) radio.SetAttribute("checked", "checked");
             return true;

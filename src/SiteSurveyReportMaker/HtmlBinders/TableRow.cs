@@ -101,8 +101,8 @@ namespace SiteSurveyReportMaker.HtmlBinders
         }
         public HtmlElement CreateInputButton(string Value, string style = "")
         {
-            HtmlElement input = CreateElement("button");
-            input.SetAttribute("type", "text");
+            HtmlElement input = CreateElement("input");
+            input.SetAttribute("type", "button");
             input.SetAttribute("value", Value);
             if (style.Length > 0) input.Style = style;
             return input;

@@ -137,8 +137,8 @@ namespace SiteSurveyReportMaker
         }
         public HtmlElement CreateInputButton(string Value,string style="")
         {
-            HtmlElement input = _document.CreateElement("button");
-            input.SetAttribute("type", "text");
+            HtmlElement input = _document.CreateElement("input");
+            input.SetAttribute("type", "button");
             input.SetAttribute("value", Value);
             if (style.Length > 0) input.Style = style;
             return input;
@@ -175,7 +175,7 @@ namespace SiteSurveyReportMaker
         {
             _thisElement = _document.CreateElement("td");
             if (styles.Length > 0) SetStyle(styles);
-            beforeCell.InsertAdjacentElement(HtmlElementInsertionOrientation.BeforeEnd, _thisElement);
+            beforeCell.InsertAdjacentElement(HtmlElementInsertionOrientation.AfterEnd, _thisElement);
         }
         /// <summary>
         /// 連続したのテキストを書くときの改行は、\で置き換えてください。
@@ -231,7 +231,7 @@ namespace SiteSurveyReportMaker
         {
             HtmlElement input = _document.CreateElement("input");
             input.SetAttribute("classname", "textBox10");
-            input.InnerText = target.Element.GetAttributeHelper<string>(MemberName, null);
+            input.SetAttribute("value", target.Element.GetAttributeHelper<string>(MemberName, ""));
             if (Style.Length > 0) input.Style = Style;
             Element.AppendChild(input);
             return input;

@@ -91,6 +91,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 }
                 else
                     collection = nodes[0] as UsedPointCollection;
+                collection.PropertyChanged -= PointCollection_PropertyChanged;
                 collection.PropertyChanged += PointCollection_PropertyChanged;
                 var ppoints = _land.SelectNodes(xNodes.Item1 + "/UsedPoint");
                 {

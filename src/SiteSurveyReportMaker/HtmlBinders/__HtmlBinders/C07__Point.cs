@@ -40,7 +40,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
             var cell2 = CreateCell(null, "RowSpan:4", "Border:L,R", "tx-align:LeftTop").Element;
             var btn = _document.CreateElement("button");
-            btn.SetAttribute("value", "▼");
+            btn.InnerText = "▼";
             btn.Style = "width:100%;font-size:9px;height:100%";
             btn.Click += TemplateInput;
             cell2.AppendChild(btn);

@@ -84,7 +84,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             _inputA.SetAttribute("type", "text");
             _inputA.SetAttribute("classname", "textBox10");
             if (_element != null) {
-                _inputA.InnerText = _element.GetAttributeHelper<string>("Param1", "");
+                _inputA.SetAttribute("value", _element.GetAttributeHelper<string>("Param1", ""));
             }
             _inputA.AttachEventHandler("onpropertychange", _inputA_Change);
             cell1.AppendChild(_inputA);
@@ -118,14 +118,14 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             _inputA = cell1.Document.CreateElement("input");
             _inputA.SetAttribute("classname", "textBox10");
             if (_element != null) {
-                _inputA.InnerText = _element.GetAttributeHelper<string>("Param1", "");
+                _inputA.SetAttribute("value", _element.GetAttributeHelper<string>("Param1", ""));
             }
             _inputA.AttachEventHandler("onpropertychange", _inputA_Change);
             cell1.AppendChild(_inputA);
             _inputB = cell1.Document.CreateElement("input");
             _inputB.SetAttribute("classname", "textBox10");
             if (_element != null) {
-                _inputB.InnerText = _element.GetAttributeHelper<string>("Param2", "");
+                _inputB.SetAttribute("value", _element.GetAttributeHelper<string>("Param2", ""));
             }
             _inputB.AttachEventHandler("onpropertychange", _inputB_Change);
             cell2.AppendChild(_inputB);
@@ -173,8 +173,8 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             _inputB.AttachEventHandler("onpropertychange", _inputB_Change);
             cell2.AppendChild(_inputB);
             if (_element != null) {
-                _inputA.InnerText = _element.GetAttributeHelper<string>("Param1", "");
-                _inputB.InnerText = _element.GetAttributeHelper<string>("Param2", "");
+                _inputA.SetAttribute("value", _element.GetAttributeHelper<string>("Param1", ""));
+                _inputB.SetAttribute("value", _element.GetAttributeHelper<string>("Param2", ""));
             }
 
         }

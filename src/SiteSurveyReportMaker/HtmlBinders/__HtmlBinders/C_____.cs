@@ -130,7 +130,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             }
             else
             {
-                MsgBox.Show("", "でばっぐちぇっく用のあれ");
+                return Math.Sign(xStr.Length - yStr.Length);
             }
             return 0;
         }

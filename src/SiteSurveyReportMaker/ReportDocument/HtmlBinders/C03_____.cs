@@ -31,7 +31,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
             CreateCell(null, "Colspan:4", "RowSpan:14", "Border:L,b,r", "InnerText:" + relation.所有地, "tx-align:leftMiddle");
             CreateCell(null, "BK2", "Colspan:6", "Border:L,T,R", "InnerText:住所", "tx-align:CenterMiddle");
-            if (relation.Person.住所.ToString() == relation.Person.現所有者住所.ToString())
+            if (relation.Person.住所.ToString() == relation.Person.現所有者住所.ToString() || relation.Person.現所有者住所.Length == 0)
                 CreateCell(null, "ColSpan:21", "RowSpan:2", "Border:L,T,R", "tx-align:LeftMiddle");
             else if (relation.Person.現所有者住所.Length > 0)
                 CreateCell(null, "ColSpan:21", "RowSpan:2", "Border:L,T,R", "InnerText:" + relation.Person.現所有者住所, "tx-align:LeftMiddle");
@@ -119,7 +119,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             var TCell参照 = CreateCell(null, "Border:L,R", "tx-align:LeftMiddle");
             HtmlElement TmpE2 = TCell参照.Element;
             var ButtonPen = _document.CreateElement("button");
-            ButtonPen.SetAttribute("value", "▼");
+            ButtonPen.InnerText = "▼";
             ButtonPen.Style = "width:100%;font-size:9px;height:100%";
             ButtonPen.Click += TemplateInput;
             TmpE2.AppendChild(ButtonPen);
@@ -210,7 +210,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             var c3 = line.CreateCell("ColSpan:13", "Border:T", "tx-align:LeftMiddle");
             c1.InnerText = person.立会者の関係;
             HtmlElement ButtonPen = line.CreateElement("button");
-            ButtonPen.SetAttribute("value", "▼");
+            ButtonPen.InnerText = "▼";
             ButtonPen.Style = "width:100%;font-size:9px;height:100%";
             ButtonPen.Click += Button_Click;
             c2.AppendChild(ButtonPen);

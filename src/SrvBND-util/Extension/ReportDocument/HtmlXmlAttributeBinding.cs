@@ -115,7 +115,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         {
             if (e.PropertyName == _memberName)
             {
-                _textBox.InnerText = _target.GetAttribute(_memberName);
+                _textBox.SetAttribute("value", _target.GetAttribute(_memberName));
             }
         }
     }
@@ -129,7 +129,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             inputText = cell.Document.CreateElement("input");
             inputText.SetAttribute("type", "text");
             inputText.SetAttribute("classname","textBox10");
-            inputText.InnerText = target.GetAttributeHelper<string>(_attribute, "");
+            inputText.SetAttribute("value", target.GetAttributeHelper<string>(_attribute, ""));
             inputText.Style = style;
             inputText.AttachEventHandler("onpropertychange", _inputEvent);
             cell.AppendChild(inputText);
@@ -160,7 +160,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             : base(target, attribute)
         {
             inputText = cell.Document.CreateElement("input");
-            inputText.SetAttribute("type", "Check");
+            inputText.SetAttribute("type", "checkbox");
             inputText.Style = style;
             inputText.AttachEventHandler("onpropertychange", _inputEvent);
             cell.AppendChild(inputText);
@@ -168,7 +168,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         }
         void _inputEvent(object sender, EventArgs args)
         {
-            _target.SetAttributeHelper(_attribute, inputText.GetAttribute("value"));
+            _target.SetAttributeHelper(_attribute, inputText.GetAttribute("checked"));
         }
         void _target_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {

@@ -45,7 +45,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
             HtmlElement x3 = CreateCell("Border:L,R", "tx-align:LeftTop").Element;
             HtmlElement button = doc.CreateElement("button");
-            button.SetAttribute("value", "▼");
+            button.InnerText = "▼";
             button.Style = "width:100%;font-size:9px;height:100%";
             button.Click += TemplateInput;
             x3.AppendChild(button);

@@ -241,7 +241,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
             var panCell = row.CreateCell(new string[] { "Border:L,R", "tx-align:LeftTop" });
             var panBtn = _document.CreateElement("button");
-            panBtn.SetAttribute("value", "▼");
+            panBtn.InnerText = "▼";
             panBtn.Style = "width:100%;font-size:9px;height:100%";
             panBtn.Click += TemplateInput;
             panCell.Element.AppendChild(panBtn);

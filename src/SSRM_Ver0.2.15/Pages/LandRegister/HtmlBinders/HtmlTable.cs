@@ -92,7 +92,7 @@ namespace SiteSurveyReportMaker.HtmlBinders
 				if (par is string)
 				{
 					// 合体されたもの
-					string[] normalizeProp = ((string)par).Split(':');
+					string[] normalizeProp = ((string)par).Split(new[] { ':' }, 2);
 
 					switch (normalizeProp[0].ToLower())
 					{

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using mshtml;
 using SiteSurveyReportMaker.ReportDocument;
@@ -29,7 +30,7 @@ namespace SiteSurveyReportMaker.HtmlBinders
 				_tbody = new HtmlGlowableTBody(tbodys[0],_doc);
 			}
 			IHTMLDOMNode tbody = (IHTMLDOMNode)_tbody.Element.DomElement;
-			foreach ( IHTMLDOMNode v in (System.Collections.IEnumerable)tbody.childNodes)
+			foreach ( IHTMLDOMNode v in ((System.Collections.IEnumerable)tbody.childNodes).Cast<IHTMLDOMNode>().ToList())
 			{
 				tbody.removeChild(v);
 			}
