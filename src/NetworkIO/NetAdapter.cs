@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using System.Data;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Windows.Forms;
@@ -385,8 +386,24 @@ namespace MinoLia.NetworkIO
             lock (this)
             {
 
-                BinaryFormatter bf = new BinaryFormatter();
+                BinaryFormatter bf = new BinaryFormatter() { Binder = new DataTableBinder() };
                 return (DataTable)bf.Deserialize(mvarBody);
+            }
+        }
+
+        /// <summary>
+        /// DataTableの受け取りに要る型だけを通し、それ以外の型はオブジェクトを組み立てずに例外にする
+        /// </summary>
+        private class DataTableBinder : SerializationBinder
+        {
+            private static readonly Type[] AllowedTypes = {
+                typeof(DataTable), typeof(SerializationFormat), typeof(MappingType), typeof(DataSetDateTime), typeof(PropertyCollection),
+                typeof(Version), typeof(Guid), typeof(System.Collections.ArrayList), typeof(System.Collections.BitArray),
+                typeof(System.Collections.Hashtable), Type.GetType("System.UnitySerializationHolder") };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                return AllowedTypes.FirstOrDefault(t => t.FullName == typeName) ?? throw new SerializationException(typeName);
             }
         }
 
