@@ -451,7 +451,9 @@ namespace MinoLia.NetworkIO
                 byte[] data = new byte[L];
                 while (nRead < L)
                 {
-                    nRead += mvarBody.Read(data, nRead, L - nRead);
+                    int r = mvarBody.Read(data, nRead, L - nRead);
+                    if (r == 0) throw new System.IO.EndOfStreamException();
+                    nRead += r;
                 }
 
                 return Encoding.UTF8.GetString(data, 0, L);
@@ -469,6 +471,7 @@ namespace MinoLia.NetworkIO
             while (nRead < L)
             {
                 int r = await mvarBody.ReadAsync(data, nRead, L - nRead);
+                if (r == 0) throw new System.IO.EndOfStreamException();
                 nRead += r;
             }
             return Encoding.UTF8.GetString(data, 0, L);
