@@ -109,7 +109,9 @@ namespace MinoLia.NetworkIO
 
             Close();
 
-            return true;
+            if (sResult1.StartsWith("OK") || sResult1.EndsWith("OK") || sResult1.Length == 0) return true;
+            mvarErrorMessage = sResult1;
+            return false;
         }
 
         /// <summary>
