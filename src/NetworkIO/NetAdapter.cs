@@ -233,6 +233,7 @@ namespace MinoLia.NetworkIO
         public override void MargeTable(string nameSpace, string TableName, ref DataTable table, string WhereString = "",string SortString="")
         {
             DatatableUG datatableUG = GetTable(nameSpace, TableName, WhereString, SortString);
+            if (datatableUG == null) return;
             List<DataColumn > primaryKey = new List<DataColumn>();
             foreach (DataColumn pSrcCol in table.PrimaryKey.ToArray())
             {
