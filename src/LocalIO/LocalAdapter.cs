@@ -356,7 +356,15 @@ namespace MinoLia.LocalIO
         public IDbCommand CreateCommand(string sql, params object[] oParams)
         {
             IDbCommand pCmd = dbConnection.CreateCommand();
-            pCmd.CommandText = string.Format(sql, oParams);
+            object[] names = new object[oParams.Length];
+            for (int i = 0; i < oParams.Length; i++)
+            { //置換えパラメータ{i}の値は文に書かず、パラメータ@p{i}で渡す
+                IDbDataParameter pParam = pCmd.CreateParameter();
+                pParam.ParameterName = (string)(names[i] = "@p" + i);
+                pParam.Value = oParams[i] ?? DBNull.Value;
+                pCmd.Parameters.Add(pParam);
+            }
+            pCmd.CommandText = string.Format(sql, names);
             return pCmd;
         }
 
