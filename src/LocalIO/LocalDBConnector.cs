@@ -89,7 +89,10 @@ namespace MinoLia.LocalIO
                     {
                         using (OleDbCommand myOleDbCommand = myOleDbConnection.CreateCommand())
                         {
-                            myOleDbCommand.CommandText = sql;
+                            object[] names = new object[oParams.Length];
+                            for (int i = 0; i < oParams.Length; i++) //置換えパラメータ{i}の値はパラメータ@p{i}で渡す
+                                myOleDbCommand.Parameters.AddWithValue((string)(names[i] = "@p" + i), oParams[i] ?? DBNull.Value);
+                            myOleDbCommand.CommandText = string.Format(sql, names);
                             recordsAffected = myOleDbCommand.ExecuteNonQuery();
                         }
                     }
@@ -122,7 +125,10 @@ namespace MinoLia.LocalIO
                     {
                         using (OleDbCommand myOleDbCommand = myOleDbConnection.CreateCommand())
                         {
-                            myOleDbCommand.CommandText = sql;
+                            object[] names = new object[oParams.Length];
+                            for (int i = 0; i < oParams.Length; i++) //置換えパラメータ{i}の値はパラメータ@p{i}で渡す
+                                myOleDbCommand.Parameters.AddWithValue((string)(names[i] = "@p" + i), oParams[i] ?? DBNull.Value);
+                            myOleDbCommand.CommandText = string.Format(sql, names);
                             recordsAffected = myOleDbCommand.ExecuteNonQuery();
                         }
                     }
