@@ -182,7 +182,10 @@ namespace MinoLia.LocalIO
             Open(nameSpace);
             DatatableUG result = new DatatableUG() ;
             DataTable table = result;
-            dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}]", TableName);
+            if (WhereString != "" && SortString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] WHERE {1} ORDER BY {2}", TableName, WhereString, SortString);
+            else if (WhereString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] WHERE {1}", TableName, WhereString);
+            else if (SortString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] ORDER BY {1}", TableName, SortString);
+            else dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}]", TableName);
             Close(nameSpace);
             return result;
         }
@@ -294,6 +297,7 @@ namespace MinoLia.LocalIO
             Open(nameSpace);
             if (WhereString != "" && SortString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] WHERE {1} ORDER BY {2}", TableName, WhereString, SortString);
             else if (WhereString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] WHERE {1}", TableName, WhereString);
+            else if (SortString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] ORDER BY {1}", TableName, SortString);
             else dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}]", TableName);
             Close(nameSpace);
         }
