@@ -25,16 +25,16 @@ namespace MinoLia.ApplicationDesigner
                 switch (attr.Name)
                 {
                     case "BackGround":
-                        mvarPanel.BackColor = Color.FromName(attr.Value);
+                        Panel.BackColor = Color.FromName(attr.Value);
                         break;
                     case "BackGroundSystemColor":
                         switch (attr.Value)
                         {
                             case "ControlLight":
-                                mvarPanel.BackColor = SystemColors.ControlLight; 
+                                Panel.BackColor = SystemColors.ControlLight; 
                                 break;
                             default:
-                                mvarPanel.BackColor = Color.FromName(attr.Value);
+                                Panel.BackColor = Color.FromName(attr.Value);
                                 break;
                         }
                         break;
@@ -44,8 +44,7 @@ namespace MinoLia.ApplicationDesigner
             foreach (XmlNode node in ChildNodes)
             {
                 System.String key = node.Name;
-                InputElement entity = (InputElement)node;
-                if (node != null)
+                if (node is InputElement entity)
                 {
                     entity.SetCtrl(Panel, navigator);
                 }
