@@ -80,6 +80,8 @@ namespace MinoLia.ApplicationDesigner
                 }
             }
 
+            if (mvarColumn == null) //DisplayTypeが無い列は文字列の列にする
+                grid.Columns.Add(mvarColumn = new DataGridViewTextBoxColumn());
             mvarColumn.Frozen = mbFrozen;
             mvarColumn.DataPropertyName = mstrName;
             mvarColumn.HeaderText = mstrHeaderText;
