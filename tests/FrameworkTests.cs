@@ -1,8 +1,10 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using MinoLia;
+using MinoLia.ApplicationDesigner;
 using MinoLia.Windows;
 using Xunit;
 
@@ -41,6 +43,29 @@ namespace SiteSurveyReportMaker.Tests
         {
             Assert.Equal("イＡ１　ダ", StringFExt.StrConv("ｲA1 ﾀﾞ", VbStrConv.Wide));
             Assert.Equal("A1 ", StringFExt.StrConv("Ａ１　", VbStrConv.Narrow));
+        }
+
+        class Designer : CAppDesignerBase
+        {
+            public override void LoadTable() { }
+            public override Type SetClassColumn(string className) => Type.GetType(className);
+        }
+
+        [Fact]
+        public void アプリ定義のコメントや省いた属性を読める()
+        {
+            var doc = new Designer();
+            doc.LoadXml("<Forms><Form BackGround=\"White\"><!-- メモ --></Form><GridColumn DataPropertyName=\"地番\" />" +
+                "<DataColumn Name=\"面積\" Type=\"Decimal\" Class=\"System.Version\" /></Forms>");
+            var form = (FormElement)doc.DocumentElement.ChildNodes[0];
+            form.SetView(null);                                  // パネルを渡さない、子はコメントだけ
+            Assert.Equal(Color.White, form.Panel.BackColor);
+            var grid = new DataGridView();
+            int n = 0;
+            ((GridColumnElement)doc.DocumentElement.ChildNodes[1]).CreateGridColumn(grid, ref n, DataGridViewColumnSortMode.Automatic);
+            Assert.Equal("地番", grid.Columns[0].DataPropertyName); // DisplayType が無ければ文字列の列
+            var column = (DataColumnEx)((DataColumnElement)doc.DocumentElement.ChildNodes[2]).CreateDataColumn();
+            Assert.Equal(typeof(Version), column.ObjectClass);
         }
 
         [Fact]

@@ -101,6 +101,7 @@ namespace MinoLia.ApplicationDesigner
     public class DataColumnEx : DataColumn
     {
         private TypeCode typeCode;
+        private System.Type objectClass;
 
         private string objExpression;
         private bool isUserObjectType = false;
@@ -131,10 +132,11 @@ namespace MinoLia.ApplicationDesigner
 
         public System.Type ObjectClass {
             set {
+                objectClass = value;
                 isUserObjectType = true;
             }
             get {
-                return DataType;
+                return objectClass;
             }
         }
 
