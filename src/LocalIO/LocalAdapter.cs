@@ -182,7 +182,10 @@ namespace MinoLia.LocalIO
             Open(nameSpace);
             DatatableUG result = new DatatableUG() ;
             DataTable table = result;
-            dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}]", TableName);
+            if (WhereString != "" && SortString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] WHERE {1} ORDER BY {2}", TableName, WhereString, SortString);
+            else if (WhereString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] WHERE {1}", TableName, WhereString);
+            else if (SortString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] ORDER BY {1}", TableName, SortString);
+            else dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}]", TableName);
             Close(nameSpace);
             return result;
         }
@@ -294,6 +297,7 @@ namespace MinoLia.LocalIO
             Open(nameSpace);
             if (WhereString != "" && SortString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] WHERE {1} ORDER BY {2}", TableName, WhereString, SortString);
             else if (WhereString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] WHERE {1}", TableName, WhereString);
+            else if (SortString != "") dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}] ORDER BY {1}", TableName, SortString);
             else dbConnection[nameSpace].AdapterFill(ref table, "SELECT * FROM [{0}]", TableName);
             Close(nameSpace);
         }
@@ -356,7 +360,15 @@ namespace MinoLia.LocalIO
         public IDbCommand CreateCommand(string sql, params object[] oParams)
         {
             IDbCommand pCmd = dbConnection.CreateCommand();
-            pCmd.CommandText = string.Format(sql, oParams);
+            object[] names = new object[oParams.Length];
+            for (int i = 0; i < oParams.Length; i++)
+            { //置換えパラメータ{i}の値は文に書かず、パラメータ@p{i}で渡す
+                IDbDataParameter pParam = pCmd.CreateParameter();
+                pParam.ParameterName = (string)(names[i] = "@p" + i);
+                pParam.Value = oParams[i] ?? DBNull.Value;
+                pCmd.Parameters.Add(pParam);
+            }
+            pCmd.CommandText = string.Format(sql, names);
             return pCmd;
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using System.Data;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Windows.Forms;
@@ -108,7 +109,9 @@ namespace MinoLia.NetworkIO
 
             Close();
 
-            return true;
+            if (sResult1.StartsWith("OK") || sResult1.EndsWith("OK") || sResult1.Length == 0) return true;
+            mvarErrorMessage = sResult1;
+            return false;
         }
 
         /// <summary>
@@ -230,6 +233,7 @@ namespace MinoLia.NetworkIO
         public override void MargeTable(string nameSpace, string TableName, ref DataTable table, string WhereString = "",string SortString="")
         {
             DatatableUG datatableUG = GetTable(nameSpace, TableName, WhereString, SortString);
+            if (datatableUG == null) return;
             List<DataColumn > primaryKey = new List<DataColumn>();
             foreach (DataColumn pSrcCol in table.PrimaryKey.ToArray())
             {
@@ -385,8 +389,24 @@ namespace MinoLia.NetworkIO
             lock (this)
             {
 
-                BinaryFormatter bf = new BinaryFormatter();
+                BinaryFormatter bf = new BinaryFormatter() { Binder = new DataTableBinder() };
                 return (DataTable)bf.Deserialize(mvarBody);
+            }
+        }
+
+        /// <summary>
+        /// DataTableの受け取りに要る型だけを通し、それ以外の型はオブジェクトを組み立てずに例外にする
+        /// </summary>
+        private class DataTableBinder : SerializationBinder
+        {
+            private static readonly Type[] AllowedTypes = {
+                typeof(DataTable), typeof(SerializationFormat), typeof(MappingType), typeof(DataSetDateTime), typeof(PropertyCollection),
+                typeof(Version), typeof(Guid), typeof(System.Collections.ArrayList), typeof(System.Collections.BitArray),
+                typeof(System.Collections.Hashtable), Type.GetType("System.UnitySerializationHolder") };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                return AllowedTypes.FirstOrDefault(t => t.FullName == typeName) ?? throw new SerializationException(typeName);
             }
         }
 
@@ -434,7 +454,9 @@ namespace MinoLia.NetworkIO
                 byte[] data = new byte[L];
                 while (nRead < L)
                 {
-                    nRead += mvarBody.Read(data, nRead, L - nRead);
+                    int r = mvarBody.Read(data, nRead, L - nRead);
+                    if (r == 0) throw new System.IO.EndOfStreamException();
+                    nRead += r;
                 }
 
                 return Encoding.UTF8.GetString(data, 0, L);
@@ -452,6 +474,7 @@ namespace MinoLia.NetworkIO
             while (nRead < L)
             {
                 int r = await mvarBody.ReadAsync(data, nRead, L - nRead);
+                if (r == 0) throw new System.IO.EndOfStreamException();
                 nRead += r;
             }
             return Encoding.UTF8.GetString(data, 0, L);
