@@ -320,6 +320,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             }
             catch
             {
+                throw;
             }
 
         }
