@@ -71,6 +71,17 @@ namespace SiteSurveyReportMaker.ReportDocument
                         parent.SetAttribute(name, value);
                         return parent;
                     }
+                    else
+                    {
+                        var nodes = parent.SelectNodes(xPath);
+                        if (nodes.Count == 0)
+                        {
+                            var node = (ItemBase)parent.OwnerDocument.CreateElement(xPath);
+                            parent.AppendChild(node);
+                            return node;
+                        }
+                        return (ItemBase)nodes[0];
+                    }
                 }
                 else
                 {
@@ -358,19 +369,25 @@ namespace SiteSurveyReportMaker.ReportDocument
             switch (Mode)
             {
                 case "遠景":
-                    遠景ID = SetPhotoSub(遠景ID, SysAD.Info.遠景写真接尾 == "" ? "F" : SysAD.Info.遠景写真接尾, ref photo);
+                    var fID = SetPhotoSub(遠景ID, SysAD.Info.遠景写真接尾 == "" ? "F" : SysAD.Info.遠景写真接尾, ref photo);
+                    if (fID == null) return false;
+                    遠景ID = fID;
                     遠景撮影日 = photo.撮影日.ToString();
                     写真方向 = photo.撮影方向;
                     photo.IsUsed = true;
                     OnPropertyChanged(this, "遠景ID");
                     return 遠景ID != null;
                 case "近景":
-                    近景ID = SetPhotoSub(近景ID, SysAD.Info.近景写真接尾 == "" ? "N" : SysAD.Info.近景写真接尾, ref photo);
+                    var nID = SetPhotoSub(近景ID, SysAD.Info.近景写真接尾 == "" ? "N" : SysAD.Info.近景写真接尾, ref photo);
+                    if (nID == null) return false;
+                    近景ID = nID;
                     近景撮影日 = photo.撮影日.ToString();
                     photo.IsUsed = true;
                     return 近景ID != null;
                 case "立会":
-                    立会ID = SetPhotoSub(立会ID, "", ref photo);
+                    var tID = SetPhotoSub(立会ID, "", ref photo);
+                    if (tID == null) return false;
+                    立会ID = tID;
                     立会撮影日 = photo.撮影日.ToString();
                     photo.IsUsed = true;
                     return 立会ID != null;

@@ -318,7 +318,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             //無条件に上書きすると再び下で呼ばれて無限ループになるので
             if (_row != null)
             {
-                if (_row[Name] != value)
+                if (!Equals(_row[Name], value))
                 {
                     _row[Name] = value;
 
@@ -369,7 +369,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     switch (dc.ColumnName)
                     {
 
-                        case "No":   // 行へは書き戻さない（int は読むたびに別の箱になり、書き戻すと RowChanged が回り続ける）
+                        case "No":   // 行へは書き戻さない
                             base.SetAttributeHelper(dc.ColumnName, row[dc.ColumnName]);
                             break;
                         case "ID":
@@ -1229,7 +1229,9 @@ namespace SiteSurveyReportMaker.ReportDocument
             switch (Mode)
             {
                 case "現況":
-                    現況ID = SetPhotoSub(現況ID, "現況", ref photo);
+                    var gID = SetPhotoSub(現況ID, "現況", ref photo);
+                    if (gID == null) return false;
+                    現況ID = gID;
                     現況撮影日 = photo.撮影日.ToString();
                     return 現況ID != null;
                 case "立会":
@@ -1241,7 +1243,9 @@ namespace SiteSurveyReportMaker.ReportDocument
                     }
                     return 立会ID != null;
                 case "調査図":
-                    調査図ID = SetPhotoSub(調査図ID, "", ref photo);
+                    var cID = SetPhotoSub(調査図ID, "", ref photo);
+                    if (cID == null) return false;
+                    調査図ID = cID;
                     return 調査図ID != null;
 
             }

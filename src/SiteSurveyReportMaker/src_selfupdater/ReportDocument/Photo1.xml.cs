@@ -27,7 +27,9 @@ namespace SiteSurveyReportMaker.ReportDocument
 			switch( Mode )
 			{
 				case "立会":
-					立会ID = SetPhotoSub( 立会ID, "", ref photo );
+					var tID = SetPhotoSub( 立会ID, "", ref photo );
+					if( tID == null ) return false;
+					立会ID = tID;
 					立会撮影日 = photo.撮影日.ToString();
 					photo.IsUsed = true;
 					return 立会ID != null;
