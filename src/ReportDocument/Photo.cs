@@ -46,13 +46,11 @@ namespace SiteSurveyReportMaker.ReportDocument
                         {
                             pb.遠景ID = null;
                             RevertName();
-                            return;
                         }
                         else if (s.IndexOf("近景") > 0)
                         {
                             pb.近景ID = null;
                             RevertName();
-                            return;
                         }
                     }
                 }

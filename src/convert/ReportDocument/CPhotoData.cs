@@ -45,7 +45,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             }
             else
             {
-                _photoDirectory = s[0].FullName;
+                _photoDirectory = directory.Combine("Photos");
                 XmlDeclaration dec = CreateXmlDeclaration("1.0", "UTF-8", null);
                 XmlElement el2 = base.CreateElement("PhotoInformation");
                 AppendChild(dec);
