@@ -119,12 +119,13 @@ namespace SiteSurveyReportMaker.ReportDocument
         {
             if (IsClose == 1)
             {
-                StructurePoint sp1 = FirstChild as StructurePoint;
-                StructurePoint sp2 = LastChild as StructurePoint;
+                XmlNode structure = GetElementsByTagName("Structure")[0];
+                StructurePoint sp1 = structure.FirstChild as StructurePoint;
+                StructurePoint sp2 = structure.LastChild as StructurePoint;
                 if (sp1.ID != sp2.ID)
                 {
-                    StructurePoint sp = new StructurePoint(OwnerDocument, new string[] { "", sp1.ID.ToString(), sp1.StructurePointName, ChildNodes.Count.ToString() });
-                    AppendChild(sp);
+                    StructurePoint sp = new StructurePoint(OwnerDocument, new string[] { "", sp1.ID.ToString(), sp1.StructurePointName, structure.ChildNodes.Count.ToString() });
+                    structure.AppendChild(sp);
                 }
             }
         }

@@ -48,6 +48,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         {
             get
             {
+                if (Person == null) return "";
                 return string.Format("{0:D4}:{1}", Person.No, Person.氏名);
             }
         }
