@@ -103,7 +103,7 @@ namespace MinoLia.XmlExtension
                 {
                     if (Attributes[Name].Value.Length == 0)
                     {
-                        return (T)NullValue;
+                        return NullValue == null ? default(T) : (T)NullValue;
                     }
                     return (T)Enum.Parse(typeof(T), Attributes[Name].Value, true);
                 }
@@ -345,7 +345,7 @@ namespace MinoLia.XmlExtension
         /// <returns>找到的值或缺省值</returns>
         public string GetTextElement(string NodeName, string AttributeName, string AttributeValue, string NullValue = "")
         {
-            XmlNodeList xnl = this.SelectNodes(this.Name + "[@" + AttributeName + "=" + ToXPathLiteral(AttributeValue) + "]");
+            XmlNodeList xnl = this.SelectNodes(NodeName + "[@" + AttributeName + "=" + ToXPathLiteral(AttributeValue) + "]");
             if (xnl.Count == 1)
             {
                 return xnl[0].InnerText;
@@ -365,10 +365,10 @@ namespace MinoLia.XmlExtension
         /// <param name="value">要设置的新值</param>
         public void SetTextElement(string NodeName, string AttributeName, string AttributeValue, string value)
         {
-            XmlNodeList xnl = this.SelectNodes(this.Name + "[@" + AttributeName + "=" + ToXPathLiteral(AttributeValue) + "]");
+            XmlNodeList xnl = this.SelectNodes(NodeName + "[@" + AttributeName + "=" + ToXPathLiteral(AttributeValue) + "]");
             if (xnl.Count == 0)
             {
-                XmlElement xe = Owner.CreateElement(this.Name);
+                XmlElement xe = Owner.CreateElement(NodeName);
                 xe.SetAttribute(AttributeName, AttributeValue);
                 xe.InnerText = value;
                 this.AppendChild(xe);

@@ -94,9 +94,9 @@ namespace SiteSurveyReportMaker.TargetObject
 			get
 			{
 
-				if (Data.ContainsKey(0x11))
+				if (Data.ContainsKey(0x11) && BitConverter.ToUInt32(Data[0x11], 4) != 0)
 				{
-					return (uint)BitConverter.ToUInt32(Data[0x11], 0) / (uint)BitConverter.ToUInt32(Data[0x11], 4);
+					return (float)BitConverter.ToUInt32(Data[0x11], 0) / (uint)BitConverter.ToUInt32(Data[0x11], 4);
 				}
 				else
 				{
