@@ -93,6 +93,7 @@ namespace SiteSurveyReportMaker.TargetObject
 								return (ItemBase)ec;
 							return CreateXmlNode( xPath, (ItemBase)ec );
 						}
+						return CreateXmlNode( xPath, (ItemBase)nodes[0] );
 					}
 					// 属性が出てきた→呼ばれ方がおかしいのでは？
 					else if( xPath.IndexOf( "[@" ) > 0 )
@@ -119,6 +120,17 @@ namespace SiteSurveyReportMaker.TargetObject
 						if( cs.StartsWith( "\"" ) ) cs = cs.Substring( 1 );
 						parent.SetAttribute( cd, cs );
 						return parent;
+					}
+					else
+					{
+						XmlNodeList nodes = parent.SelectNodes( xPath );
+						if( nodes.Count == 0 )
+						{
+							XmlElement ec = parent.OwnerDocument.CreateElement( xPath );
+							parent.AppendChild( ec );
+							return (ItemBase)ec;
+						}
+						return (ItemBase)nodes[0];
 					}
 				}
 				else
