@@ -173,6 +173,86 @@ namespace SiteSurveyReportMaker.Tests
             });
         }
 
+        [Fact]
+        public void 保存できないと例外が呼び出し側に届く()
+        {
+            App.Run(() => Assert.ThrowsAny<Exception>(() => new CDocument().SaveDocument(Path.Combine(App.TempDir(), "無いフォルダ"))));
+        }
+
+        [Fact]
+        public void 関係者の数の列を行で変えると属性に届く()
+        {
+            OpenSite();
+            App.Run(() =>
+            {
+                var table = SysAD.Document.Persons.Table;
+                table.Columns.Add("人数", typeof(int));   // DataDesigns.XML に足した数の列
+                int n = 0;
+                table.ColumnChanging += (s, e) => { if (++n > 100) throw new InvalidOperationException("行の書き換えが止まらない"); };
+                table.Rows[0]["人数"] = 2;
+                Assert.Equal("2", ((Person)SysAD.Document.Persons.FirstChild).GetAttribute("人数"));
+            });
+        }
+
+        [Fact]
+        public void Photosの無いフォルダでも写真データを作れる()
+        {
+            var dir = new DocumentDirectory(App.TempDir(), DirectoryOpenMode.Open, out _);
+            Directory.Delete(dir.Combine("Photos"));
+            Assert.Equal(dir.Combine("Photos"), new CPhotoData(dir).PhotoDirectory);
+        }
+
+        [Fact]
+        public void 関係者の無い権利者の名称は空()
+        {
+            App.Run(() => Assert.Equal("", new RightsHolderInfo(Guid.NewGuid(), "1/2", new CDocument()).名称));
+        }
+
+        [Fact]
+        public void 閉じた筆はStructureの最初の点で閉じる()
+        {
+            App.Run(() =>
+            {
+                var doc = new CDocument();
+                var lot = new Lot(doc, "D00", "1", "12-3", "1");
+                lot.FirstChild.AppendChild(new StructurePoint(doc, "B01", "1", "K1", "0"));
+                lot.FirstChild.AppendChild(new StructurePoint(doc, "B01", "2", "K2", "1"));
+                lot.CheckClose();
+                Assert.Equal(1L, ((StructurePoint)lot.PointList[2]).ID);
+            });
+        }
+
+        [Fact]
+        public void 属性で選ぶ子要素の文字と空の列挙属性()
+        {
+            App.Run(() =>
+            {
+                var doc = new CDocument();
+                var land = (Land)doc.CreateElement("Land");
+                var rd = (System.Xml.XmlElement)land.AppendChild(doc.CreateElement("RelatedDocument"));
+                rd.SetAttribute("Name", "公図");
+                rd.InnerText = "本文";
+                Assert.Equal("本文", land.GetTextElement("RelatedDocument", "Name", "公図"));
+                land.SetTextElement("RelatedDocument", "Name", "公図", "新しい本文");
+                Assert.Equal("新しい本文", rd.InnerText);
+                land.SetAttribute("LotType", "");
+                Assert.Equal(default(LotType), land.GetAttributeHelper<LotType>("LotType"));
+            });
+        }
+
+        [Fact]
+        public void CreateXmlNodeは途中の要素をたどり末尾の要素を作る()
+        {
+            App.Run(() =>
+            {
+                var land = (Land)new CDocument().CreateElement("Land");
+                Assert.IsType<Cause>(land.CreateXmlNode("RegistrationCause/Cause"));
+                var target = new CLand(land);
+                Assert.Same(land.SelectSingleNode("RegistrationCause/Cause"), target.CreateXmlNode("RegistrationCause/Cause"));
+                Assert.IsType<Notices>(target.CreateXmlNode("Notices"));
+            });
+        }
+
         // 撮影日時（0x9003）だけを持つ EXIF を付けた JPEG
         static byte[] JpegWithDate(string date)
         {
