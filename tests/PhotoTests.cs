@@ -29,7 +29,7 @@ namespace SiteSurveyReportMaker.Tests
         /// <summary>
         /// 小さな JPEG を書く。date があれば EXIF（撮影日 0x9003）、direction があれば GPS（撮影方向 0x11）の APP1 を、bigEndian ならバイト順 "MM" で差し込む
         /// </summary>
-        static void Jpeg(string path, string date = null, uint direction = 0, bool bigEndian = false)
+        static void Jpeg(string path, string date = null, uint direction = 0, bool bigEndian = false, uint denominator = 1)
         {
             byte[] jpg;
             using (var bmp = new Bitmap(320, 240))
@@ -46,7 +46,7 @@ namespace SiteSurveyReportMaker.Tests
                 tiff.Write(Encoding.ASCII.GetBytes(bigEndian ? "MM" : "II"), 0, 2); W(42, 2); W(8, 4);
                 W(1, 2); W(date != null ? 0x8769u : 0x8825u, 2); W(4, 2); W(1, 4); W(26, 4); W(0, 4);
                 W(1, 2); W(date != null ? 0x9003u : 0x11u, 2); W(date != null ? 2u : 5u, 2); W(date != null ? 20u : 1u, 4); W(44, 4); W(0, 4);
-                if (date != null) tiff.Write(Encoding.ASCII.GetBytes(date + "\0"), 0, 20); else { W(direction, 4); W(1, 4); }
+                if (date != null) tiff.Write(Encoding.ASCII.GetBytes(date + "\0"), 0, 20); else { W(direction, 4); W(denominator, 4); }
                 byte[] app1 = Encoding.ASCII.GetBytes("Exif\0\0").Concat(tiff.ToArray()).ToArray();
                 int len = app1.Length + 2;
                 jpg = jpg.Take(2).Concat(new byte[] { 0xFF, 0xE1, (byte)(len >> 8), (byte)len }).Concat(app1).Concat(jpg.Skip(2)).ToArray();
@@ -184,6 +184,34 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Equal(" 東 → 西 ", mm.撮影方位);
                 Assert.Equal(90f, ii.撮影方向);
             });
+        }
+
+        [Fact]
+        public void 撮影方向は小数を残し分母0は方向なし()
+        {
+            string dir = App.TempDir();
+            Jpeg(Path.Combine(dir, "a.jpg"), direction: 905, denominator: 10);
+            Jpeg(Path.Combine(dir, "b.jpg"), direction: 90, denominator: 0);
+            Assert.Equal(90.5f, new TargetObject.JpegExif(Path.Combine(dir, "a.jpg")).撮影方向);
+            Assert.Equal(-1f, new TargetObject.JpegExif(Path.Combine(dir, "b.jpg")).撮影方向);
+        }
+
+        [Fact]
+        public void 差し替えを断ると前の写真が残り解除は全ての点から外す()
+        {
+            string photos = NewSite();
+            using (App.AnswerDialogs(DialogResult.No))
+                App.Run(() =>
+                {
+                    var far = PhotoOf(Path.Combine(photos, "K1F.jpg"));
+                    Assert.True(Point("K2").SetPhotograph("遠景", far));
+                    Assert.False(Point("K2").SetPhotograph("遠景", PhotoOf(Path.Combine(photos, "K1N.jpg"))));
+                    Assert.Equal(far.ID, Point("K2").遠景ID);
+                    Point("K1").SetAttribute("近景ID", far.ID.ToString());
+                    far.RelationClear();
+                    Assert.Null(Point("K2").遠景ID);
+                    Assert.Null(Point("K1").近景ID);
+                });
         }
 
         [Fact]
