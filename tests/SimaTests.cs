@@ -256,5 +256,24 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Equal("新設", Doc.Points.GetPointSIMA(3).境界標の状態);
             });
         }
+
+        [Fact]
+        public void 筆リストの検索は括弧も文字のまま探し_星は何文字にも合う()
+        {
+            string path = NewSite(Sample, "100-1", "100-2");
+            OpenSima(path);
+            App.Run(() =>
+            {
+                var list = SysAD.Info.LotListContainer.LotList;
+                var items = SysAD.Info.LotListContainer.TopToolStripPanel.Controls.OfType<ToolStrip>().First().Items;
+                var select = items.OfType<ToolStripDropDownButton>().First().DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "検索条件で選択");
+                items.OfType<ToolStripTextBox>().First().Text = "100-1(";
+                items.OfType<ToolStripButton>().First(b => b.Text == "検索").PerformClick();
+                select.PerformClick();
+                items.OfType<ToolStripTextBox>().First().Text = "100-1*";
+                select.PerformClick();
+                Assert.Equal(new[] { "100-1", "100-1A" }, list.GetAllNode(list.Nodes).Cast<TreeNode>().Where(n => n.Checked).Select(n => n.Text));
+            });
+        }
     }
 }

@@ -110,7 +110,7 @@ namespace SiteSurveyReportMaker
 		{
 			if (TBSeachText.Text.Length > 0)
 			{
-				string Target = "^" + TBSeachText.Text.Replace("*", ".*") + "$";
+				string Target = "^" + Regex.Escape(TBSeachText.Text).Replace(@"\*", ".*") + "$";
 				foreach (TreeNode treeNode in _treeLotList.GetAllNode(_treeLotList.Nodes))
 				{
 					if (System.Text.RegularExpressions.Regex.IsMatch(treeNode.Text, Target, System.Text.RegularExpressions.RegexOptions.Singleline))
@@ -284,7 +284,7 @@ namespace SiteSurveyReportMaker
 		{
 			if (TBSeachText.Text.Length > 0)
 			{
-				string Target = "^" + TBSeachText.Text.Replace("*", ".*") + "$";
+				string Target = "^" + Regex.Escape(TBSeachText.Text).Replace(@"\*", ".*") + "$";
 				if (FindList == null)
 				{
 					List<TreeNode> findList = new List<TreeNode>();
