@@ -275,5 +275,25 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Equal(new[] { "100-1", "100-1A" }, list.GetAllNode(list.Nodes).Cast<TreeNode>().Where(n => n.Checked).Select(n => n.Text));
             });
         }
+
+        [Fact]
+        public void 手で選ぶで筆の名前を続けて押すと押した筆が選ばれる()
+        {
+            string path = NewSite(Sample, "100-1", "100-2");
+            OpenSima(path);
+            App.Run(() =>
+            {
+                var box = All(View).OfType<PictureBox>().First();
+                box.DrawToBitmap(new System.Drawing.Bitmap(box.Width, box.Height), box.ClientRectangle);   // 名前の位置が決まる
+                foreach (var name in new[] { "100-1", "100-2" })
+                {
+                    long id = LotByName(name).ID;
+                    var xy = Enumerable.Range(0, box.Width * box.Height).First(i => View.HitTestLotNameArea(i % box.Width, i / box.Width) == id);
+                    typeof(SIMAControl).GetMethod("P1_MouseUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(View, new object[] { box, new MouseEventArgs(MouseButtons.Left, 1, xy % box.Width, xy / box.Width, 0) });
+                    Assert.Same(LotByName(name), SysAD.Info.SelectedLot);
+                }
+            });
+        }
     }
 }

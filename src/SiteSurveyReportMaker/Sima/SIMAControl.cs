@@ -455,7 +455,7 @@ namespace SiteSurveyReportMaker.Sima
                         this.Refresh();
                         return;
                     }
-                    LotSelectClear();
+                    LotSelectClear(); LotSelectList.Clear();
                     lNameSelectID = HitTestLotNameArea(e.X, e.Y);
                     if (lNameSelectID > 0)
                     {
