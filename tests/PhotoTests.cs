@@ -329,5 +329,21 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.True(((TextShape)photo.Texts.FirstChild).X > 0);
             });
         }
+
+        [Fact]
+        public void 組は入れ物の高さに合い_入れ物から外しても止まらない()
+        {
+            App.Run(() =>
+            {
+                var group = (ChildGroup)Activator.CreateInstance(typeof(ChildGroup), true);
+                var panel = new Panel();
+                panel.Controls.Add(group);
+                panel.Height = 300;
+                Assert.Equal(300, group.Height);
+                panel.Controls.Remove(group);
+                panel.Height = 200;
+                Assert.Equal(300, group.Height);
+            });
+        }
     }
 }

@@ -8,17 +8,20 @@ namespace SiteSurveyReportMaker
     {
         private Label mvarTitle;
         private FlowLayoutPanel mvarInner;
+        private Control mvarParent;
         private ChildGroup()
         {
             mvarTitle = new Label() { Dock = DockStyle.Top };
             mvarInner = new FlowLayoutPanel() { Dock = DockStyle.Fill };
-            Controls.AddRange(new Control[] { mvarTitle, mvarInner });
+            base.Controls.AddRange(new Control[] { mvarTitle, mvarInner });
             this.ParentChanged += CallParentChanged;
         }
         public new Control.ControlCollection Controls { get { return mvarInner.Controls; } }
         private void CallParentChanged(object sender, EventArgs e)
         {
-            this.Parent.SizeChanged += CallSizeChanged;
+            if (mvarParent != null) mvarParent.SizeChanged -= CallSizeChanged;
+            mvarParent = this.Parent;
+            if (mvarParent != null) mvarParent.SizeChanged += CallSizeChanged;
         }
         private void CallSizeChanged(object sender, EventArgs e)
         {
