@@ -284,6 +284,7 @@ namespace SiteSurveyReportMaker.SideTools
             inner.Controls.Add(txt);
             inner.SetFlowBreak(txt, true);
             txt.GotFocus += OnGotFocus;
+            txt.Tag = pr;
             return txt;
         }
     }
