@@ -203,7 +203,7 @@ namespace SiteSurveyReportMaker
                 if (value != null && (_SelectedLand == null || _SelectedLand.ID != value.ID))
                 {
                     _SelectedLand = value;
-                    if (_SelectedLandComboBox.Control is ComboBox cb)
+                    if (SelectedLandComboBox.Control is ComboBox cb)
                     {
                         cb.SelectedValue = _SelectedLand.ID;
                     }
