@@ -64,7 +64,7 @@ namespace MinoLia.Windows
             else if (e.KeyCode == Keys.Delete || e.KeyCode == Keys.Back)
             {
                 //読み取り専用でなければクリアする
-                if(dataGridView[c, r].ReadOnly == false)
+                if(dataGridView.CurrentCell?.ReadOnly == false)
                 {
                     dataGridView[c, r].Value = Convert.DBNull;
                 }
@@ -169,8 +169,8 @@ namespace MinoLia.Windows
                 {
                     table = DataSource as DataTable;
                 }
-                string s = Clipboard.GetText();
-                string[] lines = s.Split('\n');
+                string s = Clipboard.GetText().Replace("\r\n", "\n");   // 表計算ソフトは行を CRLF で区切り、最後の行の後にも付ける
+                string[] lines = (s.EndsWith("\n") ? s.Remove(s.Length - 1) : s).Split('\n');
                 int iRow = 0;
                 foreach (string line in lines)
                 {
