@@ -303,6 +303,27 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void DataTableのBindingSourceと結び付かない列のある表もエクセル出力する()
+        {
+            string docs = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            string[] before = Directory.Exists(docs) ? Directory.GetFiles(docs, "Book*.xlsx") : new string[0];
+            var table = new System.Data.DataTable();
+            table.Columns.Add("地番");
+            table.Rows.Add("12-3");
+            using (AnswerDialogs())
+                App.Run(() =>
+                {
+                    var grid = new MinoLia.Windows.DataGridViewEx { BindingContext = new BindingContext(), DataSource = new BindingSource(table, null) };
+                    grid.Columns.Add("印", "印");   // 表に無い列が二つ
+                    grid.Columns.Add("メモ", "メモ");
+                    grid.ExcelOutPut_Click(null, EventArgs.Empty);
+                });
+            string book = Directory.GetFiles(docs, "Book*.xlsx").Except(before).Single();
+            try { using (var p = Read(book)) Assert.Equal("12-3", p.Workbook.Worksheets.First().Cells["A2"].Text); }
+            finally { File.Delete(book); }
+        }
+
+        [Fact]
         public void 固定フォームで出力し直したものを取り込む()
         {
             string dir = OpenSite();

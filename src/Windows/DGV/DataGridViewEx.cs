@@ -156,9 +156,9 @@ namespace MinoLia.Windows
 
                 if (DataSource is BindingSource)
                 {
-                    if (((BindingSource)DataSource).DataSource is DataView)
+                    if (((BindingSource)DataSource).List is DataView)
                     {
-                        table = ((DataView)((BindingSource)DataSource).DataSource).Table;
+                        table = ((DataView)((BindingSource)DataSource).List).Table;
                     }
                 }
                 else if (DataSource is DataView)
@@ -250,8 +250,8 @@ namespace MinoLia.Windows
                 if (col.Visible)
                 {
                     o.Add(col.DisplayIndex, col.Index);
-                    colDic.Add(col.DataPropertyName, col.Visible);
-                    header.Add(col.DataPropertyName, col.HeaderText);
+                    colDic[col.DataPropertyName] = col.Visible;
+                    header[col.DataPropertyName] = col.HeaderText;
                 }
             }
             #endregion
@@ -280,7 +280,7 @@ namespace MinoLia.Windows
                     //headerは一つしかない
                     var dataPropertyName = columns[i].DataPropertyName;
                     DataColumn col = dt.Columns[dataPropertyName];
-                    if (colDic.ContainsKey(col.ColumnName) && colDic[col.ColumnName])
+                    if (col != null && colDic.ContainsKey(col.ColumnName) && colDic[col.ColumnName])   // 表に無い列（DataPropertyName の無い列）は出さない
                     {
                         cs[sheetNo, colNo].value2 = header[dataPropertyName];
                         sheetNo++;
@@ -461,7 +461,7 @@ namespace MinoLia.Windows
             get
             {
                 if (DataSource is BindingSource)
-                    return ((BindingSource)DataSource).DataSource as DataView;
+                    return ((BindingSource)DataSource).List as DataView;   // DataTable ならその DefaultView
                 else if (DataSource is DataTable)
                     return new DataView((DataTable)DataSource);
                 else
