@@ -490,7 +490,7 @@ namespace MinoLia.Windows
                 //ここでセルの内容を強制的に書き換えないといけないが、
                 //書き換えても直してくれないで書き換わってしまい、バリデーションが発生する
                 //よってバリデーションが発生しない状態になるまで入力する
-                while (this[e.ColumnIndex, e.RowIndex].Value != e.FormattedValue)
+                while (Convert.ToString(this[e.ColumnIndex, e.RowIndex].Value) != Convert.ToString(e.FormattedValue))   // 表から読む値は書いた物と別の物・別の型になるので文字で比べる
                     this[e.ColumnIndex, e.RowIndex].Value = e.FormattedValue;
             }
         }
