@@ -197,6 +197,9 @@ namespace MinoLia.Windows
                             {
                                 case "System.String":
                                     break;
+                                case "System.Int32":
+                                    conditionList.Add(o.ToString());   // 整数の列は数値で
+                                    continue;
                                 default:
                                     continue;
                             }
@@ -244,12 +247,22 @@ namespace MinoLia.Windows
             else if (_dgv.DataSource is DataView dataView)
             {
                 List<string> conditionList = new List<string>();
-                foreach (string n in _checkedListBox.CheckedItems)
+                string whereOrIsNull = "";   //空白選択時の条件文
+                foreach (object n in _checkedListBox.CheckedItems)
                 {
+                    if (n.ToString() == "<空白>")
+                        whereOrIsNull = string.Format("[{0}] Is Null", _dataPropertyName);
+                    else
                     switch (dataView.Table.Columns[_dataPropertyName].DataType.FullName)
                     {
                         case "System.String":
-                            conditionList.Add("'" + n.Replace("'", "''") + "'");
+                            conditionList.Add("'" + n.ToString().Replace("'", "''") + "'");
+                            break;
+                        case "System.Guid":
+                            conditionList.Add(string.Format("Convert('{0}','System.Guid')", n is DataRowView row ? row[valueMember] : n));
+                            break;
+                        case "System.Int32":
+                            conditionList.Add(string.Format("{0}", n is DataRowView row2 ? row2[valueMember] : n));
                             break;
                     }
                 }
@@ -257,7 +270,11 @@ namespace MinoLia.Windows
                 if (conditionList.Count > 0)
                 {
                     dataView.RowFilter =
-                        "[" + _dataPropertyName + "] IN (" + string.Join(",", conditionList.ToArray()) + ")";
+                        "[" + _dataPropertyName + "] IN (" + string.Join(",", conditionList.ToArray()) + ")" + ((whereOrIsNull == "") ? "" : " Or " + whereOrIsNull);
+                }
+                else if (whereOrIsNull != "")
+                {
+                    dataView.RowFilter = whereOrIsNull;
                 }
 
             }
