@@ -56,10 +56,10 @@ namespace MinoLia.Windows
         private void FilterFormBase_LocationChanged(object sender, EventArgs e)
         {
             Rectangle r = Screen.GetWorkingArea(this.Location);
-            if (r.Width < this.Right )
-                this.Left = r.Width - this.Width;
-            if (r.Height < this.Bottom)
-                this.Top = r.Height - this.Height;
+            if (r.Right < this.Right )
+                this.Left = r.Right - this.Width;
+            if (r.Bottom < this.Bottom)
+                this.Top = r.Bottom - this.Height;
         }
 
         /// <summary>

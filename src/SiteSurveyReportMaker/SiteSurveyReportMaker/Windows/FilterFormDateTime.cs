@@ -112,7 +112,7 @@ namespace MinoLia.Windows
                 DateTime.TryParse(_endDate.Value.ToString(), out eDate) &&
                 eDate > sDate)
                 {
-                    string filter = string.Format("[{0}]>=#{1}# AND [{2}]<=#{3}#",
+                    string filter = string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0}]>=#{1}# AND [{2}]<=#{3}#",   // #～# の日付は今のカルチャでなくインバリアントで読まれる
                         _dataPropertyName, sDate, _dataPropertyName, eDate);
                     bindingSource.Filter = filter;
                 }
@@ -126,7 +126,7 @@ namespace MinoLia.Windows
                     DateTime.TryParse(_endDate.Value.ToString(), out eDate ) &&
                     eDate > sDate)
                 {
-                    string filter = string.Format("[{0}]>=#{1}# AND [{2}]<=#{3}#",
+                    string filter = string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0}]>=#{1}# AND [{2}]<=#{3}#",   // #～# の日付は今のカルチャでなくインバリアントで読まれる
                         _dataPropertyName, sDate, _dataPropertyName, eDate);
                     dataView.RowFilter = filter;
                 }
