@@ -16,6 +16,11 @@ namespace MinoLia.Windows
         protected AutoCompleteStringCollection autoCompleteSource;
 
         /// <summary>
+        /// イベントを付けた表（列が外されたらそこから外す）。
+        /// </summary>
+        private DataGridView eventDataGridView;
+
+        /// <summary>
         /// 建构子。
         /// </summary>
         public DataGridViewAutoCompleteTextBoxColumn()
@@ -31,6 +36,15 @@ namespace MinoLia.Windows
         protected override void OnDataGridViewChanged()
         {
             base.OnDataGridViewChanged();
+
+            // 前の表に付けたイベントを外す。
+            if (this.eventDataGridView != null)
+            {
+                this.eventDataGridView.EditingControlShowing -= new DataGridViewEditingControlShowingEventHandler(DataGridView_EditingControlShowing);
+                this.eventDataGridView.DataSourceChanged -= new EventHandler(DataGridView_DataSourceChanged);
+                this.eventDataGridView.CellValueChanged -= new DataGridViewCellEventHandler(DataGridView_CellValueChanged);
+            }
+            this.eventDataGridView = this.DataGridView;
 
             // 绑定控件相关事件。
             if (this.DataGridView != null)
