@@ -32,9 +32,9 @@ namespace MinoLia.Windows
             flowLayout.Controls.Add(new Label { Text = "終了" });
             flowLayout.Controls.Add(_endDate);
 
-            //対象のデータソースがBindingSourceで、参照元がDataViewの場合して、年月日の最小値・最大値を計算する
+            //対象のデータソースがBindingSourceで、参照元がDataView（DataTableならそのDefaultView）の場合して、年月日の最小値・最大値を計算する
             if (targetDGV.DataSource is BindingSource b &&
-                b.DataSource  is DataView dataView)
+                b.List  is DataView dataView)
             {
                 DateTime? minDate = DateTime.Now;
                 DateTime? maxDate = null;
