@@ -198,7 +198,8 @@ namespace MinoLia.Windows
                                 case "System.String":
                                     break;
                                 case "System.Int32":
-                                    conditionList.Add(o.ToString());   // 整数の列は数値で
+                                case "System.Decimal":
+                                    conditionList.Add(o.ToString());   // 数値の列は数値で
                                     continue;
                                 default:
                                     continue;
@@ -230,6 +231,7 @@ namespace MinoLia.Windows
                             break;
 
                         case "System.Int32":
+                        case "System.Decimal":
                             bindingSource.Filter =
                             string.Concat(
                                 "[", _dataPropertyName, "] IN (", string.Join(",", conditionList.ToArray()), ")",
@@ -262,6 +264,7 @@ namespace MinoLia.Windows
                             conditionList.Add(string.Format("Convert('{0}','System.Guid')", n is DataRowView row ? row[valueMember] : n));
                             break;
                         case "System.Int32":
+                        case "System.Decimal":
                             conditionList.Add(string.Format("{0}", n is DataRowView row2 ? row2[valueMember] : n));
                             break;
                     }
