@@ -64,7 +64,7 @@ namespace MinoLia.Windows
             else if (e.KeyCode == Keys.Delete || e.KeyCode == Keys.Back)
             {
                 //読み取り専用でなければクリアする
-                if(dataGridView[c, r].ReadOnly == false)
+                if(dataGridView.CurrentCell?.ReadOnly == false)
                 {
                     dataGridView[c, r].Value = Convert.DBNull;
                 }
@@ -156,9 +156,9 @@ namespace MinoLia.Windows
 
                 if (DataSource is BindingSource)
                 {
-                    if (((BindingSource)DataSource).DataSource is DataView)
+                    if (((BindingSource)DataSource).List is DataView)
                     {
-                        table = ((DataView)((BindingSource)DataSource).DataSource).Table;
+                        table = ((DataView)((BindingSource)DataSource).List).Table;
                     }
                 }
                 else if (DataSource is DataView)
@@ -169,8 +169,8 @@ namespace MinoLia.Windows
                 {
                     table = DataSource as DataTable;
                 }
-                string s = Clipboard.GetText();
-                string[] lines = s.Split('\n');
+                string s = Clipboard.GetText().Replace("\r\n", "\n");   // 表計算ソフトは行を CRLF で区切り、最後の行の後にも付ける
+                string[] lines = (s.EndsWith("\n") ? s.Remove(s.Length - 1) : s).Split('\n');
                 int iRow = 0;
                 foreach (string line in lines)
                 {
@@ -250,8 +250,8 @@ namespace MinoLia.Windows
                 if (col.Visible)
                 {
                     o.Add(col.DisplayIndex, col.Index);
-                    colDic.Add(col.DataPropertyName, col.Visible);
-                    header.Add(col.DataPropertyName, col.HeaderText);
+                    colDic[col.DataPropertyName] = col.Visible;
+                    header[col.DataPropertyName] = col.HeaderText;
                 }
             }
             #endregion
@@ -280,7 +280,7 @@ namespace MinoLia.Windows
                     //headerは一つしかない
                     var dataPropertyName = columns[i].DataPropertyName;
                     DataColumn col = dt.Columns[dataPropertyName];
-                    if (colDic.ContainsKey(col.ColumnName) && colDic[col.ColumnName])
+                    if (col != null && colDic.ContainsKey(col.ColumnName) && colDic[col.ColumnName])   // 表に無い列（DataPropertyName の無い列）は出さない
                     {
                         cs[sheetNo, colNo].value2 = header[dataPropertyName];
                         sheetNo++;
@@ -461,7 +461,7 @@ namespace MinoLia.Windows
             get
             {
                 if (DataSource is BindingSource)
-                    return ((BindingSource)DataSource).DataSource as DataView;
+                    return ((BindingSource)DataSource).List as DataView;   // DataTable ならその DefaultView
                 else if (DataSource is DataTable)
                     return new DataView((DataTable)DataSource);
                 else
@@ -490,7 +490,7 @@ namespace MinoLia.Windows
                 //ここでセルの内容を強制的に書き換えないといけないが、
                 //書き換えても直してくれないで書き換わってしまい、バリデーションが発生する
                 //よってバリデーションが発生しない状態になるまで入力する
-                while (this[e.ColumnIndex, e.RowIndex].Value != e.FormattedValue)
+                while (Convert.ToString(this[e.ColumnIndex, e.RowIndex].Value) != Convert.ToString(e.FormattedValue))   // 表から読む値は書いた物と別の物・別の型になるので文字で比べる
                     this[e.ColumnIndex, e.RowIndex].Value = e.FormattedValue;
             }
         }
