@@ -199,7 +199,7 @@ namespace MinoLia.Windows
                                     break;
                                 case "System.Int32":
                                 case "System.Decimal":
-                                    conditionList.Add(o.ToString());   // 数値の列は数値で
+                                    conditionList.Add(Convert.ToString(o, System.Globalization.CultureInfo.InvariantCulture));   // 数値の列は数値で（小数点は . ）
                                     continue;
                                 default:
                                     continue;
@@ -265,7 +265,7 @@ namespace MinoLia.Windows
                             break;
                         case "System.Int32":
                         case "System.Decimal":
-                            conditionList.Add(string.Format("{0}", n is DataRowView row2 ? row2[valueMember] : n));
+                            conditionList.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}", n is DataRowView row2 ? row2[valueMember] : n));
                             break;
                     }
                 }
