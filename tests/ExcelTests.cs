@@ -34,9 +34,9 @@ namespace SiteSurveyReportMaker.Tests
         static readonly string[] 写真 = { "33333333-0000-0000-0000-000000000001", "33333333-0000-0000-0000-000000000002", "33333333-0000-0000-0000-000000000003" };
 
         /// <summary>
-        /// 土地3筆（対象地 12-3 に権利者2人、隣接地 12-4・13）、写真付きの点、調査図の写真のある現場を開く。隣接地を増やせる
+        /// 土地3筆（対象地 12-3 に権利者2人、隣接地 12-4・13）、写真付きの点、調査図の写真のある現場を開く。隣接地を増やせ、Data.XML を edit で書き換えられる
         /// </summary>
-        static string OpenSite(int 追加隣接地 = 0)
+        static string OpenSite(int 追加隣接地 = 0, Func<string, string> edit = null)
         {
             string dir = Path.Combine(App.TempDir(), "Site");
             Directory.CreateDirectory(Path.Combine(dir, "SystemFiles"));
@@ -53,7 +53,7 @@ namespace SiteSurveyReportMaker.Tests
                 lots += "<Lot ID=\"" + (10 + i) + "\" LotName=\"" + (100 + i) + "\" IsClose=\"1\" LandID=\"" + g + "\" LotType=\"対象地\"><Structure /></Lot>";
                 neighbours += "<NeighboringLand ID=\"" + (10 + i) + "\" />";
             }
-            File.WriteAllText(Path.Combine(dir, "SystemFiles", "Data.XML"),
+            File.WriteAllText(Path.Combine(dir, "SystemFiles", "Data.XML"), (edit ?? (x => x))(
                 "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<SiteInformation ID=\"0b6f8c8e-2f4e-4d7a-9a51-3c2c1d0e9f10\" 名称=\"テスト現場\" 工事番号=\"R1-001\" 年号=\"令和\"><Lands>" +
                 "<Land ID=\"" + L1 + "\" 整理番号=\"1\" 大字=\"大字甲\" 地番=\"12-3\" 地目=\"宅地\" 登記面積=\"123.45\" 現況面積=\"120\" 利用状況=\"住宅\" 抵当権=\"True\" 調査図ID=\"" + 写真[2] + "\">" +
                 "<Remarks>備考1</Remarks><RegistrationCause><Cause 原因=\"売買\" 原因日付=\"2020/4/1\" /></RegistrationCause>" +
@@ -69,7 +69,7 @@ namespace SiteSurveyReportMaker.Tests
                 "<Neighboring><NeighboringLand ID=\"2\" /><NeighboringLand ID=\"3\" />" + neighbours + "</Neighboring></Lot>" +
                 "<Lot ID=\"2\" LotName=\"12-4\" IsClose=\"1\" LandID=\"" + L2 + "\" LotType=\"対象地\"><Structure /></Lot>" +
                 "<Lot ID=\"3\" LotName=\"13\" IsClose=\"1\" LandID=\"" + L3 + "\" LotType=\"対象地\"><Structure /></Lot>" + lots + "</Lots>" +
-                "<Detail><ControlPoints><ControlPoint Name=\"T1\" Kind=\"3級基準点\" Material=\"金属標\" /></ControlPoints></Detail></SiteInformation>");
+                "<Detail><ControlPoints><ControlPoint Name=\"T1\" Kind=\"3級基準点\" Material=\"金属標\" /></ControlPoints></Detail></SiteInformation>"));
             App.Run(() => SysAD.LoadSiteDocument(dir));
             return dir;
         }
@@ -368,6 +368,30 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Equal("鈴木三郎", rh.Person.氏名);
                 Assert.Equal("1/2", rh.持分);
                 Assert.Equal(2, Land(L1).権利者一覧.Length);   // 既にいる権利者は増えない
+            });
+        }
+
+        [Fact]
+        public void 固定フォームで権利者の無い土地に人を足し備考を直す()
+        {
+            string l3 = Guid.NewGuid().ToString();   // CLand.LandDictionary は前の現場の 13 を覚えているので新しいIDで
+            string dir = OpenSite(0, x => x.Replace(L3, l3));
+            string path = Path.Combine(dir, "固定フォーム.xlsx");
+            using (AnswerDialogs(path))
+                Ribbon("土地一覧", "Excel出力");
+            using (var p = Read(path))
+            {
+                var ws = p.Workbook.Worksheets.First();
+                string[] head = Enumerable.Range(1, ws.Dimension.End.Column).Select(c => ws.Cells[1, c].Text).ToArray();
+                ws.Cells[2, Array.IndexOf(head, "備考") + 1].Value = "備考2";
+                ws.Cells[5, Array.IndexOf(head, "氏名") + 1].Value = "新井次郎";   // 13 の行（権利者IDは空）
+                p.Save();
+            }
+            Import(2, path);
+            App.Run(() =>
+            {
+                Assert.Equal("備考2", Land(L1).備考);
+                Assert.Equal("新井次郎", Land(l3).権利者一覧.Single().Person.氏名);
             });
         }
 

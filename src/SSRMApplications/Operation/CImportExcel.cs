@@ -368,6 +368,7 @@ namespace SiteSurveyReportMaker
                     {
                         //  IDでチェックしているので、土地情報に関してはエラー防止のため有無のチェックはしない
                         if (drs[0].Table.Columns.Contains(key)) drs[0][key] = CheckValue(pRow, key, drs[0]);
+                        else if (key == "備考") drs[0]["Remarks"] = CheckValue(pRow, key, drs[0], "Remarks");
                     }
                 }
                 //  権利者の更新
@@ -407,6 +408,7 @@ namespace SiteSurveyReportMaker
                         if (colNames.ContainsKey("立会者氏名") == false) pRow2["立会者氏名"] = "";
                         if (addflag && pRow2["氏名"].ToString() != "") SysAD.Document.Persons.Table.Rows.Add(pRow2);
                     }
+                    SetRelationRisghtHolder(drs[0], pRow2, Set持分(pRow));
                 }
             }
             else
