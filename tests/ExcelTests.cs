@@ -396,6 +396,26 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 自由フォームの新しい土地に備考と改行のあるセルを取り込む()
+        {
+            string dir = OpenSite();
+            string path = Path.Combine(dir, "自由.xlsx");
+            using (var p = new ExcelPackage())
+            {
+                var ws = p.Workbook.Worksheets.Add("Sheet1");
+                ws.Cells["A1:E1"].LoadFromArrays(new[] { new object[] { "大字", "地番", "氏名", "住所", "備考" }, new object[] { "大字乙", "5", "鈴木三郎", "京都府\n1", "メモ" } });
+                p.SaveAs(new FileInfo(path));
+            }
+            Import(1, path);
+            App.Run(() =>
+            {
+                CLand added = CLand.LandDictionary.GetLandByID((Guid)SysAD.Document.Lands.Table.Select("[地番] = '5'").Single()["ID"]);
+                Assert.Equal("メモ", added.備考);
+                Assert.Equal("京都府\n1", added.権利者一覧.Single().Person.住所);
+            });
+        }
+
+        [Fact]
         public void 自由フォームの見出しをダブルクリックして対応を付けた列を取り込む()
         {
             string dir = OpenSite();

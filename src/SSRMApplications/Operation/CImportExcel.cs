@@ -315,6 +315,11 @@ namespace SiteSurveyReportMaker
                                     drow["地番"] = s地番;
                                     break;
                                 }
+                            case "備考":
+                                {
+                                    drow["Remarks"] = CheckValue(pRow, key, drow, "Remarks");
+                                    break;
+                                }
                         }
                     }
                 }

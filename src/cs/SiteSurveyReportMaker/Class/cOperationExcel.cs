@@ -39,7 +39,7 @@ namespace SiteSurveyReportMaker
                         string strData = GetSheetContent(sheet);
                         if (strData.Length > 0)
                         {
-                            string[] strRows = strData.Replace("\r\n", "\n").Split('\n');
+                            string[] strRows = strData.Split(new[] { "\r\n" }, StringSplitOptions.None);
                             PanelImport pPanel = SysAD.Info.ProgressPanel;
                             pPanel.Clear();
                             pPanel.SetValue("Excelデータを読み込み中です。", 0, strRows.Length);
@@ -406,7 +406,7 @@ namespace SiteSurveyReportMaker
                         if (m > 1)
                             strLine += "|";
                         object txt = cell.GetType().InvokeMember("Text", System.Reflection.BindingFlags.GetProperty, null, cell, null);
-                        strLine += txt.ToString();
+                        strLine += txt.ToString().Replace("\r\n", "\n");
                     }
                     string strLine2 = strLine;
                     if (strLine2.Replace("|", "") != "")
