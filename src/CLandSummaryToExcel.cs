@@ -77,6 +77,7 @@ namespace SiteSurveyReportMaker
                         }
                         else
                         {
+                            if (iCnt != 1) SetLandInfo(dr, false);
                             excelCell[8 + ICnt, 16] = "";
                             excelCell[8 + ICnt, 17] = "";
                             excelCell[8 + ICnt, 18] = "";

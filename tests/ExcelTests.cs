@@ -274,6 +274,29 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 人の無い権利者は自分の行を空欄にする()
+        {
+            // 12-3 の2人目（山田花子）と 13 の1人目の人の記録を消す（抵当権のある 12-3 の次の行が 13）
+            string g2 = Guid.NewGuid().ToString(), g4 = Guid.NewGuid().ToString();
+            string dir = OpenSite(0, x => x.Replace(P2, g2).Replace("地目=\"山林\" />", "地目=\"山林\"><RightsRelationalPersons><RightsHolderInfo ID=\"" + g4 + "\" 持分=\"1/1\" /></RightsRelationalPersons></Land>")
+                .Replace("</Persons>", "<Person ID=\"" + g4 + "\" No=\"4\" 氏名=\"鈴木四郎\" /></Persons>"));
+            App.Run(() => { foreach (string id in new[] { g2, g4 }) { var n = SysAD.Document.SelectSingleNode("//Person[@ID='" + id + "']"); n.ParentNode.RemoveChild(n); } });
+            using (AnswerDialogs())
+            {
+                Ribbon("土地一覧", "用地総括表出力(全筆)");
+                Ribbon("土地一覧", "土地の登記記録調査表一覧");
+            }
+            using (var p = Read(Output(dir, "用地総括表")))
+                Assert.Equal(new[] { "山田太郎(1/2)", "", "", "佐藤一郎" }, Enumerable.Range(8, 4).Select(r => p.Workbook.Worksheets.First().Cells[r, 16].Text));
+            using (var p = Read(Output(dir, "登記記録調査表")))
+            {
+                var ws = p.Workbook.Worksheets.First();
+                Assert.Equal(new[] { "山田太郎(1/2)", "", "", "佐藤一郎" }, Enumerable.Range(6, 4).Select(r => ws.Cells[r, 7].Text));
+                Assert.Equal(new[] { "有", "", "", "無" }, Enumerable.Range(6, 4).Select(r => ws.Cells[r, 9].Text));
+            }
+        }
+
+        [Fact]
         public void 土地一覧の右クリックでエクセル出力する()
         {
             OpenSite();

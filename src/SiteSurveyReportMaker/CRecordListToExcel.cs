@@ -63,8 +63,12 @@ namespace SiteSurveyReportMaker
                         }
                         else
                         {
+                            if (iTmp != 1)
+                                this.SetLandInfo(false);
+
                             excelCell[6 + ICnt, 7] = "";
                             excelCell[6 + ICnt, 8] = "";
+                            excelCell[6 + ICnt, 9] = "";
                         }
 
                         iTmp++;
