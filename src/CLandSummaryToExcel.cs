@@ -286,7 +286,7 @@ namespace SiteSurveyReportMaker
             double StAvg = 登記面積 - 現況面積;
             double Tor = GetTolerance(mvarLand, 登記面積);
 
-            if (StAvg > Tor)
+            if (Math.Abs(StAvg) > Tor)
             {
                 return "〇";
             }

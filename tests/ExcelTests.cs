@@ -256,6 +256,16 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 用地総括表は現況面積が許容誤差を超えて多い土地に登記面積修正を付ける()
+        {
+            string dir = OpenSite(0, x => x.Replace("現況面積=\"120\"", "現況面積=\"130\" 精度区分=\"甲3\""));
+            using (AnswerDialogs())
+                Ribbon("土地一覧", "用地総括表出力(全筆)");
+            using (var p = Read(Output(dir, "用地総括表")))
+                Assert.Equal("〇", p.Workbook.Worksheets.First().Cells["I8"].Text);
+        }
+
+        [Fact]
         public void 登記記録調査表一覧を出力する()
         {
             string dir = OpenSite();
