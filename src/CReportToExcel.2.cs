@@ -51,7 +51,7 @@ namespace SiteSurveyReportMaker
                 else
                 {
                     excelCell[23 + ICnt, 13].Value = CurrAddress;
-                    excelCell[24 + ICnt, 13].Value = name;
+                    excelCell[24 + ICnt, 13].Value = CurrName;
                 }
             }
             else

@@ -25,12 +25,12 @@ namespace SiteSurveyReportMaker
             double dbSaiTolerance = Math.Truncate(dbKouboTolerance * 1000) / 1000;
             this.excelCell[147 + ICnt, 30] = dbSaiTolerance;
 
-            if (dbSaiTolerance > dbSaiMensaki)
+            if (dbSaiTolerance > Math.Abs(dbSaiMensaki))
             {
                 this.excelCell[147 + ICnt, 36] = this.excelCell[147 + ICnt, 36].Value.Replace("□否", "■否");
 
             }
-            else if (dbSaiMensaki > dbSaiTolerance)
+            else if (Math.Abs(dbSaiMensaki) > dbSaiTolerance)
             {
                 this.excelCell[147 + ICnt, 36] = this.excelCell[147 + ICnt, 36].Value.Replace("□要", "■要");
             }
