@@ -104,8 +104,11 @@ namespace SiteSurveyReportMaker
 
                         if (ITop2 == 0) ITop2 = 99 + ICnt + INCnt[1];
                         if (ITbl[1] > 0) ICnt += 3;
-                        else INCnt[0] += 3;
-                        INCnt[1] += 3;
+                        else
+                        {
+                            INCnt[0] += 3;
+                            INCnt[1] += 3;
+                        }
                         ITbl[1] = 1;
 
                         break;

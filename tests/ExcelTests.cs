@@ -155,6 +155,30 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 土地実地調査書に現所有者と面積の要否と地積測量図を書く()
+        {
+            // 山田太郎には現所有者（新しいIDで）、12-3 は現況面積が多い、地積測量図は4筆それぞれの日付
+            string[] 日付 = { "2020/4/1", "2021;3;1", "2020-04-01", "2020/0/5" };
+            int k = 0;
+            string dir = OpenSite(1, x => System.Text.RegularExpressions.Regex.Replace(x.Replace(P1, Guid.NewGuid().ToString())
+                .Replace("氏名=\"山田太郎\"", "氏名=\"山田太郎\" 現所有者氏名=\"山田一郎\" 現所有者住所=\"埼玉県1\"").Replace("現況面積=\"120\"", "現況面積=\"130\" 精度区分=\"甲3\""),
+                "<Land (?=ID=\"[14])", m => "<Land 地積測量図作成年月日=\"" + 日付[k++] + "\" 地積測量図求積方法=\"座標法\" 地積測量図整合性内容=\"整合\" "));
+            using (AnswerDialogs())
+                App.Run(() => new CReportToExcel(Land(L1), "SiteSurveyReport.xlsx").ReportToExcel());
+            using (var p = Read(Path.Combine(dir, "Output", "土地実地調査書(12-3).xlsx")))
+            {
+                var ws = p.Workbook.Worksheets.First();
+                Assert.Equal("埼玉県1", ws.Cells["M26"].Text);   // 隣接地が3筆で表２が3行増えている
+                Assert.Equal("山田一郎", ws.Cells["M27"].Text);
+                Assert.Contains(ws.Cells["A1:AO400"].Select(c => c.Text), t => t == "■要 □否");   // 現況面積が許容誤差を超えて多い
+                // 地積測量図の表（統合調査表-2）は1筆3行
+                int r = Enumerable.Range(60, 200).First(n => ws.Cells[n, 6].Text == "12-3");
+                Assert.Equal(new[] { "12-3", "12-4", "13", "100" }, new[] { 0, 3, 6, 9 }.Select(d => ws.Cells[r + d, 6].Text));
+                Assert.Equal(new[] { "令和2年4月 1日", "令和3年3月 1日", "令和2年04月01日", "令和2年　　月 5日" }, new[] { 0, 3, 6, 9 }.Select(d => ws.Cells[r + d, 15].Text));
+            }
+        }
+
+        [Fact]
         public void 土地を選ばなければ何も書かない()
         {
             string dir = OpenSite();

@@ -58,9 +58,9 @@ namespace SiteSurveyReportMaker
 						else
 						{
 							DateTime date;
-							if (DateTime.TryParse(sDate, out date))
+							if (DateTime.TryParse(Str[0] + "/" + (Str[1] == "0" ? "1" : Str[1]) + "/" + (Str[2] == "0" ? "1" : Str[2]), out date))
 							{
-								if (date.Year < 2019 || date.Month < 5) //令和改元前の年月は暦の年号で出力
+								if (date.Year < 2019 || (date.Year == 2019 && date.Month < 5)) //令和改元前の年月は暦の年号で出力
 								{
 									temp.Append(date.ToString("ggyy年", ci));
 								}
@@ -90,7 +90,7 @@ namespace SiteSurveyReportMaker
 					DateTime date;
 					if (DateTime.TryParse(sDate, out date))
 					{
-						if (date.Year < 2019 || date.Month < 5) //令和改元前の年月は暦の年号で出力
+						if (date.Year < 2019 || (date.Year == 2019 && date.Month < 5)) //令和改元前の年月は暦の年号で出力
 						{
 							return date.ToString("ggyy年MM月dd日", ci);
 						}
