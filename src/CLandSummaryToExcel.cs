@@ -77,6 +77,7 @@ namespace SiteSurveyReportMaker
                         }
                         else
                         {
+                            if (iCnt != 1) SetLandInfo(dr, false);
                             excelCell[8 + ICnt, 16] = "";
                             excelCell[8 + ICnt, 17] = "";
                             excelCell[8 + ICnt, 18] = "";
@@ -285,7 +286,7 @@ namespace SiteSurveyReportMaker
             double StAvg = 登記面積 - 現況面積;
             double Tor = GetTolerance(mvarLand, 登記面積);
 
-            if (StAvg > Tor)
+            if (Math.Abs(StAvg) > Tor)
             {
                 return "〇";
             }

@@ -34,9 +34,9 @@ namespace SiteSurveyReportMaker.Tests
         static readonly string[] 写真 = { "33333333-0000-0000-0000-000000000001", "33333333-0000-0000-0000-000000000002", "33333333-0000-0000-0000-000000000003" };
 
         /// <summary>
-        /// 土地3筆（対象地 12-3 に権利者2人、隣接地 12-4・13）、写真付きの点、調査図の写真のある現場を開く。隣接地を増やせる
+        /// 土地3筆（対象地 12-3 に権利者2人、隣接地 12-4・13）、写真付きの点、調査図の写真のある現場を開く。隣接地を増やせ、Data.XML を edit で書き換えられる
         /// </summary>
-        static string OpenSite(int 追加隣接地 = 0)
+        static string OpenSite(int 追加隣接地 = 0, Func<string, string> edit = null)
         {
             string dir = Path.Combine(App.TempDir(), "Site");
             Directory.CreateDirectory(Path.Combine(dir, "SystemFiles"));
@@ -53,7 +53,7 @@ namespace SiteSurveyReportMaker.Tests
                 lots += "<Lot ID=\"" + (10 + i) + "\" LotName=\"" + (100 + i) + "\" IsClose=\"1\" LandID=\"" + g + "\" LotType=\"対象地\"><Structure /></Lot>";
                 neighbours += "<NeighboringLand ID=\"" + (10 + i) + "\" />";
             }
-            File.WriteAllText(Path.Combine(dir, "SystemFiles", "Data.XML"),
+            File.WriteAllText(Path.Combine(dir, "SystemFiles", "Data.XML"), (edit ?? (x => x))(
                 "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<SiteInformation ID=\"0b6f8c8e-2f4e-4d7a-9a51-3c2c1d0e9f10\" 名称=\"テスト現場\" 工事番号=\"R1-001\" 年号=\"令和\"><Lands>" +
                 "<Land ID=\"" + L1 + "\" 整理番号=\"1\" 大字=\"大字甲\" 地番=\"12-3\" 地目=\"宅地\" 登記面積=\"123.45\" 現況面積=\"120\" 利用状況=\"住宅\" 抵当権=\"True\" 調査図ID=\"" + 写真[2] + "\">" +
                 "<Remarks>備考1</Remarks><RegistrationCause><Cause 原因=\"売買\" 原因日付=\"2020/4/1\" /></RegistrationCause>" +
@@ -69,7 +69,7 @@ namespace SiteSurveyReportMaker.Tests
                 "<Neighboring><NeighboringLand ID=\"2\" /><NeighboringLand ID=\"3\" />" + neighbours + "</Neighboring></Lot>" +
                 "<Lot ID=\"2\" LotName=\"12-4\" IsClose=\"1\" LandID=\"" + L2 + "\" LotType=\"対象地\"><Structure /></Lot>" +
                 "<Lot ID=\"3\" LotName=\"13\" IsClose=\"1\" LandID=\"" + L3 + "\" LotType=\"対象地\"><Structure /></Lot>" + lots + "</Lots>" +
-                "<Detail><ControlPoints><ControlPoint Name=\"T1\" Kind=\"3級基準点\" Material=\"金属標\" /></ControlPoints></Detail></SiteInformation>");
+                "<Detail><ControlPoints><ControlPoint Name=\"T1\" Kind=\"3級基準点\" Material=\"金属標\" /></ControlPoints></Detail></SiteInformation>"));
             App.Run(() => SysAD.LoadSiteDocument(dir));
             return dir;
         }
@@ -151,6 +151,30 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Contains(ws.Cells["A1:AO400"].Select(c => c.Text), t => t == "売買");
                 Assert.Contains(ws.Cells["A1:AO400"].Select(c => c.Text), t => t == "K1");
                 Assert.Contains(ws.Cells["A1:AO400"].Select(c => c.Text), t => t == "3級基準点");
+            }
+        }
+
+        [Fact]
+        public void 土地実地調査書に現所有者と面積の要否と地積測量図を書く()
+        {
+            // 山田太郎には現所有者（新しいIDで）、12-3 は現況面積が多い、地積測量図は4筆それぞれの日付
+            string[] 日付 = { "2020/4/1", "2021;3;1", "2020-04-01", "2020/0/5" };
+            int k = 0;
+            string dir = OpenSite(1, x => System.Text.RegularExpressions.Regex.Replace(x.Replace(P1, Guid.NewGuid().ToString())
+                .Replace("氏名=\"山田太郎\"", "氏名=\"山田太郎\" 現所有者氏名=\"山田一郎\" 現所有者住所=\"埼玉県1\"").Replace("現況面積=\"120\"", "現況面積=\"130\" 精度区分=\"甲3\""),
+                "<Land (?=ID=\"[14])", m => "<Land 地積測量図作成年月日=\"" + 日付[k++] + "\" 地積測量図求積方法=\"座標法\" 地積測量図整合性内容=\"整合\" "));
+            using (AnswerDialogs())
+                App.Run(() => new CReportToExcel(Land(L1), "SiteSurveyReport.xlsx").ReportToExcel());
+            using (var p = Read(Path.Combine(dir, "Output", "土地実地調査書(12-3).xlsx")))
+            {
+                var ws = p.Workbook.Worksheets.First();
+                Assert.Equal("埼玉県1", ws.Cells["M26"].Text);   // 隣接地が3筆で表２が3行増えている
+                Assert.Equal("山田一郎", ws.Cells["M27"].Text);
+                Assert.Contains(ws.Cells["A1:AO400"].Select(c => c.Text), t => t == "■要 □否");   // 現況面積が許容誤差を超えて多い
+                // 地積測量図の表（統合調査表-2）は1筆3行
+                int r = Enumerable.Range(60, 200).First(n => ws.Cells[n, 6].Text == "12-3");
+                Assert.Equal(new[] { "12-3", "12-4", "13", "100" }, new[] { 0, 3, 6, 9 }.Select(d => ws.Cells[r + d, 6].Text));
+                Assert.Equal(new[] { "令和2年4月 1日", "令和3年3月 1日", "令和2年04月01日", "令和2年　　月 5日" }, new[] { 0, 3, 6, 9 }.Select(d => ws.Cells[r + d, 15].Text));
             }
         }
 
@@ -256,6 +280,16 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 用地総括表は現況面積が許容誤差を超えて多い土地に登記面積修正を付ける()
+        {
+            string dir = OpenSite(0, x => x.Replace("現況面積=\"120\"", "現況面積=\"130\" 精度区分=\"甲3\""));
+            using (AnswerDialogs())
+                Ribbon("土地一覧", "用地総括表出力(全筆)");
+            using (var p = Read(Output(dir, "用地総括表")))
+                Assert.Equal("〇", p.Workbook.Worksheets.First().Cells["I8"].Text);
+        }
+
+        [Fact]
         public void 登記記録調査表一覧を出力する()
         {
             string dir = OpenSite();
@@ -270,6 +304,29 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Equal("有", ws.Cells["I6"].Text);
                 Assert.Equal("佐藤一郎", ws.Cells["G9"].Text);
                 Assert.Equal("無", ws.Cells["I9"].Text);
+            }
+        }
+
+        [Fact]
+        public void 人の無い権利者は自分の行を空欄にする()
+        {
+            // 12-3 の2人目（山田花子）と 13 の1人目の人の記録を消す（抵当権のある 12-3 の次の行が 13）
+            string g2 = Guid.NewGuid().ToString(), g4 = Guid.NewGuid().ToString();
+            string dir = OpenSite(0, x => x.Replace(P2, g2).Replace("地目=\"山林\" />", "地目=\"山林\"><RightsRelationalPersons><RightsHolderInfo ID=\"" + g4 + "\" 持分=\"1/1\" /></RightsRelationalPersons></Land>")
+                .Replace("</Persons>", "<Person ID=\"" + g4 + "\" No=\"4\" 氏名=\"鈴木四郎\" /></Persons>"));
+            App.Run(() => { foreach (string id in new[] { g2, g4 }) { var n = SysAD.Document.SelectSingleNode("//Person[@ID='" + id + "']"); n.ParentNode.RemoveChild(n); } });
+            using (AnswerDialogs())
+            {
+                Ribbon("土地一覧", "用地総括表出力(全筆)");
+                Ribbon("土地一覧", "土地の登記記録調査表一覧");
+            }
+            using (var p = Read(Output(dir, "用地総括表")))
+                Assert.Equal(new[] { "山田太郎(1/2)", "", "", "佐藤一郎" }, Enumerable.Range(8, 4).Select(r => p.Workbook.Worksheets.First().Cells[r, 16].Text));
+            using (var p = Read(Output(dir, "登記記録調査表")))
+            {
+                var ws = p.Workbook.Worksheets.First();
+                Assert.Equal(new[] { "山田太郎(1/2)", "", "", "佐藤一郎" }, Enumerable.Range(6, 4).Select(r => ws.Cells[r, 7].Text));
+                Assert.Equal(new[] { "有", "", "", "無" }, Enumerable.Range(6, 4).Select(r => ws.Cells[r, 9].Text));
             }
         }
 
@@ -389,6 +446,50 @@ namespace SiteSurveyReportMaker.Tests
                 Assert.Equal("鈴木三郎", rh.Person.氏名);
                 Assert.Equal("1/2", rh.持分);
                 Assert.Equal(2, Land(L1).権利者一覧.Length);   // 既にいる権利者は増えない
+            });
+        }
+
+        [Fact]
+        public void 固定フォームで権利者の無い土地に人を足し備考を直す()
+        {
+            string l3 = Guid.NewGuid().ToString();   // CLand.LandDictionary は前の現場の 13 を覚えているので新しいIDで
+            string dir = OpenSite(0, x => x.Replace(L3, l3));
+            string path = Path.Combine(dir, "固定フォーム.xlsx");
+            using (AnswerDialogs(path))
+                Ribbon("土地一覧", "Excel出力");
+            using (var p = Read(path))
+            {
+                var ws = p.Workbook.Worksheets.First();
+                string[] head = Enumerable.Range(1, ws.Dimension.End.Column).Select(c => ws.Cells[1, c].Text).ToArray();
+                ws.Cells[2, Array.IndexOf(head, "備考") + 1].Value = "備考2";
+                ws.Cells[5, Array.IndexOf(head, "氏名") + 1].Value = "新井次郎";   // 13 の行（権利者IDは空）
+                p.Save();
+            }
+            Import(2, path);
+            App.Run(() =>
+            {
+                Assert.Equal("備考2", Land(L1).備考);
+                Assert.Equal("新井次郎", Land(l3).権利者一覧.Single().Person.氏名);
+            });
+        }
+
+        [Fact]
+        public void 自由フォームの新しい土地に備考と改行のあるセルを取り込む()
+        {
+            string dir = OpenSite();
+            string path = Path.Combine(dir, "自由.xlsx");
+            using (var p = new ExcelPackage())
+            {
+                var ws = p.Workbook.Worksheets.Add("Sheet1");
+                ws.Cells["A1:E1"].LoadFromArrays(new[] { new object[] { "大字", "地番", "氏名", "住所", "備考" }, new object[] { "大字乙", "5", "鈴木三郎", "京都府\n1", "メモ" } });
+                p.SaveAs(new FileInfo(path));
+            }
+            Import(1, path);
+            App.Run(() =>
+            {
+                CLand added = CLand.LandDictionary.GetLandByID((Guid)SysAD.Document.Lands.Table.Select("[地番] = '5'").Single()["ID"]);
+                Assert.Equal("メモ", added.備考);
+                Assert.Equal("京都府\n1", added.権利者一覧.Single().Person.住所);
             });
         }
 
