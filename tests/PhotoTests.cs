@@ -208,6 +208,25 @@ namespace SiteSurveyReportMaker.Tests
         }
 
         [Fact]
+        public void 配置した写真はF2でも名前を変えられない()
+        {
+            string photos = NewSite();
+            App.Run(() =>
+            {
+                var photo = PhotoOf(Path.Combine(photos, "sub", "IMG_0001.jpg"));
+                Assert.True(Point("K2").SetPhotograph("遠景", photo));
+                List.DirectoryChange(new DirectoryInfo(Path.Combine(photos, "sub")));
+                List.Items[0].Selected = true;
+                using (var t = new Timer() { Interval = 100, Enabled = true })
+                {
+                    t.Tick += (s, e) => { foreach (var f in Application.OpenForms.OfType<FenvaRa.Windows.Dialog.InputTextDialog>().ToArray()) { f.Controls.OfType<TextBox>().First().Text = "x.jpg"; f.DialogResult = DialogResult.OK; } };
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(List, new object[] { new KeyEventArgs(Keys.F2) });
+                }
+                Assert.Equal("K2F.jpg", photo.FileName);
+            });
+        }
+
+        [Fact]
         public void 名前による関連付けで接尾の写真が点に付く()
         {
             string photos = NewSite();

@@ -101,7 +101,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
 
         private void FileSelecter_KeyDown(object sender, KeyEventArgs e)
         {
-            if (SelectedItems.Count == 1 && SelectedItems[0] is PhotoItem pItem && e.KeyCode == Keys.F2)
+            if (SelectedItems.Count == 1 && SelectedItems[0] is PhotoItem pItem && e.KeyCode == Keys.F2 && !SysAD.Document.UsedPhotoID(pItem.Photo.ID))
             {
                 var Inp = new FenvaRa.Windows.Dialog.InputTextDialog();
                 var Picture = pItem.Photo;
