@@ -23,9 +23,8 @@ namespace SiteSurveyReportMaker.Pages.Photo
         {
             if (!Body.Images.ContainsKey(FullPath))
             {
-                var ms = new FileStream(FullPath, FileMode.Open, FileAccess.Read);
+                var ms = new MemoryStream(File.ReadAllBytes(FullPath)); // 画像が使い続けるので閉じない
                 var i = Image.FromStream(ms);
-                ms.Close();
                 _imageList.Images.Add(FullPath, i);
             }
         }

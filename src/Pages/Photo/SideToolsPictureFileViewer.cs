@@ -58,10 +58,9 @@ namespace SiteSurveyReportMaker.Pages.Photo
 
             try
             {
-                var ms = new FileStream(_fullPath, FileMode.Open, FileAccess.Read);
+                var ms = new MemoryStream(File.ReadAllBytes(_fullPath)); // 画像が使い続けるので閉じない
                 var img = new Bitmap(ms);
                 if (!photo.HasExifInfo) photo.LoadExifInfo(img);
-                ms.Close();
                 pictureBox.Image = img;
             }
             catch (System.Exception ex)
