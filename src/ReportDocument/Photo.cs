@@ -163,9 +163,8 @@ namespace SiteSurveyReportMaker.ReportDocument
         }
         public void CreatePaintImage()
         {
-            System.IO.FileStream fst = new System.IO.FileStream(OriginalPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+            System.IO.MemoryStream fst = new System.IO.MemoryStream(System.IO.File.ReadAllBytes(OriginalPath)); // 画像が使い続けるので閉じない
             System.Drawing.Image image = System.Drawing.Image.FromStream(fst);
-            fst.Close();
             string PrinPhotoPath = SysAD.Info.DocumentDirectory.Combine(new string[] { "SystemFiles", "PrintPhoto", ID.ToString() + ".jpg" });
 
             float magnification = (float)640 / (float)image.Size.Width;

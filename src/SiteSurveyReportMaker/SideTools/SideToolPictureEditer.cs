@@ -295,7 +295,7 @@ namespace SiteSurveyReportMaker.SideTools
         {
             pct.WaitOnLoad = false;
             _photo = SysAD.PhotoData.GetPhoto(ID);
-            var fs = new FileStream(_photo.OriginalPath, FileMode.Open, FileAccess.Read);
+            var fs = new MemoryStream(File.ReadAllBytes(_photo.OriginalPath)); // 画像が使い続けるので閉じない
             Image a = Image.FromStream(fs);
             gwidth = a.Width;
             gheight = a.Height;
@@ -309,7 +309,6 @@ namespace SiteSurveyReportMaker.SideTools
             pct.Height = (int)(gheight * Mag);
             pct.SizeMode = PictureBoxSizeMode.Zoom;
             pct.Image = a;
-            fs.Close();
             tss._point = null;
         }
         private void Pct_MouseUp(object sender, MouseEventArgs e)
