@@ -50,7 +50,6 @@ namespace MinoLia.ApplicationDesigner
             }
             foreach (XmlNode node in ChildNodes)
             {
-                System.String key = node.Name;
                 if (node is InputElement entity) {
                     entity.SetCtrl((FlowPanel)Ctrl, source);
                 }

@@ -23,7 +23,6 @@ namespace MinoLia.ApplicationDesigner
                         SubColumnSetting(TBL, item);
                         break;
                     case "DataColumn":
-                        System.Data.DataColumn column = new System.Data.DataColumn();
                         DataColumnElement dce = (DataColumnElement)item;
                         TBL.Columns.Add(dce.CreateDataColumn());
                         break;

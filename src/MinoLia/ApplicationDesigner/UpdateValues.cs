@@ -25,7 +25,6 @@ namespace MinoLia.ApplicationDesigner
                 }
                 else
                 {
-                    string t = this[name].GetType().FullName;
                     this[name] = newValue;
                     return true;
                 }

@@ -103,7 +103,7 @@ namespace MinoLia.NetworkIO
             Open();
 
             WriteUTF8Text($"SetParamData;{nameSpace};{TableName};{ColumnName};{where}");
-            string sResult = this.ReadUTF8Text();
+            this.ReadUTF8Text();
             this.WriteUTF8Text(value);
             string sResult1 = this.ReadUTF8Text();
 
@@ -327,7 +327,7 @@ namespace MinoLia.NetworkIO
 
                 Open();
                 WriteUTF8Text($"executequeue;{nameSpace};{sql}");
-                string sResult = this.ReadUTF8Text();
+                this.ReadUTF8Text();
                 result = true;
             }
             catch (Exception ex) { mvarErrorMessage = ex.Message; result = false; }
@@ -447,8 +447,8 @@ namespace MinoLia.NetworkIO
             lock (this)
             {
                 byte[] pLenB = new byte[2];
-                long nCountA = mvarBody.Read(pLenB, 0, pLenB.Length);
-                int L = pLenB[1] * 256 + (int)pLenB[0];
+                mvarBody.Read(pLenB, 0, pLenB.Length);
+                int L = pLenB[1] * 256 + pLenB[0];
 
                 int nRead = 0;
                 byte[] data = new byte[L];
@@ -466,8 +466,8 @@ namespace MinoLia.NetworkIO
         private async Task<string> ReadUTF8TextAsync()
         {
             byte[] pLenB = new byte[2];
-            long nCountA = await mvarBody.ReadAsync(pLenB, 0, pLenB.Length);
-            int L = pLenB[1] * 256 + (int)pLenB[0];
+            await mvarBody.ReadAsync(pLenB, 0, pLenB.Length);
+            int L = pLenB[1] * 256 + pLenB[0];
 
             int nRead = 0;
             byte[] data = new byte[L];
@@ -491,7 +491,7 @@ namespace MinoLia.NetworkIO
     {
         public NetStream(System.Net.Sockets.Socket socket) : base(socket) { }
 
-        public NetStream(string mvarIPAddress, int mvarPort) 
-            : this(MinoLia.Foundation.Network.NetStream.GetTcpClientX(mvarIPAddress, mvarPort).Client){}
+        public NetStream(string ipAddress, int port) 
+            : this(MinoLia.Foundation.Network.NetStream.GetTcpClient(ipAddress, port).Client){}
     }
 }

@@ -479,7 +479,7 @@ namespace MinoLia.Windows
         /// <param name="e"></param>
         private void Columns_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
         {
-            if (Columns[e.ColumnIndex] as DGVComboBoxColumnEx is DGVComboBoxColumnEx)
+            if (Columns[e.ColumnIndex] is DGVComboBoxColumnEx)
             {
                 DGVComboBoxColumnEx c = (DGVComboBoxColumnEx)Columns[e.ColumnIndex];
                 if (c.Items.Contains(e.FormattedValue) == false)
@@ -507,7 +507,7 @@ namespace MinoLia.Windows
                 DataGridView dataGridView = (DataGridView)sender;
 
                 //基本マスターにないEditタイプ
-                if (CurrentCell.OwningColumn as DGVComboBoxColumnEx is DGVComboBoxColumnEx)
+                if (CurrentCell.OwningColumn is DGVComboBoxColumnEx)
                 {
                     //ここ開始後処理を入れると落ちる
                     DataGridViewComboBoxEditingControl combo = (DataGridViewComboBoxEditingControl)e.Control;

@@ -43,7 +43,7 @@ namespace MinoLia.Windows
 
             //対象DGVアイテムの型で選択肢を設定する
             //テキストボックスの場合は、重複を削除した上で、値の全パターンを選択肢として表示する
-            if (column is DataGridViewTextBoxColumn column1)
+            if (column is DataGridViewTextBoxColumn)
             {
                 //すでに表示されている末尾からの追加順の項目リスト
                 List<object> items = new List<object>();
@@ -79,7 +79,7 @@ namespace MinoLia.Windows
                 switch (_table.Columns[column.DataPropertyName].DataType.FullName)
                 {
                     case "System.Int32":
-                        items.Sort(new IIntSort());
+                        items.Sort(new IntSort());
                         break;
                     default:
                         items.Sort();
@@ -95,12 +95,12 @@ namespace MinoLia.Windows
             }
             //コンボボックスの場合は、リンクしているテーブルを元に、
             //その時点で必要な分のマスタ情報のみ表示する
-            else if (column is DataGridViewComboBoxColumn column2)
+            else if (column is DataGridViewComboBoxColumn comboColumn)
             {
                 //コンボボックスの表示とValueMemberを反映
-                _checkedListBox.DisplayMember = column2.DisplayMember;
-                _checkedListBox.ValueMember = column2.ValueMember;
-                valueMember = column2.ValueMember;
+                _checkedListBox.DisplayMember = comboColumn.DisplayMember;
+                _checkedListBox.ValueMember = comboColumn.ValueMember;
+                valueMember = comboColumn.ValueMember;
                 if (_dgv.DataViewSource is DataView dataView)
                 {
                     //Guidによる検索を行う場合
@@ -116,7 +116,7 @@ namespace MinoLia.Windows
                                         findGuid.Add(searchValue);
                                 }
                             }
-                            if (column2.DataSource is DataView sourceView)
+                            if (comboColumn.DataSource is DataView sourceView)
                             {
                                 foreach(DataRowView rv in sourceView)
                                 {
@@ -135,7 +135,7 @@ namespace MinoLia.Windows
                                         findInt.Add(searchValue);
                                 }
                             }
-                            if (column2.DataSource is DataView sourceView2)
+                            if (comboColumn.DataSource is DataView sourceView2)
                             {
                                 foreach(DataRowView rv in sourceView2)
                                 {

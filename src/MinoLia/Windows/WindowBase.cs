@@ -236,7 +236,7 @@ namespace MinoLia.Windows
 					if (this.MainViewContainer.ContentPanel.Controls.Count == 1)
 					{
 						var l_Capsul = this.MainViewContainer.ContentPanel.Controls[0];
-						if ((object)l_Capsul == (object)e.ViewPage)
+						if (l_Capsul == e.ViewPage)
 						{
 							e.ViewPage.Active(e.Command);
 							return;

@@ -15,7 +15,7 @@ namespace MinoLia.Foundation.Network
         /// <summary>
         /// サーバに接続する
         /// </summary>
-        public static TcpClient GetTcpClientX(string ipAddress, int port)
+        public static TcpClient GetTcpClient(string ipAddress, int port)
         {
             return new TcpClient(ipAddress, port);
         }

@@ -5,7 +5,7 @@ namespace MinoLia.Windows
     /// <summary>
     /// 文字列を整数として比べる並び替え
     /// </summary>
-    public class IIntSort : IComparer<object>
+    public class IntSort : IComparer<object>
     {
         public int Compare(object x, object y)
         {
