@@ -26,7 +26,7 @@ namespace MinoLia.Windows
 
             ColumnHeaderMouseClick += DataGridViewEx_ColumnHeaderMouseClick;
 
-            CellPainting += DataGridViewPlus_CellPainting;
+            CellPainting += DataGridViewEx_CellPainting;
             DataSourceChanged += DataGridViewEx_DataSourceChanged;
             KeyDown += DataGridViewEx_KeyDown;
             Sorted += DataGridViewEx_Sorted;
@@ -94,7 +94,7 @@ namespace MinoLia.Windows
                 }
             }
         }
-        private void DataGridViewPlus_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        private void DataGridViewEx_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
         {
             // ヘッダー描画
             if (e.ColumnIndex > -1 && e.RowIndex == -1 &&

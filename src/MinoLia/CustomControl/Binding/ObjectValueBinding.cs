@@ -9,11 +9,11 @@ namespace MinoLia.CustomControl.Binding
 		{
 			this.DataSourceUpdateMode = DataSourceUpdateMode.OnPropertyChanged;
 			_MemberName  = MemberName;
-			this.Format += BoolValueBinding_Format;
-			this.Parse += BoolValueBinding_Parse;
+			this.Format += ObjectValueBinding_Format;
+			this.Parse += ObjectValueBinding_Parse;
 		}
 
-		private void BoolValueBinding_Parse(object sender, ConvertEventArgs e)
+		private void ObjectValueBinding_Parse(object sender, ConvertEventArgs e)
 		{
 			if(this.DataSource is IInfomationBase obj) if(obj.ObjectValues != null)
 			{
@@ -21,7 +21,7 @@ namespace MinoLia.CustomControl.Binding
 			}
 		}
 
-		private void BoolValueBinding_Format(object sender, ConvertEventArgs e)
+		private void ObjectValueBinding_Format(object sender, ConvertEventArgs e)
 		{
 			if(e.Value is ObjectValues obj)
 			{
