@@ -23,8 +23,8 @@ namespace SiteSurveyReportMaker.ReportDocument
         {
             _dset = dset;
 
-            NodeInserted += XmlDocumentEX_NodeInserted;
-            NodeChanged += XmlDocumentEX_NodeChanged;
+            NodeInserted += CDocument_NodeInserted;
+            NodeChanged += CDocument_NodeChanged;
             NodeRemoved += CDocument_NodeRemoved;
 
         }
@@ -39,7 +39,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                 }
 
         #region "外部イベント"
-        private void XmlDocumentEX_NodeInserted(object sender, XmlNodeChangedEventArgs e)
+        private void CDocument_NodeInserted(object sender, XmlNodeChangedEventArgs e)
         {
             if (DocumentElement != null)
             {
@@ -49,7 +49,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     {
                         case "RightsRelationalPersons":
                             //土地登記の事情より
-                            if (((CanUndoItemBase)e.Node).ParentNode.ParentNode is Land land)
+                            if (e.Node.ParentNode.ParentNode is Land land)
                             land.OnPropertyChanged(land, "RightsRelationalPersons");
 
                             break;
@@ -89,7 +89,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         }
 
 
-        private void XmlDocumentEX_NodeChanged(object sender, XmlNodeChangedEventArgs e)
+        private void CDocument_NodeChanged(object sender, XmlNodeChangedEventArgs e)
         {
 
             if ((e.Node as XmlAttribute ?? e.Node.ParentNode as XmlAttribute) is XmlAttribute att && att.OwnerElement is XmlElement el)
@@ -297,8 +297,8 @@ namespace SiteSurveyReportMaker.ReportDocument
                 else
                 {
                     this.Save(SysAD.Info.DocumentDirectory.Combine(new string[] { "SystemFiles", "Data.XML" }));
-                    string aresyo = SysAD.Info.DocumentDirectory.Combine(new string[] { "" });
-                    XmlNodeList xnl = SysAD.Info.UsedList.SelectNodes("//History[@DirectoryPath=\"" + aresyo + "\"]");
+                    string directoryPath = SysAD.Info.DocumentDirectory.Combine(new string[] { "" });
+                    XmlNodeList xnl = SysAD.Info.UsedList.SelectNodes("//History[@DirectoryPath=\"" + directoryPath + "\"]");
                     if (xnl.Count > 0)
                     {
                         if (xnl[0] is UsedHistory uh)

@@ -125,10 +125,9 @@ namespace SiteSurveyReportMaker.ReportDocument
 
         public string GetRelativePath(string ImageFullPath)
         {
-            Uri relativeUri = new Uri(_photoDirectory + @"\");
+            Uri baseUri = new Uri(_photoDirectory + @"\");
 
-            string relativePath = relativeUri.MakeRelativeUri(new Uri(ImageFullPath)).ToString();
-            return relativePath;
+            return baseUri.MakeRelativeUri(new Uri(ImageFullPath)).ToString();
 
         }
     }

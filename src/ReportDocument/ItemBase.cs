@@ -276,8 +276,7 @@ namespace SiteSurveyReportMaker.ReportDocument
         {
             if (gID.HasValue && SysAD.PhotoData.GetPhoto(gID.Value) is Photo photo)
             {
-                var path = photo.PrintPath;
-                return path;
+                return photo.PrintPath;
             }
             else return "";
         }

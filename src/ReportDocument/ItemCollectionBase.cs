@@ -153,8 +153,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     catch (System.Exception ex)
                     {
 
-                        var HRESULT = ex.HResult;
-                        switch (HRESULT)
+                        switch (ex.HResult)
                         {
 
                             case unchecked ((int)0x8013192A):
@@ -756,23 +755,23 @@ namespace SiteSurveyReportMaker.ReportDocument
             get
             {
 
-                System.Collections.Generic.List<RightsHolderInfo> names = new System.Collections.Generic.List<RightsHolderInfo>();
+                System.Collections.Generic.List<RightsHolderInfo> holders = new System.Collections.Generic.List<RightsHolderInfo>();
 
-                var f = Persons;
-                if (f != null)
+                var persons = Persons;
+                if (persons != null)
                 {
-                    foreach (XmlNode node in f.ChildNodes)
+                    foreach (XmlNode node in persons.ChildNodes)
                     {
                         RightsHolderInfo h;
                         if ((h = node as RightsHolderInfo) != null)
                         {
-                            names.Add(h);
+                            holders.Add(h);
 
                         }
                     }
                 }
 
-                return names.ToArray();
+                return holders.ToArray();
             }
         }
 
@@ -895,7 +894,7 @@ namespace SiteSurveyReportMaker.ReportDocument
 
         public Land[] 隣接地()
         {
-            List<Land> lots = new List<Land>();
+            List<Land> lands = new List<Land>();
             if (画地 != null)
             {
 
@@ -916,7 +915,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                             Land l;
                             if ((l = lot.対象地) != null)
                             {
-                                lots.Add(l);
+                                lands.Add(l);
                             }
                         }
                     }
@@ -924,7 +923,7 @@ namespace SiteSurveyReportMaker.ReportDocument
 
                 }
             }
-            return lots.ToArray();
+            return lands.ToArray();
         }
 
         public string 隣接地番名
@@ -932,7 +931,7 @@ namespace SiteSurveyReportMaker.ReportDocument
             get
             {
 
-                List<Land> lots = new List<Land>();
+                List<Land> lands = new List<Land>();
 
                 if (画地 != null)
                 {
@@ -954,7 +953,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                                 Land l;
                                 if ((l = lot.対象地) != null)
                                 {
-                                    lots.Add(l);
+                                    lands.Add(l);
                                 }
 
 
@@ -964,17 +963,17 @@ namespace SiteSurveyReportMaker.ReportDocument
 
                     }
                 }
-                Land[] rdu = lots.ToArray();
-                Array.Sort(rdu, new LandComparer());
+                Land[] neighbors = lands.ToArray();
+                Array.Sort(neighbors, new LandComparer());
 
 
-                System.Collections.Generic.List<string> chibanary = new System.Collections.Generic.List<string>();
-                foreach (Land rdua in rdu)
+                System.Collections.Generic.List<string> 地番List = new System.Collections.Generic.List<string>();
+                foreach (Land neighbor in neighbors)
                 {
-                    chibanary.Add(rdua.地番);
+                    地番List.Add(neighbor.地番);
 
                 }
-                return string.Join("、", chibanary.ToArray());
+                return string.Join("、", 地番List.ToArray());
             }
         }
     

@@ -38,9 +38,9 @@ namespace SiteSurveyReportMaker.ReportDocument
             string[] ss = new string[] { string.Format("//ControlPoint[@遠景ID='{0}']", ID), string.Format("//ControlPoint[@近景ID='{0}']", ID), string.Format("//Point[@遠景ID='{0}']", ID), string.Format("//Point[@近景ID='{0}']", ID) };
             foreach (var s in ss)
             {
-                foreach (System.Xml.XmlNode nl in SysAD.Document.SelectNodes(s))
+                foreach (System.Xml.XmlNode node in SysAD.Document.SelectNodes(s))
                 {
-                    if (nl is PointBase pb)
+                    if (node is PointBase pb)
                     {
                         if (s.IndexOf("遠景") > 0)
                         {
@@ -165,10 +165,10 @@ namespace SiteSurveyReportMaker.ReportDocument
             System.Drawing.Image image = System.Drawing.Image.FromStream(fst);
             string PrinPhotoPath = SysAD.Info.DocumentDirectory.Combine(new string[] { "SystemFiles", "PrintPhoto", ID.ToString() + ".jpg" });
 
-            float magnification = (float)640 / (float)image.Size.Width;
+            float magnification = (float)640 / image.Size.Width;
 
 
-            System.Drawing.SizeF iSize = new System.Drawing.SizeF(640, (float)image.Size.Height * (float)magnification);
+            System.Drawing.SizeF iSize = new System.Drawing.SizeF(640, (float)image.Size.Height * magnification);
             //画像を保存するオブジェクト
             System.Drawing.Bitmap a4Bmp = new System.Drawing.Bitmap(
                   (int)iSize.Width, (int)iSize.Height);

@@ -21,7 +21,7 @@ namespace SiteSurveyReportMaker.ReportDocument
 
         public SiteSurveyReportMaker.TargetObject.CPoint GetPoint(long ID)
         {
-            return SysAD.Document.PointObjects.CreatePointObject(ID) as TargetObject.CPoint;
+            return SysAD.Document.PointObjects.CreatePointObject(ID);
         }
 
         public string 遠景写真接尾 { get { return GetAttributeHelper<string>("遠景写真接尾", "F"); } set { SetAttributeHelper("遠景写真接尾", value); } }

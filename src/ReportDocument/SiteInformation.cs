@@ -50,12 +50,12 @@ namespace SiteSurveyReportMaker.ReportDocument
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     System.Collections.Generic.Dictionary<long, PointSIMA> points = new System.Collections.Generic.Dictionary<long, PointSIMA>();//新規ポイント
-                    var mainPanel = new PointSIMACollection(SysAD.Info.Document.Points);//挿入するポイント一覧
+                    var newPoints = new PointSIMACollection(SysAD.Info.Document.Points);//挿入するポイント一覧
                     var lots = new Lots(SysAD.Info.Document);//挿入する筆情報
-                    var Loader = SysAD.Info.ProgressPanel;
-                    Loader.Clear();
-                    mainPanel.遠景写真接尾 = SysAD.Document.Points.遠景写真接尾;
-                    mainPanel.近景写真接尾 = SysAD.Document.Points.近景写真接尾;
+                    var progress = SysAD.Info.ProgressPanel;
+                    progress.Clear();
+                    newPoints.遠景写真接尾 = SysAD.Document.Points.遠景写真接尾;
+                    newPoints.近景写真接尾 = SysAD.Document.Points.近景写真接尾;
                     lots.求積地接頭 = SysAD.Document.Lots.求積地接頭;
                     lots.求積地接尾 = SysAD.Document.Lots.求積地接尾;
                     lots.残地接頭 = SysAD.Document.Lots.残地接頭;
@@ -63,11 +63,11 @@ namespace SiteSurveyReportMaker.ReportDocument
                     foreach (var att in new string[] { "初期杭状態", "初期杭種類", "画像表示数" })
                         if (SysAD.Document.Lots.HasAttribute(att)) lots.SetAttribute(att, SysAD.Document.Lots.GetAttribute(att));
 
-                    Loader.SetValue("SIMAファイルを読み込みます。", 0, 1);
+                    progress.SetValue("SIMAファイルを読み込みます。", 0, 1);
                     StreamReader reader = new StreamReader(dialog.FileName, System.Text.Encoding.GetEncoding("shift_jis"));
                     String data = reader.ReadToEnd();
                     reader.Close();
-                    Loader.Increment(1);
+                    progress.Increment(1);
                     Application.DoEvents();
 
 
@@ -78,14 +78,14 @@ namespace SiteSurveyReportMaker.ReportDocument
                     var lotlist = new System.Collections.Generic.List<Lot>();
                     var usedLot = lotlist.ToArray();
                     int i = 0;
-                    Loader.SetValue("SIMAを解析します。", 0, simaData.Length - 1);
-                    foreach (String names in simaData)
+                    progress.SetValue("SIMAを解析します。", 0, simaData.Length - 1);
+                    foreach (String simaLine in simaData)
                     {
-                        String[] namesimanaka = names.Split(',');// 区分けした配列を”,”で区分けして配列にしてnamessimanakaの配列に格納。
-                        switch (namesimanaka[0])
+                        String[] simaFields = simaLine.Split(',');// 区分けした配列を”,”で区分けして配列にしてsimaFieldsの配列に格納。
+                        switch (simaFields[0])
                         {
                             case "A01":
-                                PointSIMALoader point = new PointSIMALoader(SysAD.Info.Document, namesimanaka);
+                                PointSIMALoader point = new PointSIMALoader(SysAD.Info.Document, simaFields);
                                 var preNode = SysAD.Info.Document.Points.SelectSingleNode($"Point[@ID=\"{point.ID}\"]");
                                 if (preNode != null)
                                     foreach (XmlAttribute attr in preNode.Attributes)
@@ -113,33 +113,33 @@ namespace SiteSurveyReportMaker.ReportDocument
                                                 break;
                                         }
                                 points.Add(point.ID, point);
-                                mainPanel.AppendChild(point);
+                                newPoints.AppendChild(point);
                                 break;
                             case "B01":
                                 if (lotLoader == null) break;
-                                namesimanaka[3] = i.ToString();//Pointにつけられたインデックスを追加
+                                simaFields[3] = i.ToString();//Pointにつけられたインデックスを追加
                                 long ID;
-                                if (long.TryParse(namesimanaka[1], out ID))
+                                if (long.TryParse(simaFields[1], out ID))
                                 {
                                     PointSIMALoader pts = points[ID] as PointSIMALoader;
-                                    var str = lotLoader.AddStructurePoint(namesimanaka, ref pts);
+                                    var structurePoint = lotLoader.AddStructurePoint(simaFields, ref pts);
                                     usedLot = usedLot.Union(pts.UsedLot.ToArray()).ToArray();// ポイントが使用している筆区画のリストを追加する。
-                                    if (str != null && lot != null)
+                                    if (structurePoint != null && lot != null)
                                     {
                                         //既存ポイントに写真ノードを付与
-                                        var sNode = lot.FirstChild.SelectSingleNode($"StructurePoint[@ID=\"{str.ID}\"]");
+                                        var sNode = lot.FirstChild.SelectSingleNode($"StructurePoint[@ID=\"{structurePoint.ID}\"]");
                                         if (sNode != null)
                                             foreach (XmlNode s_node in sNode.ChildNodes)
                                             {
                                                 if (s_node is WitnessPhoto)
-                                                    str.AppendChild(s_node.Clone());
+                                                    structurePoint.AppendChild(s_node.Clone());
                                             }
                                     }
                                 }
                                 i++;
                                 break;
                             case "D00":
-                                lotLoader = new LotLoader(SysAD.Document, namesimanaka);
+                                lotLoader = new LotLoader(SysAD.Document, simaFields);
                                 lot = SysAD.Info.Document.Lots.GetLotElement(lotLoader.ID);
                                 usedLot = lotlist.ToArray();
                                 i = 0; break;
@@ -152,10 +152,10 @@ namespace SiteSurveyReportMaker.ReportDocument
                             default:
                                 break;
                         }
-                        Loader.Increment(1);
+                        progress.Increment(1);
                     }
                     //地番チェック処理
-                    Loader.SetValue("筆一覧と比較しています。", 0, lots.ChildNodes.Count);
+                    progress.SetValue("筆一覧と比較しています。", 0, lots.ChildNodes.Count);
                     foreach (XmlNode node in lots)
                     {
                         if (node is Lot lot2)
@@ -180,11 +180,11 @@ namespace SiteSurveyReportMaker.ReportDocument
                                 }
                             }
                         }
-                        Loader.Increment(1);
+                        progress.Increment(1);
                     }
-                    var sencors = lots.SelectNodes("//Lot[@LotType='その他']");
-                    Loader.SetValue("対象地の設定をします。", 0, sencors.Count);
-                    foreach (XmlNode node in sencors)
+                    var otherLots = lots.SelectNodes("//Lot[@LotType='その他']");
+                    progress.SetValue("対象地の設定をします。", 0, otherLots.Count);
+                    foreach (XmlNode node in otherLots)
                     {
                         if (node is Lot lot2)
                         {
@@ -192,11 +192,11 @@ namespace SiteSurveyReportMaker.ReportDocument
                             if (ls.Count > 0)
                                 lot2.LotType = LotType.対象地;
                         }
-                        Loader.Increment(1);
+                        progress.Increment(1);
                     }
 
                     //隣地設定処理
-                    Loader.SetValue("隣接地を設定しています。", 0, lots.ChildNodes.Count);
+                    progress.SetValue("隣接地を設定しています。", 0, lots.ChildNodes.Count);
                     foreach (XmlNode node in lots)
                     {
                         if (node is Lot lot2 && lot2.GetAttributeHelper<int>("IsClose", 0) == 1)
@@ -204,7 +204,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                             var usedLotList = new System.Collections.Generic.List<Lot>();
                             foreach (XmlNode node2 in lot2.FirstChild.ChildNodes)
                             {
-                                var p = mainPanel.SelectSingleNode("Point[@ID=\"" + node2.Attributes["ID"].Value + "\"]");
+                                var p = newPoints.SelectSingleNode("Point[@ID=\"" + node2.Attributes["ID"].Value + "\"]");
                                 if (p is PointSIMALoader sima)
                                 {
                                     foreach (var lot3 in sima.UsedLot)
@@ -223,7 +223,7 @@ namespace SiteSurveyReportMaker.ReportDocument
 
                         }
                         Application.DoEvents();
-                        Loader.Increment(1);
+                        progress.Increment(1);
                     }
                     foreach (XmlNode pointsNode in SysAD.Document.DocumentElement.GetElementsByTagName("Points"))
                     {
@@ -239,10 +239,10 @@ namespace SiteSurveyReportMaker.ReportDocument
                         SysAD.Document.DocumentElement.RemoveChild(lots2);
                         break;
                     }
-                    SysAD.Document.DocumentElement.AppendChild(mainPanel);
+                    SysAD.Document.DocumentElement.AppendChild(newPoints);
                     SysAD.Document.DocumentElement.AppendChild(lots);
                     SysAD.Document.PointObjects.Clear(); TargetObject.CPoint.Collection.Clear();
-                    Loader.SetValue("各種フラグをを設定しています。", 0, SysAD.Document.Lots.ChildNodes.Count + 1);
+                    progress.SetValue("各種フラグをを設定しています。", 0, SysAD.Document.Lots.ChildNodes.Count + 1);
                     //求積地の隣接地を対象地扱いにする。
                     foreach (XmlNode node in SysAD.Document.Lots.ChildNodes)
                     {
@@ -253,12 +253,12 @@ namespace SiteSurveyReportMaker.ReportDocument
                             var lot3 = land.画地;
                             if (lot3 != null && lot3.LotType == LotType.その他) lot3.LotType = LotType.対象地;
                         }
-                        Loader.Increment(1);
+                        progress.Increment(1);
                     }
                     SysAD.Document.SetXmlHistory(new Tuple<string>("SIMAの再読み込み"));
                     SysAD.Info.LotListContainer.LotList.Init();
                     MsgBox.Show("SIMA読込が終わりました。画像の最適化に数秒かかります。", "");
-                    Loader.Clear();
+                    progress.Clear();
                     SysAD.MainRibbon.SetActiveRibbon("SIMA");
                 }
             }
@@ -381,7 +381,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                         result = false;
                         return;
                     }
-                    DirectoryInfo info = Directory.CreateDirectory(absolutePath);
+                    Directory.CreateDirectory(absolutePath);
                     break;
                 case DirectoryOpenMode.Open:
                     if (!Directory.Exists(absolutePath))

@@ -20,19 +20,19 @@ namespace SiteSurveyReportMaker.ReportDocument
 
 		public override void Draw(System.Drawing.Graphics g, float mag)
 		{
-			var Frnt = new System.Drawing.Font("MS ゴシック", FontSize * mag);
+			var font = new System.Drawing.Font("MS ゴシック", FontSize * mag);
 			var sF = new System.Drawing.StringFormat();
-			var sz = g.MeasureString(Text, Frnt, 1000, sF);
+			var sz = g.MeasureString(Text, font, 1000, sF);
 
-			var argb = 128 + (Transparent? 0:127);
+			var alpha = 128 + (Transparent? 0:127);
 
-			var brs = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(argb , System.Drawing.Color.White));
+			var brs = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(alpha , System.Drawing.Color.White));
 
 			DrawWidth = sz.Width;
 			DrawHeight = sz.Height;
 
 			g.FillRectangle(brs, X * mag, Y * mag, sz.Width, sz.Height);
-			g.DrawString(Text, Frnt, new System.Drawing.SolidBrush( FontColor), X * mag, Y * mag);
+			g.DrawString(Text, font, new System.Drawing.SolidBrush( FontColor), X * mag, Y * mag);
 
 			if (Selected)
 			{
