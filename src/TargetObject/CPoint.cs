@@ -42,9 +42,9 @@ namespace SiteSurveyReportMaker.TargetObject
 					{
 						if( p.ID == id )
 						{
-							CPoint No = new CPoint( p );
-							Add( id, No );
-							return No;
+							CPoint point = new CPoint( p );
+							Add( id, point );
+							return point;
 						}
 					}
 				}
@@ -67,7 +67,7 @@ namespace SiteSurveyReportMaker.TargetObject
 		/// <param name="Body"></param>
 		public CPoint( PointSIMA Body ) : base( Body )
 		{
-			__body = Body;
+			_point = Body;
 		}
 		/// <summary>
 		/// 規程集に登録されたID
@@ -81,21 +81,21 @@ namespace SiteSurveyReportMaker.TargetObject
 		/// </summary>
 		public string 点名
 		{
-			get { return __body.BaseName; }
+			get { return _point.BaseName; }
 		}
 		/// <summary>
 		/// X座標
 		/// </summary>
 		public decimal X
 		{
-			get { return __body.X; }
+			get { return _point.X; }
 		}
 		/// <summary>
 		/// Y座標
 		/// </summary>
 		public decimal Y
 		{
-			get { return __body.Y; }
+			get { return _point.Y; }
 		}
 		/// <summary>
 		/// 境界標の選択肢で使う列挙型
@@ -192,16 +192,15 @@ namespace SiteSurveyReportMaker.TargetObject
 		[Browsable( false )]
 		public float 写真方向
 		{
-			get => __body.写真方向;
-			set => __body.写真方向 = value;
+			get => _point.写真方向;
+			set => _point.写真方向 = value;
 		}
 		[Browsable( false )]
 		public string 遠景Path
 		{
 			get
 			{
-				string loc = SysAD.PhotoData.GetPhoto( 遠景ID.Value ).PrintPath;
-				return loc;
+				return SysAD.PhotoData.GetPhoto( 遠景ID.Value ).PrintPath;
 			}
 		}
 		private Image _遠景;
@@ -226,8 +225,8 @@ namespace SiteSurveyReportMaker.TargetObject
 		}
 		public string 遠景備考
 		{
-			get => __body.遠景備考;
-			set => __body.遠景備考 = value;
+			get => _point.遠景備考;
+			set => _point.遠景備考 = value;
 		}
 		private Image _近景;
 		public Image 近景
@@ -251,8 +250,8 @@ namespace SiteSurveyReportMaker.TargetObject
 		}
 		public string 近景備考
 		{
-			get => __body.近景備考;
-			set => __body.近景備考 = value;
+			get => _point.近景備考;
+			set => _point.近景備考 = value;
 		}
 		public override object DoCommand( string command, params object[] param )
 		{
@@ -267,6 +266,6 @@ namespace SiteSurveyReportMaker.TargetObject
 			get => 点名;
 			set { }
 		}
-		protected PointSIMA __body;
+		protected PointSIMA _point;
 	}
 }

@@ -96,7 +96,7 @@ namespace SiteSurveyReportMaker.TargetObject
 
 				if (Data.ContainsKey(0x11) && BitConverter.ToUInt32(Data[0x11], 4) != 0)
 				{
-					return (float)BitConverter.ToUInt32(Data[0x11], 0) / (uint)BitConverter.ToUInt32(Data[0x11], 4);
+					return (float)BitConverter.ToUInt32(Data[0x11], 0) / BitConverter.ToUInt32(Data[0x11], 4);
 				}
 				else
 				{
@@ -112,14 +112,14 @@ namespace SiteSurveyReportMaker.TargetObject
 
 				if (Data.ContainsKey(0x11))
 				{
-					double tmp1 = (uint)BitConverter.ToUInt32(Data[0x11], 0);
-					double tmp2 = (uint)BitConverter.ToUInt32(Data[0x11], 4);
-					if (tmp2 != 0)
+					double numerator = BitConverter.ToUInt32(Data[0x11], 0);
+					double denominator = BitConverter.ToUInt32(Data[0x11], 4);
+					if (denominator != 0)
 					{
 
-						var tmp3 = Math.Round(tmp1 / tmp2 / 45, MidpointRounding.AwayFromZero);
+						var octant = Math.Round(numerator / denominator / 45, MidpointRounding.AwayFromZero);
 
-						switch (tmp3)
+						switch (octant)
 						{
 							case double d when d.Equals(0):
 								return " 南 → 北 ";
@@ -623,9 +623,8 @@ namespace SiteSurveyReportMaker.TargetObject
 		}
 		protected String GetByteString(String title, PropertyItem item)
 		{
-			var tmpSB = new System.Text.StringBuilder();
 			var tmpTxt = Encoding.ASCII.GetString(item.Value).Trim();
-			return string.Format("{0}: Len={1} => '{2}'", title, item.Len, tmpTxt.ToString());
+			return string.Format("{0}: Len={1} => '{2}'", title, item.Len, tmpTxt);
 		}
 
 		protected String GetData(String title, PropertyItem item)
@@ -678,7 +677,7 @@ namespace SiteSurveyReportMaker.TargetObject
 						var tmpSB = new System.Text.StringBuilder();
 						for (int i = 0; i < item.Len; i += 4)
 						{
-							tmpSB.AppendFormat("{0} ", (uint)BitConverter.ToUInt32(item.Value, i));
+							tmpSB.AppendFormat("{0} ", BitConverter.ToUInt32(item.Value, i));
 							if (i > 40)
 							{
 								{
@@ -695,7 +694,7 @@ namespace SiteSurveyReportMaker.TargetObject
 						var tmpSB = new System.Text.StringBuilder();
 						for (int i = 0; i < item.Len; i += 8)
 						{
-							tmpSB.AppendFormat("{0}/{1} ", (uint)BitConverter.ToUInt32(item.Value, i), (uint)BitConverter.ToUInt32(item.Value, i + 4));
+							tmpSB.AppendFormat("{0}/{1} ", BitConverter.ToUInt32(item.Value, i), BitConverter.ToUInt32(item.Value, i + 4));
 							if (i > 80)
 							{
 								{

@@ -97,8 +97,7 @@ namespace SiteSurveyReportMaker.TargetObject
         }
         public 使用機器 基準点使用機器 {
             get {
-                var rtn = ReferencePointSurveyInfo.GetAttributeHelper<使用機器>("使用機器", 使用機器.その他);
-                return rtn;
+                return ReferencePointSurveyInfo.GetAttributeHelper<使用機器>("使用機器", 使用機器.その他);
             }
             set {
                 ReferencePointSurveyInfo.SetAttributeHelper("使用機器", value);
@@ -110,8 +109,7 @@ namespace SiteSurveyReportMaker.TargetObject
         }
         public 使用機器 一筆地測量使用機器 {
             get {
-                var rtn = ParcelSurveyInfo.GetAttributeHelper<使用機器>("使用機器", 使用機器.その他);
-                return rtn;
+                return ParcelSurveyInfo.GetAttributeHelper<使用機器>("使用機器", 使用機器.その他);
             }
             set {
                 ParcelSurveyInfo.SetAttributeHelper("使用機器", value);
@@ -174,13 +172,13 @@ namespace SiteSurveyReportMaker.TargetObject
             get {
 
                 var rtn = new List<CRightsHolderInfo>();
-                var rhi = Persons;
+                var persons = Persons;
 
-                if (rhi != null) {
+                if (persons != null) {
 
-                    foreach (XmlNode item in rhi.ChildNodes) {
-                        if (item is RightsHolderInfo tmp) {
-                            rtn.Add(new CRightsHolderInfo(tmp));
+                    foreach (XmlNode item in persons.ChildNodes) {
+                        if (item is RightsHolderInfo holder) {
+                            rtn.Add(new CRightsHolderInfo(holder));
                         }
 
 
@@ -201,9 +199,9 @@ namespace SiteSurveyReportMaker.TargetObject
 
             var lot = Land.画地;
             if (lot != null) {
-                var hjd = lot.隣接地NodeList;
-                if ((hjd != null) && (hjd.Count != 0)) {
-                    foreach (XmlNode item in hjd) {
+                var neighbors = lot.隣接地NodeList;
+                if ((neighbors != null) && (neighbors.Count != 0)) {
+                    foreach (XmlNode item in neighbors) {
                         long id;
                         if (long.TryParse(item.Attributes["ID"].Value, out id)) {
                             var rlot = SysAD.Document.Lots[id];
@@ -240,7 +238,6 @@ namespace SiteSurveyReportMaker.TargetObject
 
         public override object DoCommand(string command, params object[] param)
         {
-            var s = command;
             return base.DoCommand(command, param);
         }
 
@@ -330,10 +327,9 @@ namespace SiteSurveyReportMaker.TargetObject
                     return this[ID];
                 else {
                     foreach (XmlNode item in SysAD.Document.Lands) {
-                        if (item is Land tmp) {
-                            var newitem = tmp;
-                            if (newitem.ID == ID) {
-                                var rtn = new CLand(newitem);
+                        if (item is Land land) {
+                            if (land.ID == ID) {
+                                var rtn = new CLand(land);
                                 Add(ID, rtn);
                                 return rtn;
                             }
