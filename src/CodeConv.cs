@@ -8,10 +8,10 @@ namespace SiteSurveyReportMaker
         //ShiftJISのStringをUnicodeに変更
         public static string ToUniCode(this string shiftjisStrings)
         {
-            System.Text.Encoding WIN847 = System.Text.Encoding.GetEncoding("shift_jis");
-            byte[] shiftjisbytes = WIN847.GetBytes(shiftjisStrings);
+            System.Text.Encoding shiftJis = System.Text.Encoding.GetEncoding("shift_jis");
+            byte[] shiftjisbytes = shiftJis.GetBytes(shiftjisStrings);
             System.Text.Encoding utf16 = System.Text.Encoding.Unicode;
-            byte[] utf16bytes = System.Text.Encoding.Convert(WIN847, utf16, shiftjisbytes);
+            byte[] utf16bytes = System.Text.Encoding.Convert(shiftJis, utf16, shiftjisbytes);
             char[] buf = new char[utf16.GetCharCount(utf16bytes, 0, utf16bytes.Length)];
             utf16.GetChars(utf16bytes, 0, utf16bytes.Length, buf, 0);
             return new string(buf);
@@ -21,10 +21,10 @@ namespace SiteSurveyReportMaker
         {
             System.Text.Encoding utf16 = System.Text.Encoding.Unicode;
             byte[] utf16bytes = utf16.GetBytes(unicodeStrings);
-            System.Text.Encoding WIN847 = System.Text.Encoding.GetEncoding("shift_jis");
-            byte[] shiftjisbytes = System.Text.Encoding.Convert(utf16, WIN847, utf16bytes);
-            char[] buf = new char[WIN847.GetCharCount(shiftjisbytes, 0, shiftjisbytes.Length)];
-            WIN847.GetChars(shiftjisbytes, 0, shiftjisbytes.Length, buf, 0);
+            System.Text.Encoding shiftJis = System.Text.Encoding.GetEncoding("shift_jis");
+            byte[] shiftjisbytes = System.Text.Encoding.Convert(utf16, shiftJis, utf16bytes);
+            char[] buf = new char[shiftJis.GetCharCount(shiftjisbytes, 0, shiftjisbytes.Length)];
+            shiftJis.GetChars(shiftjisbytes, 0, shiftjisbytes.Length, buf, 0);
             return new string(buf);
         }
     }

@@ -28,14 +28,14 @@ namespace SiteSurveyReportMaker.SystemAdmin
             foreach (XmlNode cx in ChildNodes)
             {
                 if (cx is ColumnDesign cd)
-                    dt.Columns.Add(new DataColumnXX(cd));
+                    dt.Columns.Add(new DesignedDataColumn(cd));
             }
             return dt;
         }
-        public class DataColumnXX:DataColumn
+        public class DesignedDataColumn:DataColumn
         {
-            public DataColumnXX() { } // DataView.ToTable が列を複製するときに使う
-            public DataColumnXX(ColumnDesign cd)
+            public DesignedDataColumn() { } // DataView.ToTable が列を複製するときに使う
+            public DesignedDataColumn(ColumnDesign cd)
             {
                 ColumnName = cd.GetAttributeHelper<string>("Name",null);
                 string colType = cd.GetAttributeHelper<string>("Type", null);

@@ -47,7 +47,7 @@ namespace SiteSurveyReportMaker.SystemAdmin
                     return;
             }
             XmlDeclaration declaration = CreateXmlDeclaration("1.0", "UTF-8", null);
-            XmlElement templatecollection = (XmlElement)CreateElement("TemplateCollection");
+            XmlElement templatecollection = CreateElement("TemplateCollection");
             templatecollection.SetAttribute("Name", "テンプレート");
             this.AppendChild(declaration);
             this.AppendChild(templatecollection);
@@ -349,8 +349,8 @@ namespace SiteSurveyReportMaker.SystemAdmin
         private string ConvRText(string source)
         {
             var result = source;
-            string[] gh = { "{当該地番}", "{隣接地番}" };
-            foreach (string condition in gh)
+            string[] keywords = { "{当該地番}", "{隣接地番}" };
+            foreach (string condition in keywords)
             {
                 switch (condition)
                 {
