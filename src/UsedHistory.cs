@@ -62,15 +62,15 @@ namespace SiteSurveyReportMaker
         public bool Exists(params string[] SubItems)
         {
             string Path = DirectoryPath;
-            foreach (string isSub in SubItems)
-                Path = System.IO.Path.Combine(Path, isSub);
+            foreach (string sub in SubItems)
+                Path = System.IO.Path.Combine(Path, sub);
             return System.IO.Directory.Exists(Path);
         }
         public DateTime? CreateTime(params string[] SubItems)
         {
             string Path = DirectoryPath;
-            foreach (string isSub in SubItems)
-                Path = System.IO.Path.Combine(Path, isSub);
+            foreach (string sub in SubItems)
+                Path = System.IO.Path.Combine(Path, sub);
             if (System.IO.Directory.Exists(Path))
             {
                 System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(Path);

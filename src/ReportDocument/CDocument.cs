@@ -231,10 +231,10 @@ namespace SiteSurveyReportMaker.ReportDocument
 
             Lands lands = (Lands)CreateElement("Lands");
             si.AppendChild(lands);
-            Persons ps = (Persons)CreateElement("Persons");
-            si.AppendChild(ps);
-            PointSIMACollection ps2 = (PointSIMACollection)CreateElement("Points");
-            si.AppendChild(ps2);
+            Persons persons = (Persons)CreateElement("Persons");
+            si.AppendChild(persons);
+            PointSIMACollection points = (PointSIMACollection)CreateElement("Points");
+            si.AppendChild(points);
             Lots lots = (Lots)CreateElement("Lots");
             si.AppendChild(lots);
             lots.SetAttributeHelper("求積地接尾", "A");

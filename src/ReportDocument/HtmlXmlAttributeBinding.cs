@@ -155,26 +155,26 @@ namespace SiteSurveyReportMaker.ReportDocument
     }
     public class HtmlXmlAttributeBindingCheckBox : HtmlXmlAttributeBinding
     {
-        HtmlElement inputText;
+        HtmlElement checkBox;
         public HtmlXmlAttributeBindingCheckBox(HtmlElement cell, ItemBase target, string attribute,string style="")
             : base(target, attribute)
         {
-            inputText = cell.Document.CreateElement("input");
-            inputText.SetAttribute("type", "checkbox");
-            inputText.Style = style;
-            inputText.AttachEventHandler("onpropertychange", _inputEvent);
-            cell.AppendChild(inputText);
+            checkBox = cell.Document.CreateElement("input");
+            checkBox.SetAttribute("type", "checkbox");
+            checkBox.Style = style;
+            checkBox.AttachEventHandler("onpropertychange", _inputEvent);
+            cell.AppendChild(checkBox);
             _target.PropertyChanged += new PropertyChangedEventHandler(_target_PropertyChanged);
         }
         void _inputEvent(object sender, EventArgs args)
         {
-            _target.SetAttributeHelper(_attribute, inputText.GetAttribute("checked"));
+            _target.SetAttributeHelper(_attribute, checkBox.GetAttribute("checked"));
         }
         void _target_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == _attribute)
             {
-                inputText.SetAttribute("value", _target.GetAttributeHelper<string>(_attribute, ""));
+                checkBox.SetAttribute("value", _target.GetAttributeHelper<string>(_attribute, ""));
             }
         }
     }

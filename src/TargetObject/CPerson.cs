@@ -134,9 +134,9 @@ namespace SiteSurveyReportMaker.TargetObject {
                     return this[id];
                 else {
                     foreach (XmlNode sub in SysAD.Document.Persons) {
-                        SiteSurveyReportMaker.ReportDocument.Person s = sub as Person;
-                        if (s != null && s.ID == id) {
-                            CPerson p = new CPerson(s);
+                        SiteSurveyReportMaker.ReportDocument.Person person = sub as Person;
+                        if (person != null && person.ID == id) {
+                            CPerson p = new CPerson(person);
                             Add(id, p);
                             return p;
                         }

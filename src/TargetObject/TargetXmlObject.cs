@@ -112,13 +112,13 @@ namespace SiteSurveyReportMaker.TargetObject
 					}
 					else if( xPath.StartsWith( "[@" ) )
 					{
-						string cd = xPath.Substring( 2 );
-						cd = cd.Substring( 0, cd.IndexOf( "=" ) );
-						string cs = xPath.Substring( xPath.IndexOf( "=" ) + 1 );
-						if( cs.EndsWith( "]" ) ) cs = cs.Substring( 0, cs.Length - 1 );
-						if( cs.EndsWith( "\"" ) ) cs = cs.Substring( 0, cs.Length - 1 );
-						if( cs.StartsWith( "\"" ) ) cs = cs.Substring( 1 );
-						parent.SetAttribute( cd, cs );
+						string name = xPath.Substring( 2 );
+						name = name.Substring( 0, name.IndexOf( "=" ) );
+						string value = xPath.Substring( xPath.IndexOf( "=" ) + 1 );
+						if( value.EndsWith( "]" ) ) value = value.Substring( 0, value.Length - 1 );
+						if( value.EndsWith( "\"" ) ) value = value.Substring( 0, value.Length - 1 );
+						if( value.StartsWith( "\"" ) ) value = value.Substring( 1 );
+						parent.SetAttribute( name, value );
 						return parent;
 					}
 					else
