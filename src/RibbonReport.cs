@@ -21,15 +21,15 @@ namespace SiteSurveyReportMaker
             ViewPage = SysAD.Pages.GetPage("PageEdit");
             mvarSubPage = (ViewPage as PageEdit).SubPages["土地リスト"];
             //（１）書式作成
-            RibbonButton sysyhyou = this.AddButton("システムテンプレートに保存", SSRM.Exit_16x);
-            RibbonButton genbatu = this.AddButton("現場テンプレートに保存", SSRM.Exit_16x);
+            RibbonButton systemTemplate = this.AddButton("システムテンプレートに保存", SSRM.Exit_16x);
+            RibbonButton siteTemplate = this.AddButton("現場テンプレートに保存", SSRM.Exit_16x);
             RibbonButton template = this.AddButton("テンプレートの選択", SSRM.Exit_16x);
-            this.AddGroup("テンプレート", sysyhyou, genbatu, template);
+            this.AddGroup("テンプレート", systemTemplate, siteTemplate, template);
 
             //（２）出力関連
-            RibbonButton priofall = this.AddButton("Excel出力     ", SSRM.Exit_16x);
-            RibbonButton selecttoo = this.AddButton("選択土地の出力     ", SSRM.Exit_16x);
-            this.AddGroup("出力関連", priofall, selecttoo, AddTextBox("画像表示数(3～4)", 150, new Binding("Text", SysAD.Info, "画像表示数")));
+            RibbonButton excelOutput = this.AddButton("Excel出力     ", SSRM.Exit_16x);
+            RibbonButton selectedLandOutput = this.AddButton("選択土地の出力     ", SSRM.Exit_16x);
+            this.AddGroup("出力関連", excelOutput, selectedLandOutput, AddTextBox("画像表示数(3～4)", 150, new Binding("Text", SysAD.Info, "画像表示数")));
         }
         #endregion
 

@@ -98,8 +98,8 @@ namespace SiteSurveyReportMaker.HtmlBinders
             var structCon = document.GetElementById("07End");
             foreach (var item in _structurePointList.Values)
             {
-                var siksc = SysAD.Document.Points.GetPointSIMA(item.Point.ID);
-                structCon = new C07測点Point(ElementHandlers, structCon, item.Name, item.Point, siksc,null).Element;
+                var pointSima = SysAD.Document.Points.GetPointSIMA(item.Point.ID);
+                structCon = new C07測点Point(ElementHandlers, structCon, item.Name, item.Point, pointSima,null).Element;
             }
             #endregion
 

@@ -33,7 +33,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             try
             {
                 ActiveBody.Clear();
-                List<Cause> title = new List<Cause>();
+                List<Cause> emptyCauses = new List<Cause>();
                 foreach (var item in _registrationCause)
                 {
                     if (item is Cause cause)
@@ -46,11 +46,11 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                         }
                         else
                         {
-                            title.Add(cause);
+                            emptyCauses.Add(cause);
                         }
                     }
                 }
-                foreach (var item in title)
+                foreach (var item in emptyCauses)
                 {
                     _registrationCause.RemoveChild(item);
                 }
@@ -60,12 +60,12 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 newRow.CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle"));
 
                 //初回
-                var x = newRow.CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle")).CreateTextElement("width:100%");
-                x.TextChange += new EventHandler(原因日付初回_TextChange);
+                var input原因日付 = newRow.CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle")).CreateTextElement("width:100%");
+                input原因日付.TextChange += new EventHandler(原因日付初回_TextChange);
 
-                var x2 = newRow.CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle")).CreateTextElement("width:100%");
+                var input原因 = newRow.CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle")).CreateTextElement("width:100%");
 
-                x2.TextChange += new EventHandler(原因初回_TextChange);
+                input原因.TextChange += new EventHandler(原因初回_TextChange);
                 newRow.CreateCell(("Colspan", "16"), ("Border", "b,r"), ("tx-align", "CenterMiddle"));
             }
             catch (Exception e) { MsgBox.Show(e, ""); }
@@ -81,9 +81,9 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
         {
             if (sender is InputTextElement element)
             {
-                var title = _land.RegistrationCause;
+                var registrationCause = _land.RegistrationCause;
                 var line = new Cause(_land.OwnerDocument);
-                title.AppendChild(line);
+                registrationCause.AppendChild(line);
                 line.SetAttributeHelper("ID", Guid.NewGuid());
                 line.SetAttributeHelper("原因日付", element.Text);
                 InitBody();
@@ -99,9 +99,9 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
         {
             if (sender is InputTextElement element)
             {
-                var title = _land.RegistrationCause;
+                var registrationCause = _land.RegistrationCause;
                 var line = new Cause(_land.OwnerDocument);
-                title.AppendChild(line);
+                registrationCause.AppendChild(line);
                 line.SetAttributeHelper("ID", Guid.NewGuid());
                 line.SetAttributeHelper("原因", element.Text);
                 InitBody();

@@ -35,9 +35,9 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 _elementHandler.Add(binder);
                 AddRadio(binder, TableCell.Element, "世界測地系");
                 AddRadio(binder, TableCell.Element, "変換パラメーター");
-                var input2 = new InputTextElement2(TableCell.Element, _land, "パラメータ");
+                new InputTextAttribute(TableCell.Element, _land, "パラメータ");
                 AddRadio(binder, TableCell.Element, "任意座標");
-                var input = new InputTextElement2(TableCell.Element, _land, "任意座標");
+                new InputTextAttribute(TableCell.Element, _land, "任意座標");
             }
             //二
             {
@@ -53,13 +53,13 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 tableRow.CreateCell("ClassName:xHeading02", "Colspan:4", "rowspan:2", "InnerText:観測方法", "tx-align:CenterMiddle");
                 var TableCell = tableRow.CreateCell("ClassName:xCellInside F09", "Colspan:27", "border:b", "tx-align:CenterMiddle", "display:flex");
 
-                var method1 = new HtmlMultiSelect(TableCell.Element, "観測方法TS", "その他", _land.ReferencePointSurveyInfo, "放射", "結合", "閉合", "交会", "単回", "対回", "平均");
+                new HtmlMultiSelect(TableCell.Element, "観測方法TS", "その他", _land.ReferencePointSurveyInfo, "放射", "結合", "閉合", "交会", "単回", "対回", "平均");
             }
 
             {
                 var tableRow = ActiveBody.NewRow("height:18.0pt");
                 var TableCell = tableRow.CreateCell("ClassName:xCellInside F09", "Colspan:27", "border:b", "tx-align:CenterMiddle", "display:flex");
-                var method2 = new HtmlMultiSelect(TableCell.Element, "観測方法GNSS", "その他", _land.ReferencePointSurveyInfo, "スタティック", "短縮スタティック", "RTK", "ネットワーク型RTK");
+                new HtmlMultiSelect(TableCell.Element, "観測方法GNSS", "その他", _land.ReferencePointSurveyInfo, "スタティック", "短縮スタティック", "RTK", "ネットワーク型RTK");
             }
 
             //三
@@ -67,20 +67,20 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 var tableRow = ActiveBody.NewRow("height:18.0pt");
                 tableRow.CreateCell("ClassName:xHeading02", "Colspan:4", "InnerText:観測日", "tx-align:CenterMiddle");
                 var TableCell = tableRow.CreateCell("ClassName:xCellInside F09", "Colspan:27", "border:b", "tx-align:CenterMiddle", "display:flex");
-                var DayEdit1 = new InputTextElement2(TableCell.Element, _land.ReferencePointSurveyInfo, "観測開始日");
+                new InputTextAttribute(TableCell.Element, _land.ReferencePointSurveyInfo, "観測開始日");
                 var span = _document.CreateElement("span");
                 span.InnerText = " ～ ";
                 TableCell.Element.AppendChild(span);
-                var DayEdit2 = new InputTextElement2(TableCell.Element, _land.ReferencePointSurveyInfo, "観測終了日");
+                new InputTextAttribute(TableCell.Element, _land.ReferencePointSurveyInfo, "観測終了日");
             }
 
             //四
-            var KijutuHoukou = new[]{Tuple.Create("BaselinePoints","使用した\\基本三角点等","標　識"),
+            var usedPointTables = new[]{Tuple.Create("BaselinePoints","使用した\\基本三角点等","標　識"),
                                      Tuple.Create("AuxiliaryControlPoints","補助基準点","標　識"),
                                      Tuple.Create("Monuments","恒久的地物","地物の名称")};
 
             List<PointBase> points = new List<PointBase>();
-            foreach (var xNodes in KijutuHoukou)
+            foreach (var xNodes in usedPointTables)
             {
                 UsedPointCollection collection = null;
                 var nodes = _land.SelectNodes(xNodes.Item1);
@@ -132,10 +132,10 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                         var row = ActiveBody.NewRow("height:128.25pt");
                         row.CreateCell("background:#BFBFBF", "font-size:10.0pt", "Colspan:2", "RowSpan:3", "Border:t,r,b", "InnerText:遠景", "tx-align:CenterMiddle");
                         var cell = row.CreateCell("ClassName:xblank", "Colspan:14", "Border:t,r", "tx-align:CenterMiddle");
-                        var 遠景ドロ = new PictureDropableImage(cell.Element, p, "遠景", 214, 150, "遠景景写真[" + baseName + "]をドロップしてください。");
+                        new PictureDropableImage(cell.Element, p, "遠景", 214, 150, "遠景景写真[" + baseName + "]をドロップしてください。");
                         row.CreateCell("background:#BFBFBF", "font-size:10.0pt", "Colspan:2", "RowSpan:3", "Border:t,r,b", "InnerText:近景", "tx-align:CenterMiddle");
                         var cell2 = row.CreateCell("ClassName:xblank", "Colspan:13", "Border:t,r", "tx-align:CenterMiddle");
-                        var 近景ドロ = new PictureDropableImage(cell2.Element, p, "近景", 214, 150, "近景写真[" + baseName + "]をドロップしてください。");
+                        new PictureDropableImage(cell2.Element, p, "近景", 214, 150, "近景写真[" + baseName + "]をドロップしてください。");
                     }
                 }
                 catch (Exception exc)
@@ -149,7 +149,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                     {
                         row.CreateCell("ClassName:xblank", "Colspan:5", "InnerText:　　撮影年月日", "tx-align:LeftMiddle");
                         var cell = row.CreateCell("ClassName:xblank", "Colspan:9", "Border:r", "tx-align:LeftMiddle");
-                        var 撮影 = new 撮影日Cell(cell.Element, p, key, _document);
+                        new 撮影日Cell(cell.Element, p, key, _document);
                     }
                 }
                 catch (Exception exc)
@@ -174,7 +174,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 var row = ActiveBody.NewRow("height:71.75pt");
                 row.CreateCell("ClassName:xHeading02", "Colspan:6", "tx-align:CenterMiddle", "margine:0").SetMultiLineText("基本三角点等に\\基づく測量がで\\きない理由");
                 var cell = row.CreateCell("ClassName:xCellInside F09", "Colspan:25", "tx-align:CenterMiddle");
-                var input = new InputTextArea(cell.Element, _land.ReferencePointSurveyInfo);
+                new InputTextArea(cell.Element, _land.ReferencePointSurveyInfo);
             }
 
             //一
@@ -200,11 +200,11 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 var tableRow = ActiveBody.NewRow("height:18.0pt");
                 tableRow.CreateCell("ClassName:xHeading02", "Colspan:4", "InnerText:観測日", "tx-align:CenterMiddle");
                 var TableCell = tableRow.CreateCell("ClassName:xCellInside F09", "Colspan:27", "border:b", "tx-align:CenterMiddle", "display:flex");
-                var DayEdit1 = new InputTextElement2(TableCell.Element, _land.ParcelSurveyInfo, "観測開始日");
+                new InputTextAttribute(TableCell.Element, _land.ParcelSurveyInfo, "観測開始日");
                 var span = _document.CreateElement("span");
                 span.InnerText = " ～ ";
                 TableCell.Element.AppendChild(span);
-                var DayEdit2 = new InputTextElement2(TableCell.Element, _land.ParcelSurveyInfo, "観測終了日");
+                new InputTextAttribute(TableCell.Element, _land.ParcelSurveyInfo, "観測終了日");
             }
 
             //四
@@ -221,7 +221,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 }
                 {
                     var row = ActiveBody.NewRow("height:17.25pt");
-                    var cCell = row.CreateCell("ClassName:xHeading02InSide", "border:b,r", "Colspan:3", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xHeading02InSide", "border:b,r", "Colspan:3", "tx-align:CenterMiddle");
 
                     var 登記地積Cell = row.CreateCell("ClassName:xHeading02InSide", "border:b", "Colspan:3", "tx-align:CenterMiddle");
                     row.CreateCell("ClassName:xHeading02InSide", "border:b,r", "InnerText:㎡", "tx-align:LeftMiddle");
@@ -247,27 +247,27 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                         switch (_land.GetAttributeHelper<string>("精度区分", null))
                         {
                             case "甲1":
-                                公差 = (0.025 + 0.003 * Math.Pow((double)登記面積, 0.25)) * Math.Sqrt((double)登記面積);
+                                公差 = (0.025 + 0.003 * Math.Pow(登記面積, 0.25)) * Math.Sqrt(登記面積);
                                 break;
 
                             case "甲2":
-                                公差 = (0.05 + 0.01 * Math.Pow((double)登記面積, 0.25)) * Math.Sqrt((double)登記面積);
+                                公差 = (0.05 + 0.01 * Math.Pow(登記面積, 0.25)) * Math.Sqrt(登記面積);
                                 break;
 
                             case "甲3":
-                                公差 = (0.1 + 0.02 * Math.Pow((double)登記面積, 0.25)) * Math.Sqrt((double)登記面積);
+                                公差 = (0.1 + 0.02 * Math.Pow(登記面積, 0.25)) * Math.Sqrt(登記面積);
                                 break;
 
                             case "乙1":
-                                公差 = (0.1 + 0.04 * Math.Pow((double)登記面積, 0.25)) * Math.Sqrt((double)登記面積);
+                                公差 = (0.1 + 0.04 * Math.Pow(登記面積, 0.25)) * Math.Sqrt(登記面積);
                                 break;
 
                             case "乙2":
-                                公差 = (0.25 + 0.07 * Math.Pow((double)登記面積, 0.25)) * Math.Sqrt((double)登記面積);
+                                公差 = (0.25 + 0.07 * Math.Pow(登記面積, 0.25)) * Math.Sqrt(登記面積);
                                 break;
 
                             case "乙3":
-                                公差 = (0.5 + 0.14 * Math.Pow((double)登記面積, 0.25)) * Math.Sqrt((double)登記面積);
+                                公差 = (0.5 + 0.14 * Math.Pow(登記面積, 0.25)) * Math.Sqrt(登記面積);
                                 break;
 
                             default:
@@ -276,7 +276,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                         }
                         if (公差 != 0.0)
                         {
-                            公差 = Math.Truncate((double)(公差 * 1000)) / 1000;
+                            公差 = Math.Truncate(公差 * 1000) / 1000;
                         }
 
                         row.CreateCell("ClassName:xCellInside F09", "border:r", "Colspan:5", string.Format("InnerText:{0:F3}", 公差), "tx-align:RightMiddle");
@@ -299,22 +299,22 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 }
 
                 {
-                    var xx = ActiveBody.NewRow("height:17.25pt");
-                    var cell1 = xx.CreateCell("ClassName:xCell90Box", "Colspan:3", "tx-align:CenterMiddle");
-                    var cell2 = xx.CreateCell("ClassName:xCell90Box", "Colspan:4", "tx-align:CenterMiddle");
-                    var cell3 = xx.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
-                    var cell4 = xx.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
-                    var cell5 = xx.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
-                    var cell6 = xx.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
+                    var row = ActiveBody.NewRow("height:17.25pt");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:3", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:4", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
                 }
                 {
-                    var xx = ActiveBody.NewRow("height:17.25pt");
-                    var cell1 = xx.CreateCell("ClassName:xCell90Box", "Colspan:3", "tx-align:CenterMiddle");
-                    var cell2 = xx.CreateCell("ClassName:xCell90Box", "Colspan:4", "tx-align:CenterMiddle");
-                    var cell3 = xx.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
-                    var cell4 = xx.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
-                    var cell5 = xx.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
-                    var cell6 = xx.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
+                    var row = ActiveBody.NewRow("height:17.25pt");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:3", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:4", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
+                    row.CreateCell("ClassName:xCell90Box", "Colspan:5", "tx-align:CenterMiddle");
                 }
             }
             ActiveBody.AllRowSet();
@@ -373,13 +373,13 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
         }
     }
 
-    public class InputTextElement2
+    public class InputTextAttribute
     {
         protected string _member;
         protected HtmlElement _input;
         protected ItemBase _target;
 
-        public InputTextElement2(HtmlElement cell, ItemBase target, string member)
+        public InputTextAttribute(HtmlElement cell, ItemBase target, string member)
         {
             _member = member;
             _target = target;

@@ -46,8 +46,8 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
         }
         int IComparer<string>.Compare(string x, string y)
         {
-            x=DStr(x);
-            y = DStr(y);
+            x=NormalizeDate(x);
+            y = NormalizeDate(y);
 
             string[] delimiter = { "=>" };
             xStr = x.Split(delimiter,StringSplitOptions.None);
@@ -76,7 +76,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             }
         }
 
-        private string DStr(string st)
+        private string NormalizeDate(string st)
         {
             st=st.Replace(" ","");
             string[] chars = new string[] { "2", "3", "4", "5", "6", "7", "8", "9" };

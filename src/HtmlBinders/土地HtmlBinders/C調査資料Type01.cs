@@ -49,7 +49,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             _line.CreateCell("Colspan:23", "Border:l,T,b,r", @"InnerText:" + _Flag + Title, "tx-align:LeftMiddle");
             var cell1=_line.CreateCell(@"Colspan:1",@"Border:l,T,b,r",@"tx-align:CenterMiddle").Element;
             var cell2=_line.CreateCell(@"Colspan:2",@"Border:l,T,b,r",@"tx-align:CenterMiddle").Element;
-            X1 bindInput= new X1(cell1,cell2, _land, xPath);
+            調査資料Type01Binding bindInput= new 調査資料Type01Binding(cell1,cell2, _land, xPath);
             TextElement = bindInput.TextElement;
 
             //template

@@ -54,7 +54,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             _line.CreateCell(@"Border:T,b,r","InnerText:)","tx-align:LeftMiddle");
             var cell21=_line.CreateCell(@"Colspan:1",@"Border:l,T,b,r",@"tx-align:CenterMiddle").Element;
             var cell22=_line.CreateCell(@"Colspan:2",@"Border:l,T,b,r",@"tx-align:CenterMiddle").Element;
-            X2 bindInput= new X2(cell1,cell21,cell22, _land, xPath);
+            調査資料Type02Binding bindInput= new 調査資料Type02Binding(cell1,cell21,cell22, _land, xPath);
             TextElement = bindInput.TextElement;
 
             //template

@@ -55,7 +55,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             _line.CreateCell(@"Border:T,b,r","InnerText:)","tx-align:LeftMiddle");
             var cell21=_line.CreateCell(@"Colspan:1",@"Border:l,T,b,r",@"tx-align:LeftMiddle").Element;
             var cell22=_line.CreateCell(@"Colspan:2",@"Border:T,b",@"tx-align:LeftMiddle").Element;
-            X3 bindInput= new X3(cell1,cell21,cell22, _land, xPath);
+            調査資料Type03Binding bindInput= new 調査資料Type03Binding(cell1,cell21,cell22, _land, xPath);
             TextElement = bindInput.TextElement;
 
             //template
@@ -72,13 +72,13 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
     /// <summary>
     /// Param1の入力欄と本文をバインドするクラスです。
     /// </summary>
-    public class X1 : HtmlXmlTextNodeBindingByXPath
+    public class 調査資料Type01Binding : HtmlXmlTextNodeBindingByXPath
     {
         HtmlElement _inputA;
         /// <param name="cell1">Param1を作る場所</param>
         /// <param name="target">ターゲット</param>
         /// <param name="xPath">ターゲットのGetXmlAttributeHelperを行うkey</param>
-        public X1(HtmlElement cell1,HtmlElement cell2,ItemBase target,string xPath):base(cell2,target,xPath)
+        public 調査資料Type01Binding(HtmlElement cell1,HtmlElement cell2,ItemBase target,string xPath):base(cell2,target,xPath)
         {
             _inputA = cell1.Document.CreateElement("input");
             _inputA.SetAttribute("type", "text");
@@ -105,7 +105,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
     /// <summary>
     /// Param1・Param2の入力欄と本文をバインドするクラスです。
     /// </summary>
-    public class X2 : HtmlXmlTextNodeBindingByXPath
+    public class 調査資料Type02Binding : HtmlXmlTextNodeBindingByXPath
     {
         HtmlElement _inputA;
         HtmlElement _inputB;
@@ -113,7 +113,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
         /// <param name="cell2">Param2を作る場所</param>
         /// <param name="target">ターゲット</param>
         /// <param name="xPath">ターゲットのGetXmlAttributeHelperを行うkey</param>
-        public X2(HtmlElement cell1, HtmlElement cell2, HtmlElement cell3, ItemBase target, string xPath) : base(cell3, target, xPath)
+        public 調査資料Type02Binding(HtmlElement cell1, HtmlElement cell2, HtmlElement cell3, ItemBase target, string xPath) : base(cell3, target, xPath)
         {
             _inputA = cell1.Document.CreateElement("input");
             _inputA.SetAttribute("classname", "textBox10");
@@ -154,7 +154,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
     /// <summary>
     /// Param1・Param2の入力欄と本文をバインドするクラスです。
     /// </summary>
-    public class X3 : HtmlXmlTextNodeBindingByXPath
+    public class 調査資料Type03Binding : HtmlXmlTextNodeBindingByXPath
     {
         HtmlElement _inputA;
         HtmlElement _inputB;
@@ -162,7 +162,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
         /// <param name="cell2">Param2を作る場所</param>
         /// <param name="target">ターゲット</param>
         /// <param name="xPath">ターゲットのGetXmlAttributeHelperを行うkey</param>
-        public X3(HtmlElement cell1, HtmlElement cell2, HtmlElement cell3, ItemBase target, string xPath) : base(cell3, target, xPath)
+        public 調査資料Type03Binding(HtmlElement cell1, HtmlElement cell2, HtmlElement cell3, ItemBase target, string xPath) : base(cell3, target, xPath)
         {
             _inputA = cell1.Document.CreateElement("input");
             _inputA.SetAttribute("classname", "textBox10");

@@ -28,27 +28,27 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
             CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle"));
 
-            var x = CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle")).CreateTextElement("width:100%");
-            x.Text = cause.GetAttributeHelper<string>("原因日付");
-            x.TextChange += Text原因日付_TextChange;
-            x.TextClear += Text原因日付_TextClear;
+            var input原因日付 = CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle")).CreateTextElement("width:100%");
+            input原因日付.Text = cause.GetAttributeHelper<string>("原因日付");
+            input原因日付.TextChange += Text原因日付_TextChange;
+            input原因日付.TextClear += Text原因日付_TextClear;
 
-            InputTextElement x2 = CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle")).CreateTextElement("width:100%");
-            x2.Text = cause.GetAttributeHelper<string>("原因");
-            x2.TextChange += Text原因_TextChange;
-            x2.TextClear += Text原因_TextClear;
+            InputTextElement input原因 = CreateCell(("Colspan", "4"), ("Border", "b,r"), ("tx-align", "CenterMiddle")).CreateTextElement("width:100%");
+            input原因.Text = cause.GetAttributeHelper<string>("原因");
+            input原因.TextChange += Text原因_TextChange;
+            input原因.TextClear += Text原因_TextClear;
 
             input理由 = CreateCell(("Colspan", "15"), ("Border", "b,r"), ("tx-align", "CenterMiddle")).CreateTextElement("width:100%");
             input理由.Text = cause.GetAttributeHelper<string>("理由");
             input理由.TextChange += Text理由_TextChange;
             input理由.TextClear += Text理由_TextClear;
 
-            HtmlElement x3 = CreateCell("Border:L,R", "tx-align:LeftTop").Element;
+            HtmlElement templateCell = CreateCell("Border:L,R", "tx-align:LeftTop").Element;
             HtmlElement button = doc.CreateElement("button");
             button.InnerText = "▼";
             button.Style = "width:100%;font-size:9px;height:100%";
             button.Click += TemplateInput;
-            x3.AppendChild(button);
+            templateCell.AppendChild(button);
         }
 
         /// <summary>

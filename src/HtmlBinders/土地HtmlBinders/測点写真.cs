@@ -33,15 +33,15 @@ namespace SiteSurveyReportMaker.HtmlBinders
                     dr.CreateCell(this.V("ClassName", "xHeading02"), this.V("RowSpan", "3"), this.V("InnerText", str), this.V("Style", "border-right:solid 1px black;width:36px"));
                     dr.CreateDropableImageCell(this._pt, str, str + "写真をドロップしてください。", ImgBox_ChangeProperty, this.V("ColSpan", "2"), this.V("Style", "width:252pt"));
                 }
-                var WH = 1;
+                var witnessNo = 1;
                 foreach (System.Xml.XmlNode n in childstruct)
                 {
                     {
                         if (n is System.Xml.XmlElement s && s.HasAttribute("立会ID"))
                         {
-                            dr.CreateCell(this.V("ClassName", "xHeading02"), this.V("RowSpan", "3"), this.V("InnerText", string.Format("立会{0}", WH)), this.V("Style", "border-right:solid 1px black;width:36px"));
+                            dr.CreateCell(this.V("ClassName", "xHeading02"), this.V("RowSpan", "3"), this.V("InnerText", string.Format("立会{0}", witnessNo)), this.V("Style", "border-right:solid 1px black;width:36px"));
                             dr.CreateDropableImageCell(this._spt, n as ReportDocument.WitnessPhoto, "WitnessPhoto", "立会", "立会写真をドロップしてください。", ImgBox_ChangeProperty, this.V("ColSpan", "2"), this.V("Style", "width:252pt"));
-                            WH++;
+                            witnessNo++;
                         }
                         else
                         {
@@ -49,7 +49,7 @@ namespace SiteSurveyReportMaker.HtmlBinders
                         }
                     }
                 }
-                dr.CreateCell(this.V("ClassName", "xHeading02"), this.V("RowSpan", "3"), this.V("InnerText", string.Format("立会{0}", WH)), this.V("Style", "border-right:solid 1px black;width:36px"));
+                dr.CreateCell(this.V("ClassName", "xHeading02"), this.V("RowSpan", "3"), this.V("InnerText", string.Format("立会{0}", witnessNo)), this.V("Style", "border-right:solid 1px black;width:36px"));
                 dr.CreateDropableImageCell(this._spt, null, "WitnessPhoto", "立会", "立会写真をドロップしてください。", ImgBox_ChangeProperty, this.V("ColSpan", "2"), this.V("Style", "width:252pt"));
                 try
                 {
@@ -62,10 +62,10 @@ namespace SiteSurveyReportMaker.HtmlBinders
                     foreach (System.Xml.XmlNode n in childstruct)
                     {
                         {
-                            if (n is ReportDocument.WitnessPhoto str)
+                            if (n is ReportDocument.WitnessPhoto witness)
                             {
                                 dr2.CreateCell(this.V("Style", "width:81px"), this.V("InnerText", "撮影年月日"));
-                                dr2.AppendCell(new 撮影日Cell(str, "立会", this._doc, this.V("Style", "width:153px")));
+                                dr2.AppendCell(new 撮影日Cell(witness, "立会", this._doc, this.V("Style", "width:153px")));
                             }
                         }
                     }
@@ -84,11 +84,11 @@ namespace SiteSurveyReportMaker.HtmlBinders
                 foreach (System.Xml.XmlNode n in childstruct)
                 {
                     {
-                        if (n is ReportDocument.WitnessPhoto str)
+                        if (n is ReportDocument.WitnessPhoto witness)
                         {
                             dr1.CreateCell(this.V("Style", "width:81px"), this.V("InnerText", "　備　考　"));
                             var cell = dr1.CreateCell("width:153px");
-                            new ReportDocument.HtmlXmlAttributeBindingTextBox(cell.Element, str, "立会備考", "Border:0px");
+                            new ReportDocument.HtmlXmlAttributeBindingTextBox(cell.Element, witness, "立会備考", "Border:0px");
                         }
                     }
                 }

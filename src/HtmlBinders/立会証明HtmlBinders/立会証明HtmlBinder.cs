@@ -89,8 +89,8 @@ namespace SiteSurveyReportMaker.HtmlBinders.立会証明HtmlBinders
                             _cell.InnerText = "";
                             break;
                         case 3:
-                            var aaa = CheckPerson(person) ? person.立会者氏名 : "";
-                            if (aaa != "")
+                            var 立会者氏名 = CheckPerson(person) ? person.立会者氏名 : "";
+                            if (立会者氏名 != "")
                             {
                                 buff.Append("font-family: \"ＭＳ Ｐ明朝\", monospace;color:white;border-bottom:0.5pt solid black;text-align:center;white-space:nomal;");
                                 _cell.InnerText = "";
@@ -109,10 +109,10 @@ namespace SiteSurveyReportMaker.HtmlBinders.立会証明HtmlBinders
                     _cell.Style = buff.ToString();
                 }
             }
-            foreach(var eee in rowList)
+            foreach(var row in rowList)
             {
-                before.InsertAdjacentElement(HtmlElementInsertionOrientation.AfterEnd, eee);
-                before = eee;
+                before.InsertAdjacentElement(HtmlElementInsertionOrientation.AfterEnd, row);
+                before = row;
             }
         }
         private bool CheckPerson(CPerson person)
@@ -195,10 +195,10 @@ namespace SiteSurveyReportMaker.HtmlBinders.立会証明HtmlBinders
                 }
                 _cell.Style = buff.ToString();
             }
-            foreach (var eee in rowList)
+            foreach (var row in rowList)
             {
-                before.InsertAdjacentElement(HtmlElementInsertionOrientation.AfterEnd, eee);
-                before = eee;
+                before.InsertAdjacentElement(HtmlElementInsertionOrientation.AfterEnd, row);
+                before = row;
             }
         }
         private bool CheckPerson(CPerson person)
