@@ -247,8 +247,7 @@ namespace SiteSurveyReportMaker
                 {
                     case "border":
                         if (style_array.Length != 2) break;
-                        string sides_side = style_array[1];
-                        string[] sides = sides_side.Split(new char[] { ',' });
+                        string[] sides = style_array[1].Split(new char[] { ',' });
                         foreach (var side in sides)
                         {
                             switch (side)

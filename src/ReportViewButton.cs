@@ -83,7 +83,7 @@ namespace SiteSurveyReportMaker
                     if ((t = this.DropDownItems[string.Format("P{0:D2}", i)] as ToolStripMenuItem) != null)
                     {
                         t.Checked = (x == "全て表示");
-                        var elm = new HtmlElementHelper(doc?.GetElementById(string.Format("{0:D2}TableInside", i))) {
+                        new HtmlElementHelper(doc?.GetElementById(string.Format("{0:D2}TableInside", i))) {
                             Visible = t.Checked
                         };
                     }
@@ -102,7 +102,7 @@ namespace SiteSurveyReportMaker
                 if (e.X <= mnu.Height)
                 {
                     mnu.Checked = !mnu.Checked;
-                    var elm = new HtmlElementHelper(doc?.GetElementById(string.Format("{0:D2}TableInside", no)))
+                    new HtmlElementHelper(doc?.GetElementById(string.Format("{0:D2}TableInside", no)))
                     {
                         Visible = mnu.Checked
                     };

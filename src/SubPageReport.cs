@@ -148,7 +148,7 @@ namespace SiteSurveyReportMaker
                         {
                             if (int.TryParse(t.Text.Substring(0, 2), out int t1) && t1 > 0)
                             {
-                                HtmlElementHelper helper = new HtmlElementHelper(doc.GetElementById(string.Format("{0:D2}TableInside", t1))) {
+                                new HtmlElementHelper(doc.GetElementById(string.Format("{0:D2}TableInside", t1))) {
                                     Visible = t.Checked
                                 };
                             }

@@ -50,7 +50,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             else
             {
                 var C0 = R1.CreateCell("ClassName:xCellInside F09", "Colspan:25", "border:b,t", "tx-align:CenterMiddle", "display:flex");//２４本人確認方法
-                var TmpObj = new HtmlMultiSelect(C0.Element, "本人確認方法", "その他", relation.Person.Person, new string[] { "運転免許証", "個人番号カード", "面識有り" });
+                new HtmlMultiSelect(C0.Element, "本人確認方法", "その他", relation.Person.Person, new string[] { "運転免許証", "個人番号カード", "面識有り" });
             }
             NewRow2("height:17.25pt");
             CreateCell(null, "BK2", "Colspan:6", "Border:L,T,R", "InnerText:持分", "tx-align:CenterMiddle");
@@ -92,7 +92,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             if (bRights)
             {
                 var C0 = R2.CreateCell("ClassName:xCellInside F09", "Colspan:25", "border:b", "tx-align:CenterMiddle", "display:flex");//２４本人確認方法
-                var TmpObj = new HtmlMultiSelect(C0.Element, "本人確認方法", "その他", relation.Person.Person, new string[] { "運転免許証", "個人番号カード", "面識有り" });
+                new HtmlMultiSelect(C0.Element, "本人確認方法", "その他", relation.Person.Person, new string[] { "運転免許証", "個人番号カード", "面識有り" });
             }
             else
             {
@@ -100,7 +100,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             }
             var R4 = NewRow(AStyle("height:21.25pt"));
             R4.CreateCell(null, "BK2", "Colspan:6", "Border:L,T,R", "InnerText:所有権登記名義人との関係", "tx-align:CenterMiddle");//３６所有権登記名義人との関
-            new 立会者関係(R4, (ReportDocument.Person)relation.Person.Person);
+            new 立会者関係(R4, relation.Person.Person);
             NewRow2("height:17.25pt");//３８
             CreateCell(null, "BK2", "Colspan:6", "Border:L,T,B", "InnerText:連絡先（電話番号等）", "tx-align:CenterMiddle");//３７電話番号
             CreateCell(null, "ColSpan:21", "Border:L,T,R,B", "tx-align:LeftMiddle").CreateTextBoxBinding(elementHandler, relation.Person, "立会者連絡先");//３８
@@ -111,18 +111,16 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                 AStyle("white-space: nowrap;height:17.25pt")));
             NewRow2("height:40.25pt");
             var TCell確認状況 = CreateCell(null, "ColSpan:20", "Border:L,R", "tx-align:LeftMiddle");
-            HtmlElement TmpE = TCell確認状況.Element;
             textarea確認状況 = _document.CreateElement("textarea");
-            TmpE.AppendChild(new TextInputWithTemplate(textarea確認状況) { Cols = 40, Rows = 4, Wrap = "Hard", Style = "Width:100%;Height:100%", Target = relationInfo as ReportDocument.ItemBase, MemberName = relationInfo.Name }.Element);
+            TCell確認状況.Element.AppendChild(new TextInputWithTemplate(textarea確認状況) { Cols = 40, Rows = 4, Wrap = "Hard", Style = "Width:100%;Height:100%", Target = relationInfo as ReportDocument.ItemBase, MemberName = relationInfo.Name }.Element);
             textarea確認状況.InnerText = relationInfo.InnerText;
 
             var TCell参照 = CreateCell(null, "Border:L,R", "tx-align:LeftMiddle");
-            HtmlElement TmpE2 = TCell参照.Element;
             var ButtonPen = _document.CreateElement("button");
             ButtonPen.InnerText = "▼";
             ButtonPen.Style = "width:100%;font-size:9px;height:100%";
             ButtonPen.Click += TemplateInput;
-            TmpE2.AppendChild(ButtonPen);
+            TCell参照.Element.AppendChild(ButtonPen);
 
             foreach (HtmlElement TmpRow in rowList)
             {

@@ -34,7 +34,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
                     newElement.Id = $"tbody03x{count}";
                     count++;
                     top.AppendChild(newElement);
-                    var x = new C03登記権利者TB(doc, newElement.Id, crelation, 0);
+                    new C03登記権利者TB(doc, newElement.Id, crelation, 0);
                 }
             }
             catch (Exception e) { MsgBox.DebugShow(e); }

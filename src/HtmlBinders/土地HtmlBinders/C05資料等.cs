@@ -222,8 +222,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             try
             {
                 frmDocumentTemplate TmpForm = new frmDocumentTemplate();
-                var TextValue = TextElement.GetAttribute("Value");
-                TmpForm.ActiveText = TextValue;
+                TmpForm.ActiveText = TextElement.GetAttribute("Value");
                 TmpForm.SelectedLand = SysAD.Info.SelectedLand.Land;
                 TmpForm.TemplatePath = _templatePath;
                 if (TmpForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)

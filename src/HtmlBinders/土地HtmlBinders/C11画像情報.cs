@@ -24,11 +24,11 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 			var tr17 = ActiveBody.NewRow("height:128.25pt");
 			tr17.CreateCell("background:#BFBFBF","font-size:10.0pt","Colspan:2","RowSpan:3","Border:t,r,b","InnerText:現況写真","tx-align:CenterMiddle");
 			var t17 = tr17.CreateCell("ClassName:xblank","Colspan:14","Border:t,r","tx-align:CenterMiddle");
-			var t171 = new PictureDropableImage(t17.Element, _land, "現況", 214, 150, "現況写真をドロップしてください。");
+			new PictureDropableImage(t17.Element, _land, "現況", 214, 150, "現況写真をドロップしてください。");
 
 			tr17.CreateCell("background:#BFBFBF","font-size:10.0pt","Colspan:2","RowSpan:3","Border:t,r,b","InnerText:立会写真","tx-align:CenterMiddle");
 			var t18 = tr17.CreateCell("ClassName:xblank","Colspan:13","Border:t,r","tx-align:CenterMiddle");
-			var t181 = new PictureDropableImage(t18.Element, _land, "立会", 214, 150, "立会写真をドロップしてください。");
+			new PictureDropableImage(t18.Element, _land, "立会", 214, 150, "立会写真をドロップしてください。");
 
 			var tr18 = ActiveBody.NewRow("height:14.25pt");
 			tr18.CreateCell("ClassName:xblank","Colspan:5","InnerText:　　撮影年月日","tx-align:LeftMiddle");

@@ -21,7 +21,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 			ActiveBody.Clear();
 			var tr18 = ActiveBody.NewRow("height:512.0pt");
 			var t18 = tr18.CreateCell("ClassName:xblank", "Colspan:31", "tx-align:CenterMiddle");
-			var t181 = new PictureDropableImage(t18.Element, _land, "調査図", 499, 457, "調査図をドロップしてください。");
+			new PictureDropableImage(t18.Element, _land, "調査図", 499, 457, "調査図をドロップしてください。");
 			ActiveBody.AllRowSet();
 		}
 	}

@@ -40,7 +40,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             int _No = 0;
             string _Flag = "□";
             ItemBase ele = _land.ChildElementByPath(xPath);
-            if (ele != null && ele.InnerText.ToString().Length>0)
+            if (ele != null && ele.InnerText.Length>0)
             {
                 _No = No;
                 _Flag = "■";

@@ -136,17 +136,15 @@ namespace SiteSurveyReportMaker.HtmlBinders.立会証明HtmlBinders
     }
 	public class C立会証明 : ReportTableMultiRow
 	{
-		public C立会証明(List<object> eventHadlers,HtmlElement before, CLand land, CPerson person, int[] cs, int idNo) : base(eventHadlers, before, null)
+		public C立会証明(List<object> eventHadlers,HtmlElement before, CLand land, CPerson person, int[] sep, int idNo) : base(eventHadlers, before, null)
 		{
-            int[] sep = cs;
-
             StringBuilder buff = new StringBuilder();
 			for (int i = 0;i<sep.Length;i++)
 			{
                 buff.Clear();
                 var _cell = CreateCell(null);
                 _cell.SetAttribute("colspan", sep[i].ToString());
-                switch (string.Format($"{idNo}-{i}"))
+                switch ($"{idNo}-{i}")
                 {
                     default:
                         buff.Append("text-align:center;");
@@ -212,8 +210,6 @@ namespace SiteSurveyReportMaker.HtmlBinders.立会証明HtmlBinders
 	{
 		public 立会証明HtmlBinder(Land land, HtmlDocument document, List<object> _ElementHandlers) : base(document, _ElementHandlers)
 		{
-            Dictionary<Guid, CRelation> d = new Dictionary<Guid, CRelation>();
-
             CPerson person = null;
 
 			foreach(var r in SysAD.Info.SelectedLand.権利者一覧)
