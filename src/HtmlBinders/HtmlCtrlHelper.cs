@@ -55,7 +55,6 @@ namespace SiteSurveyReportMaker.HtmlBinders
 		/// <param name="e"></param>
 		public virtual void TargetPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			string name = e.PropertyName;
 		}
 		public string MemberName
 		{

@@ -143,12 +143,12 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
         /// <param name="sValue">nameで指定するもの</param>
         protected void AddRadio(HtmlXmlAttributeBindingRadio binder, string sValue)
         {
-            var ans = CreateCell(null, "CellCheckBox", "height:76;tx-align:CenterMiddle");
+            var cell = CreateCell(null, "CellCheckBox", "height:76;tx-align:CenterMiddle");
             var rd = _document.CreateElement("input");
             rd.SetAttribute("type", "radio");
             rd.SetAttribute("name", binder.Key);
             rd.SetAttribute("value", sValue);
-            ans.Element.AppendChild(rd);
+            cell.Element.AppendChild(rd);
             binder.SetRadio(rd);
         }
 
@@ -157,9 +157,9 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
         /// </summary>
         protected HtmlElement AddComboCell(PointSIMA pt, string Attribute)
         {
-            var ans = CreateCell(null, "ClassName:xblank10","Colspan:3","RowSpan:4","Border:r,b", "height:76;tx-align:CenterMiddle");
+            var cell = CreateCell(null, "ClassName:xblank10","Colspan:3","RowSpan:4","Border:r,b", "height:76;tx-align:CenterMiddle");
             var selElement = _document.CreateElement("select");
-            var sC = new HtmlXmlAttributeBindingComboBox(pt, Attribute, selElement, new string[]{
+            var comboBinder = new HtmlXmlAttributeBindingComboBox(pt, Attribute, selElement, new string[]{
             "不明:Red",
             "木杭",
             "プラスチック杭",
@@ -168,9 +168,9 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             "金属鋲",
             "マーキング",
             "その他"});
-            _elementHandler.Add(sC);
-            ans.Element.AppendChild(selElement);
-            return ans.Element;
+            _elementHandler.Add(comboBinder);
+            cell.Element.AppendChild(selElement);
+            return cell.Element;
         }
     }
 }

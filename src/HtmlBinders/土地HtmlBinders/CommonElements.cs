@@ -35,16 +35,16 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
                 var panBtn = row.CreateInputButton("▼", "width:100%;font-size:9px;height:100%");
                 panBtn.Id = usedPoint.GetAttributeHelper<string>("ID", "");
-                panBtn.Click += Button02_Click;
+                panBtn.Click += SelectButton_Click;
                 panCell.Element.AppendChild(panBtn);
 
 
-                var sakCell = row.CreateCell(new string[] { "ClassName:xCell90Box", "tx-align:CenterMiddle" });
+                var deleteCell = row.CreateCell(new string[] { "ClassName:xCell90Box", "tx-align:CenterMiddle" });
 
-                var sakBtn = row.CreateInputButton("✖", "width:100%;font-size:9px;height:100%");
-                sakBtn.Id = usedPoint.GetAttributeHelper<string>("ID", "");
-                sakBtn.Click += Button03_Click;
-                sakCell.Element.AppendChild(sakBtn);
+                var deleteBtn = row.CreateInputButton("✖", "width:100%;font-size:9px;height:100%");
+                deleteBtn.Id = usedPoint.GetAttributeHelper<string>("ID", "");
+                deleteBtn.Click += DeleteButton_Click;
+                deleteCell.Element.AppendChild(deleteBtn);
 
                 cell4 = row.CreateCell(new string[] { "ClassName:xCell90Box", "Colspan:10", "tx-align:CenterMiddle" }).Element;
                 cell5 = row.CreateCell(new string[] { "ClassName:xCell90Box", "Colspan:10", "tx-align:CenterMiddle" }).Element;
@@ -64,7 +64,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
                 var panCell = row.CreateCell(new string[] { "ClassName:xCell90Box", "tx-align:CenterMiddle" });
                 var panBtn = row.CreateInputButton("▼", "width:100%;font-size:9px;height:100%");
-                panBtn.Click += Button02_Click;
+                panBtn.Click += SelectButton_Click;
                 panCell.Element.AppendChild(panBtn);
 
 
@@ -81,7 +81,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
 
         }
 
-        private void Button03_Click(object sender, HtmlElementEventArgs e)
+        private void DeleteButton_Click(object sender, HtmlElementEventArgs e)
         {
             if (_usedPoint != null)
             {
@@ -146,7 +146,7 @@ namespace SiteSurveyReportMaker.HtmlBinders.土地HtmlBinders
             }
         }
 
-        private void Button02_Click(object sender, HtmlElementEventArgs e)
+        private void SelectButton_Click(object sender, HtmlElementEventArgs e)
         {
             var pageEdit = SysAD.Pages.GetPage("PageEdit") as PageEdit;
             var report = pageEdit.SubPages["実地調査書"] as SubPageReport;
