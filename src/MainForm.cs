@@ -29,12 +29,12 @@ namespace SiteSurveyReportMaker
         /// <summary>
         /// 配置待ちの写真（SelectedPicture）をカーソルの横に表示する
         /// </summary>
-        public PictureBox Bx;
+        public PictureBox SelectedPictureBox;
 
         /// <summary>
-        /// Bxの大きさの係数
+        /// SelectedPictureBoxの大きさの係数
         /// </summary>
-        public int FSize = 10;
+        public int SelectedPictureBoxScale = 10;
 
         /// <summary>
         /// SIMA表示の上で回されたマウスホイール（SimaBoxのクライアント座標）
@@ -48,8 +48,8 @@ namespace SiteSurveyReportMaker
             Size = new Size(1280, 800);
             Title = "現地調査書作成";
 
-            Bx = new PictureBox() { Visible = false, BorderStyle = BorderStyle.FixedSingle, SizeMode = PictureBoxSizeMode.Zoom };
-            Controls.Add(Bx);
+            SelectedPictureBox = new PictureBox() { Visible = false, BorderStyle = BorderStyle.FixedSingle, SizeMode = PictureBoxSizeMode.Zoom };
+            Controls.Add(SelectedPictureBox);
 
             // サイドツール
             SysAD.SideToolTab = new TabControlEX("SideTools", true);
@@ -152,7 +152,7 @@ namespace SiteSurveyReportMaker
         }
 
         /// <summary>
-        /// 配置待ちの写真。設定するとBxに表示し、nullで消す
+        /// 配置待ちの写真。設定するとSelectedPictureBoxに表示し、nullで消す
         /// </summary>
         public Photo SelectedPicture
         {
@@ -160,15 +160,15 @@ namespace SiteSurveyReportMaker
             set
             {
                 _selectedPicture = value;
-                Bx.Image?.Dispose();
-                Bx.Image = null;
+                SelectedPictureBox.Image?.Dispose();
+                SelectedPictureBox.Image = null;
                 if (value != null && System.IO.File.Exists(value.OriginalPath))
                 {
                     using (Image img = Image.FromFile(value.OriginalPath))
-                        Bx.Image = new Bitmap(img, 160, 120);
+                        SelectedPictureBox.Image = new Bitmap(img, 160, 120);
                 }
-                Bx.Visible = value != null;
-                if (Bx.Visible) Bx.BringToFront();
+                SelectedPictureBox.Visible = value != null;
+                if (SelectedPictureBox.Visible) SelectedPictureBox.BringToFront();
             }
         }
 
@@ -185,10 +185,10 @@ namespace SiteSurveyReportMaker
             switch (m.Msg)
             {
                 case WM_MOUSEMOVE:
-                    if (Bx.Visible)
+                    if (SelectedPictureBox.Visible)
                     {
-                        Bx.Size = new Size(FSize * 8, FSize * 6);
-                        Bx.Location = PointToClient(Cursor.Position) + new Size(16, 16);
+                        SelectedPictureBox.Size = new Size(SelectedPictureBoxScale * 8, SelectedPictureBoxScale * 6);
+                        SelectedPictureBox.Location = PointToClient(Cursor.Position) + new Size(16, 16);
                     }
                     break;
                 case WM_MOUSEWHEEL:

@@ -296,7 +296,7 @@ namespace SiteSurveyReportMaker.Tests
                 {
                     var photo = PhotoOf(Path.Combine(photos, "sub", "IMG_0001.jpg"));
                     SysAD.Info.SelectedPicture = photo;
-                    Assert.True(App.Form.Bx.Visible);
+                    Assert.True(App.Form.SelectedPictureBox.Visible);
                     Assert.True(Point("K2").SetPhotograph("遠景", SysAD.Info.SelectedPicture));
                     Assert.Equal(Path.Combine(photos, "sub", "K2F.jpg"), photo.OriginalPath);
                     Assert.True(File.Exists(photo.OriginalPath));

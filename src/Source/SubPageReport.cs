@@ -73,7 +73,7 @@ namespace SiteSurveyReportMaker
 
         private void Brs_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
-            if(SysAD.MainForm.Bx.Visible && e.KeyCode == Keys.Escape)
+            if(SysAD.MainForm.SelectedPictureBox.Visible && e.KeyCode == Keys.Escape)
             {
                 //Brxを非表示にする
                 SysAD.MainForm.SelectedPicture = null;

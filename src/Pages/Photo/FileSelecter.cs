@@ -91,12 +91,12 @@ namespace SiteSurveyReportMaker.Pages.Photo
 
         private void FileSelecter_MouseEnter(object sender, EventArgs e)
         {
-            if (SysAD.MainForm.Bx.Visible) SysAD.MainForm.FSize = 14;
+            if (SysAD.MainForm.SelectedPictureBox.Visible) SysAD.MainForm.SelectedPictureBoxScale = 14;
         }
 
         private void FileSelecter_MouseLeave(object sender, EventArgs e)
         {
-            if (SysAD.MainForm.Bx.Visible) SysAD.MainForm.FSize = 10;
+            if (SysAD.MainForm.SelectedPictureBox.Visible) SysAD.MainForm.SelectedPictureBoxScale = 10;
         }
 
         private void FileSelecter_KeyDown(object sender, KeyEventArgs e)
