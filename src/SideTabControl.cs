@@ -38,14 +38,14 @@ namespace SiteSurveyReportMaker
             // 縦書きのタブ（一文字ずつ改行する）
             var tab = new Label() { Text = string.Join("\n", title.ToCharArray()), BorderStyle = BorderStyle.FixedSingle, Cursor = Cursors.Hand };
             tab.Size = new System.Drawing.Size(20, tab.Font.Height * title.Length + 6);
-            tab.Click += (s, e) => { if (_current == pane) Mode0(); else Mode1(pane); };
+            tab.Click += (s, e) => { if (_current == pane) Collapse(); else Expand(pane); };
             _tabStrip.Controls.Add(tab);
         }
 
         /// <summary>
         /// タブだけに畳む
         /// </summary>
-        public void Mode0()
+        public void Collapse()
         {
             if (_current != null) _current.Visible = false;
             _current = null;
@@ -55,9 +55,9 @@ namespace SiteSurveyReportMaker
         /// <summary>
         /// ペインを既定の幅で開く
         /// </summary>
-        public void Mode1(ExpandableTabContainer pane)
+        public void Expand(ExpandableTabContainer pane)
         {
-            Mode0();
+            Collapse();
             _current = pane;
             pane.Visible = true;
             Width = _tabStrip.Width + pane.DefaultWidth;

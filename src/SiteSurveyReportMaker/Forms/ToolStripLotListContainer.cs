@@ -233,7 +233,7 @@ namespace SiteSurveyReportMaker
 
 		private void BTNCollapsed_Click(object sender, EventArgs e)
 		{
-			SysAD.Info.SideTabControl.Mode0();
+			SysAD.Info.SideTabControl.Collapse();
 		}
 
 		private void Infomation_PropertyChanged(object sender, PropertyChangedEventArgs e)
