@@ -10,11 +10,11 @@ namespace SiteSurveyReportMaker
         public FormLayoutTree(object frm)
             : base()
         {
-            var xmldoc = this.CreateXmlDeclaration("1.0", "UTF-8", null);
+            var declaration = this.CreateXmlDeclaration("1.0", "UTF-8", null);
             var tp = frm.GetType().FullName;
             var root = this.CreateElement(tp);
 
-            this.AppendChild(xmldoc);
+            this.AppendChild(declaration);
             this.AppendChild(root);
 
             if (frm is Form)

@@ -87,7 +87,7 @@ namespace SiteSurveyReportMaker
         #region var
         protected FileSelecter _fileSelecter;
         protected DocumentDirectory _documentDirectory;
-        private DataDesigns _sataDesigns;
+        private DataDesigns _dataDesigns;
         protected CUsedList _siteHistoryData;
         private ToolStripLotListContainer _LotListContainer;
         protected SideTabControl _SideTabControl;
@@ -148,12 +148,12 @@ namespace SiteSurveyReportMaker
         {
             get
             {
-                if (_sataDesigns == null)
+                if (_dataDesigns == null)
                 {
-                    _sataDesigns = new DataDesigns();
-                    _sataDesigns.Load(ADSystem.GetExePath("DataDesigns.XML"));
+                    _dataDesigns = new DataDesigns();
+                    _dataDesigns.Load(ADSystem.GetExePath("DataDesigns.XML"));
                 }
-                return _sataDesigns;
+                return _dataDesigns;
             }
         }
         #endregion

@@ -143,9 +143,9 @@ namespace SiteSurveyReportMaker
         /// <summary>
         /// リボンの選択に合わせて関連するサイドツールを開く
         /// </summary>
-        protected override void SelectViewPage(object sednder, MinoLia.CustomControl.ToolStripRibbonControl.SelectViewPageEventArgs e)
+        protected override void SelectViewPage(object sender, MinoLia.CustomControl.ToolStripRibbonControl.SelectViewPageEventArgs e)
         {
-            base.SelectViewPage(sednder, e);
+            base.SelectViewPage(sender, e);
             SysAD.Info.SelectedRibbon = RibbonCtrl.SelectedRibbon;
             if (!string.IsNullOrEmpty(RibbonCtrl.SelectedRibbon?.RelationPage))
                 SysAD.SideToolTab.SelectedKey = RibbonCtrl.SelectedRibbon.RelationPage;

@@ -11,7 +11,7 @@ namespace SiteSurveyReportMaker.Pages.Files
 	/// </summary>
 	public class PanelInfomation : PanelSubFile
 	{
-		protected TextBox T1;
+		protected TextBox txtProperty;
 		protected WebBrowser brs;
 
 		public PanelInfomation(PageBase parent) : base(parent, "現場情報")
@@ -50,15 +50,15 @@ namespace SiteSurveyReportMaker.Pages.Files
 			this.Controls.Add(label);
 
 
-			T1 = new TextBox { Width = width };
+			txtProperty = new TextBox { Width = width };
 
 			if (height != 0)
-				T1.Height = height;
+				txtProperty.Height = height;
 
-			T1.DataBindings.Add(new BindingHelper("Text", MemberName));
+			txtProperty.DataBindings.Add(new BindingHelper("Text", MemberName));
 
-			this.Controls.Add(T1);
-			SetFlowBreak(T1, true);
+			this.Controls.Add(txtProperty);
+			SetFlowBreak(txtProperty, true);
 		}
 
 		protected class BindingHelper : Binding
@@ -66,7 +66,7 @@ namespace SiteSurveyReportMaker.Pages.Files
 			protected string _dataMember;
 
 			public BindingHelper(string propertyName, string DataMember) : 
-				base(propertyName, SysAD.Info, "Params", true, DataSourceUpdateMode.OnPropertyChanged, new Fs())
+				base(propertyName, SysAD.Info, "Params", true, DataSourceUpdateMode.OnPropertyChanged, new NullFormatProvider())
 			{
 				_dataMember = DataMember;
 			}
@@ -90,7 +90,7 @@ namespace SiteSurveyReportMaker.Pages.Files
 		}
 
 
-		protected class Fs : IFormatProvider
+		protected class NullFormatProvider : IFormatProvider
 		{
 			public object GetFormat(Type formatType)
 			{
