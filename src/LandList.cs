@@ -114,8 +114,7 @@ namespace SiteSurveyReportMaker
         private void LandList_NewRowNeeded(object sender, DataGridViewRowEventArgs e)
         {
             // 新規行のIDを設定しておく関数。
-            var g = Guid.NewGuid();
-            e.Row.Cells["ID"].Value = g;
+            e.Row.Cells["ID"].Value = Guid.NewGuid();
         }
 
         private void CallCurrentCellChanged(object sender,EventArgs e)

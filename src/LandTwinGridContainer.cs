@@ -121,7 +121,6 @@ namespace SiteSurveyReportMaker
             // データセットのDataTableへのデータ追加とデータグリッドの更新UPdateを行う。
 
             // Copy（選択レコードのコピー）の場合IDは必ず変更して新規扱いにすること
-            Guid gd;
 
             // 新規IDを獲得するたびの遅延を補うフラグ
             bool f = false;
@@ -135,7 +134,7 @@ namespace SiteSurveyReportMaker
                     {
                         if (c.Name == "ID")
                         {
-                            dr["ID"] = gd = Guid.NewGuid();
+                            dr["ID"] = Guid.NewGuid();
                         }
                         else
                         {

@@ -31,8 +31,7 @@ namespace SiteSurveyReportMaker
         //新規に行にセットするセルを編集する処理
         private void PersonList_NewRowNeeded(object sender, DataGridViewRowEventArgs e)
         {
-            Guid id = Guid.NewGuid();
-            e.Row.Cells["ID"].Value = id;
+            e.Row.Cells["ID"].Value = Guid.NewGuid();
             e.Row.Cells["No"].Value = e.Row.DataGridView.Rows.Count;
         }
 

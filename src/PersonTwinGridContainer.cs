@@ -55,7 +55,6 @@ namespace SiteSurveyReportMaker
 
         private void AddNewPerson(string sType)
         {
-            Guid id;
             bool fChanged = false;
             DataRow rowNew = SysAD.Document.Persons.Table.NewRow();
             switch (sType)
@@ -63,8 +62,7 @@ namespace SiteSurveyReportMaker
                 default:
                     break;
                 case "新規追加":
-                    id = Guid.NewGuid();
-                    rowNew["ID"] = id;
+                    rowNew["ID"] = Guid.NewGuid();
                     rowNew["氏名"] = TSTxtName.Text;
                     fChanged = true;
                     break;
@@ -76,8 +74,7 @@ namespace SiteSurveyReportMaker
                             switch (column.Name)
                             {
                                 case "ID":
-                                    id = Guid.NewGuid();
-                                    rowNew["ID"] = id;
+                                    rowNew["ID"] = Guid.NewGuid();
                                     break;
                                 case "No":          // 新規行で採番済み
                                 case "ComboView":   // 式の列は書き込めない

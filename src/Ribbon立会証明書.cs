@@ -37,6 +37,6 @@ namespace SiteSurveyReportMaker
             }
         }
 
-        public override bool CanSelectAndOpen => SysAD.Document != null ? true : false;
+        public override bool CanSelectAndOpen => SysAD.Document != null;
     }
 }

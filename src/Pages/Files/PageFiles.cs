@@ -40,7 +40,6 @@ namespace SiteSurveyReportMaker.Pages.Files
 
 			list.SmallImageList.Images.Add("blank", bo);
 
-			Font font = new Font(this.Font.FontFamily, 12);
 			list.AddItem("新規", new PanelAddNew(this));
 			list.AddItem("開く", new PanelOpenSiteDirectory(this));
 			list.AddItem("インポート/エクスポート", new PanelImport(this));

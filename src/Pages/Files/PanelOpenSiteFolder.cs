@@ -93,7 +93,7 @@ namespace SiteSurveyReportMaker.Pages.Files
 
 			OpenFileList.MouseClick += OpenFileList_MouseClick;
 
-			ListViewGroup group = OpenFileList.Groups.Add("不明", "不明");
+			OpenFileList.Groups.Add("不明", "不明");
 
 
 			LoadXML();
