@@ -26,7 +26,7 @@ namespace SiteSurveyReportMaker
             switch (cmdName.TrimEnd())
             {
                 case ("Excel出力"):
-                    SelectLandsToExcelForm f = new SelectLandsToExcelForm(2);
+                    SelectLandsToExcelForm f = new SelectLandsToExcelForm((int)SelectLandsToExcelForm.様式.立会証明書);
                     f.ShowDialog();
                     break;
                 case ("選択土地の出力"):

@@ -203,8 +203,8 @@ namespace SiteSurveyReportMaker
         {
             if (e.TabPage is CanSelectPage)
             {
-                bool? isbool = ClickCanselectedTab?.Invoke(this, new ClickCanselectedTabArgs(e.TabPage));
-                if (isbool != null) e.Cancel = (bool)isbool;
+                bool? cancel = ClickCanselectedTab?.Invoke(this, new ClickCanselectedTabArgs(e.TabPage));
+                if (cancel != null) e.Cancel = (bool)cancel;
                 else e.Cancel = true;
             }
             else

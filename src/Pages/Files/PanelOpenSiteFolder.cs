@@ -44,18 +44,18 @@ namespace SiteSurveyReportMaker.Pages.Files
 
 
 			AddCtrl(new PictureBox { Image = SSRM.folder_Open_16xLG, SizeMode = PictureBoxSizeMode.Zoom, Size = new Size(18, 18), Margin = new Padding(3)}, false);
-			LabelEx btn1 = new LabelEx
+			LabelEx btnOpenOther = new LabelEx
 			{
 				Text = "他のフォルダを開く",
 				Font = new Font("ＭＳ Ｐ明朝", 14),
 				Width = 180,
 				Margin = new Padding(3)
 			};
-			btn1.Click += OpenLabel_Click;
-			AddCtrl(btn1, true);
+			btnOpenOther.Click += OpenLabel_Click;
+			AddCtrl(btnOpenOther, true);
 
 
-			LinkLabel btn = new LinkLabel
+			LinkLabel btnExplorer = new LinkLabel
 			{
 				LinkBehavior = LinkBehavior.HoverUnderline,
 				ImageAlign = ContentAlignment.MiddleLeft,
@@ -67,8 +67,8 @@ namespace SiteSurveyReportMaker.Pages.Files
 				Font = new Font(this.Font.FontFamily, 10),
 			};
 
-			btn.LinkClicked += Btn_LinkClicked;
-			AddCtrl(btn, false);
+			btnExplorer.LinkClicked += BtnExplorer_LinkClicked;
+			AddCtrl(btnExplorer, false);
 
 
 			LinkLabel btnRemove = new LinkLabel
@@ -127,7 +127,7 @@ namespace SiteSurveyReportMaker.Pages.Files
 			SysAD.Info.UsedList.SaveDocument();
 		}
 
-		private void Btn_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+		private void BtnExplorer_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			foreach (ListViewItem ho in OpenFileList.CheckedItems)
 			{
