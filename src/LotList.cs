@@ -9,7 +9,7 @@ namespace SiteSurveyReportMaker
 {
 	public class LotList : TreeView
 	{
-		private const int V = 3;
+		private const int ViewBoundCount = 3;
 
 		protected Point? mousePoint = null;
 
@@ -123,7 +123,7 @@ namespace SiteSurveyReportMaker
 						TreePointNode treeNode;
 						if ( (treeNode = hit.Node as TreePointNode)!=null)
 						{
-							for (int i = 0; i < 3; i++)
+							for (int i = 0; i < ViewBoundCount; i++)
 							{
 								TreePointNode treeNode1;
 								if ( (treeNode1 = hit.Node as TreePointNode)!=null && ViewBounds[i].HitTest(hit.Node.Bounds, e.X, pict, treeNode1))
@@ -196,7 +196,7 @@ namespace SiteSurveyReportMaker
 				TreePointNode tpNode;
 				if ((tpNode = hit.Node as TreePointNode) != null)
 				{
-					for (int i = 0; i < 3; i++)
+					for (int i = 0; i < ViewBoundCount; i++)
 					{
 						if (ViewBounds[i].MouseOver(tpNode.Bounds, m_toolTip, e.X, tpNode.Text, this)) return;
 					}

@@ -653,7 +653,7 @@ namespace SiteSurveyReportMaker.SideTools
         }
         public Color ToBackColor(Color Source)
         {
-            float f = ((Source.R * 299) + (Source.G * 587) + (Source.B * 114)) / (float)1000;
+            float f = ((Source.R * 299) + (Source.G * 587) + (Source.B * 114)) / 1000f;
             if (f > 127.5f) return Color.Black;
             return Color.White;
         }

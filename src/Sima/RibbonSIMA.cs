@@ -142,10 +142,10 @@ namespace SiteSurveyReportMaker.Sima
             if(pLot.HasAttribute("LandID"))
             {
                 var aLandID = pLot.GetAttributeHelper<System.Guid>("LandID");
-                var rExives = SysAD.Document.Lands.Table.Select($"[ID] = '{aLandID}'");
-                if (rExives.Length > 0)//存在すれば更新
+                var rExisting = SysAD.Document.Lands.Table.Select($"[ID] = '{aLandID}'");
+                if (rExisting.Length > 0)//存在すれば更新
                 {
-                    rExives[0]["地番"] = sName;
+                    rExisting[0]["地番"] = sName;
                 }
                 else
                 {

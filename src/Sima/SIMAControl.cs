@@ -174,7 +174,6 @@ namespace SiteSurveyReportMaker.Sima
             ViewParams.HScroll = _hScrollBar;
             ViewParams.VScroll = _vScrollBar;
 
-            PointF ptL = new PointF(0, 0);
             var menu = new ContextMenuStrip();
             menu.Items.AddRange(new ToolStripItem[]
             {
@@ -332,12 +331,6 @@ namespace SiteSurveyReportMaker.Sima
 
             p1.Width = iw;
             p1.Height = ih;
-
-            if (ViewParams.Mag != 0)
-            {
-                int pw = p1.ClientSize.Width;
-                int ph = p1.ClientSize.Height;
-            }
         }
         private void P1_Resize(object sender, EventArgs e)
         {
@@ -367,9 +360,6 @@ namespace SiteSurveyReportMaker.Sima
 
             _MinX = MinX;
             _MaxX = MaxX;
-
-            int iw = (int)(MaxY - MinY);
-            int ih = (int)((MinY + MaxY) / 2);
         }
 
         private void Infomation_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -541,8 +531,8 @@ namespace SiteSurveyReportMaker.Sima
                             TargetObject.CPoint tPoint = TargetObject.CPoint.Collection.GetPointByID(lLastSelPointID);
                             if (tPoint.写真状態 != TargetObject.CPoint.enum写真状態.無し)
                             {
-                                var ddd = GetDistanceXY(ptSetPhot, ptMap);
-                                if (ddd <= 1.5)
+                                var distance = GetDistanceXY(ptSetPhot, ptMap);
+                                if (distance <= 1.5)
                                 {
                                     tPoint.写真方向 = fTurnAngle;
                                     ptSetPhot = new PointF(0, 0);
@@ -585,8 +575,8 @@ namespace SiteSurveyReportMaker.Sima
                 case ToolStripButtonX.MODE.HAND_SELECT:
                     if (lNameSelectID != 0)
                     {
-                        long lltp = HitTestLotNameArea(e.X, e.Y);
-                        if (lNameSelectID == lltp)
+                        long lotID = HitTestLotNameArea(e.X, e.Y);
+                        if (lNameSelectID == lotID)
                         {
                             bNameSet = true;
                         }
@@ -676,8 +666,8 @@ namespace SiteSurveyReportMaker.Sima
                     {
                         if (SysAD.Info.SelectedPoint != null && ptSetPhot.X != 0)
                         {
-                            var ddd = GetDistanceXY(ptSetPhot, ptMap);
-                            if (ddd <= 1.5)
+                            var distance = GetDistanceXY(ptSetPhot, ptMap);
+                            if (distance <= 1.5)
                             {
                                 fTurnAngle = (float)GetAngleBetweenXY(ptMap, ptSetPhot);
                                 fTurnAngle = (long)(fTurnAngle / 45f) * 45;
@@ -740,7 +730,7 @@ namespace SiteSurveyReportMaker.Sima
 
         public long SearchLandIDToLotID(Guid LandID)
         {
-            long lltp = 0;
+            long lotID = 0;
             foreach (XmlNode xn in SysAD.Document.Lands.ChildNodes)
             {
                 if (xn is Land ll)
@@ -753,7 +743,7 @@ namespace SiteSurveyReportMaker.Sima
                             {
                                 if (l2.LotName == ll.GetAttributeHelper<string>("地番", null))
                                 {
-                                    lltp = l2.ID;
+                                    lotID = l2.ID;
                                     break;
                                 }
                             }
@@ -761,7 +751,7 @@ namespace SiteSurveyReportMaker.Sima
                     }
                 }
             }
-            return lltp;
+            return lotID;
         }
 
         public void LotSelectClear()
@@ -808,11 +798,11 @@ namespace SiteSurveyReportMaker.Sima
 
         public long HitTestLotNameArea(int px, int py)
         {
-            long lltp = 0;
+            long lotID = 0;
             foreach (GRectangle rc in rcLotNames)
             {
-                lltp = rc.CheckHitLotID(px, py);
-                if (lltp > 0) return lltp;
+                lotID = rc.CheckHitLotID(px, py);
+                if (lotID > 0) return lotID;
             }
             return 0;
         }
@@ -964,23 +954,22 @@ namespace SiteSurveyReportMaker.Sima
             int ofx = p1.Width / 2 - e.X;
             int ofy = p1.Height / 2 - e.Y;
 
-            long ll = 0;
+            long scale = 0;
             if (e.Delta < 0)
             {
-                ll = GetZoomScale(true);
+                scale = GetZoomScale(true);
             }
             else
             {
-                ll = GetZoomScale(false);
+                scale = GetZoomScale(false);
             }
 
-            if (ll > 0)
+            if (scale > 0)
             {
-                ViewParams.SetScale(ll);
+                ViewParams.SetScale(scale);
 
                 SetViewCenter(ptMap.X, ptMap.Y);
-                PointF ptF = new PointF(0, 0);
-                ptF = DotToMapPosition(p1.Width / 2 + ofx, p1.Height / 2 + ofy);
+                PointF ptF = DotToMapPosition(p1.Width / 2 + ofx, p1.Height / 2 + ofy);
                 SetViewCenter(ptF.X, ptF.Y);
                 p1.Refresh();
             }
@@ -1136,7 +1125,7 @@ namespace SiteSurveyReportMaker.Sima
                                                     PointF
                                                         ptE = GetAnglePoint(spt.PointXY, tpt.写真方向 - 180, 0.1);
 
-                                                    DrawPhotoArrow(g, ptS, ptE, (double)tpt.写真方向, Color.Yellow);
+                                                    DrawPhotoArrow(g, ptS, ptE, tpt.写真方向, Color.Yellow);
                                                 }
                                                 break;
                                         }
@@ -1249,13 +1238,13 @@ namespace SiteSurveyReportMaker.Sima
             double y = 0;
             double yy = 0;
 
-            double PhoDist = (double)0.1 * ViewParams.Mag;
-            double PhoDist2 = (double)0.05 * ViewParams.Mag;
+            double PhoDist = 0.1 * ViewParams.Mag;
+            double PhoDist2 = 0.05 * ViewParams.Mag;
 
-            if (PhoDist > (double)0.9)
+            if (PhoDist > 0.9)
             {
-                PhoDist = (double)0.9;
-                PhoDist2 = (double)0.4;
+                PhoDist = 0.9;
+                PhoDist2 = 0.4;
             }
 
             PointF ptPhotoStart = ptStart;
@@ -1266,7 +1255,7 @@ namespace SiteSurveyReportMaker.Sima
             Point[] XYs;
 
             x = Math.Sqrt(Math.Pow(PhoDist, 2) + Math.Pow(PhoDist2, 2) / 4);
-            y = Math.Atan2((double)(ptPhotoStart.Y - ptPhotoEnd.Y), (double)(ptPhotoStart.X - ptPhotoEnd.X));
+            y = Math.Atan2(ptPhotoStart.Y - ptPhotoEnd.Y, ptPhotoStart.X - ptPhotoEnd.X);
             yy = Math.Atan2(PhoDist2 / 2, PhoDist);
             ptphoAdd[0].X = ptPhotoEnd.X;
             ptphoAdd[0].Y = ptPhotoEnd.Y;
@@ -1284,7 +1273,7 @@ namespace SiteSurveyReportMaker.Sima
 
         public PointF GetAnglePoint(PointF ptF, double Deg, double Len)
         {
-            PointF retpoint = (PointF)new Point();
+            PointF retpoint = new PointF();
             double tt = Math.Atan(1) * 4;
             double d1 = Deg * (tt / 180);
 
@@ -1297,7 +1286,7 @@ namespace SiteSurveyReportMaker.Sima
         {
             double retDouble;
 
-            retDouble = Math.Sqrt((double)(((pt1.X - pt2.X) * (pt1.X - pt2.X)) + ((pt1.Y - pt2.Y) * (pt1.Y - pt2.Y))));
+            retDouble = Math.Sqrt(((pt1.X - pt2.X) * (pt1.X - pt2.X)) + ((pt1.Y - pt2.Y) * (pt1.Y - pt2.Y)));
             return retDouble;
         }
 
@@ -1370,13 +1359,11 @@ namespace SiteSurveyReportMaker.Sima
 
         public PointF GetLotIDToNameLocation(long LotID)
         {
-            PointF retPoint = (PointF)new Point();
+            PointF retPoint = new PointF();
             foreach (XmlNode xn in XDoc.Lots.ChildNodes)
             {
                 if (xn is Lot l)
                 {
-                    PointF pt = new PointF(0, 0);
-                    PointF pt2 = new PointF(0, 0);
                     if (l.ID == LotID)
                     {
                         retPoint = l.NameLocation;
@@ -1583,7 +1570,7 @@ namespace SiteSurveyReportMaker.Sima
             if (ViewParams.Mag == 0) return;
             if (nViewWidth == 0) return;
 
-            long lSc = (long)10;
+            long lSc = 10;
             bool bOutMap = true;
             ViewParams.SetScale(lSc);
             SetViewCenter(x, y);
@@ -1682,7 +1669,7 @@ namespace SiteSurveyReportMaker.Sima
             nViewWidth = p1.Width;
             nViewHeight = p1.Height;
 
-            ViewParams.SetScale((long)ViewParams.ViewScale);
+            ViewParams.SetScale(ViewParams.ViewScale);
             SetViewCenter((float)((dlMaxY + dlMaxX) / 2), (float)((dlMinY + dlMinX) / 2));   // 全体の中央を画面の中央に
         }
     }

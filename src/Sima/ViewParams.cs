@@ -35,7 +35,7 @@ namespace SiteSurveyReportMaker.Sima
         public static void SetScale(long scale)
         {
             ViewScale = scale;
-            Mag = 3.77952 / (double)((double)ViewScale/ 1000.0);
+            Mag = 3.77952 / (ViewScale/ 1000.0);
             if (HScroll != null)
                 HScroll.ChangeScaleValue();
             if (VScroll != null)
