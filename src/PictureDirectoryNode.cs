@@ -89,34 +89,34 @@ namespace SiteSurveyReportMaker
                                 if (filename.ToLower().EndsWith(SysAD.Document.Points.遠景写真接尾.ToLower()))
                                 {
                                     string adjustedName = filename.Substring(0, filename.Length - SysAD.Document.Points.遠景写真接尾.Length);
-                                    ReportDocument.PointSIMA r1 = null;
-                                    if ((r1 = SysAD.Document.Points.SelectSingleNode($"Point[translate(@PointName,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName)}]") as ReportDocument.PointSIMA) != null)
+                                    ReportDocument.PointSIMA point = null;
+                                    if ((point = SysAD.Document.Points.SelectSingleNode($"Point[translate(@PointName,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName)}]") as ReportDocument.PointSIMA) != null)
                                     {
-                                        if(!r1.遠景ID.HasValue )r1.SetPhotograph("遠景", photoData);
+                                        if(!point.遠景ID.HasValue )point.SetPhotograph("遠景", photoData);
                                     }
                                     else
                                     {
-                                        ReportDocument.ControlPoint r2 = null;
-                                        if ((r2 = SysAD.Document.Detail.ControlPoints.SelectSingleNode($"ControlPoint[translate(@Name,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName)}]") as ReportDocument.ControlPoint) != null)
+                                        ReportDocument.ControlPoint controlPoint = null;
+                                        if ((controlPoint = SysAD.Document.Detail.ControlPoints.SelectSingleNode($"ControlPoint[translate(@Name,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName)}]") as ReportDocument.ControlPoint) != null)
                                         {
-                                            if (!r2.遠景ID.HasValue) r2.SetPhotograph("遠景", photoData);
+                                            if (!controlPoint.遠景ID.HasValue) controlPoint.SetPhotograph("遠景", photoData);
                                         }
                                     }
                                 }
                                 if (filename.ToLower().EndsWith(SysAD.Document.Points.近景写真接尾.ToLower()))
                                 {
                                     string adjustedName1 = filename.Substring(0, filename.Length - SysAD.Document.Points.近景写真接尾.Length);
-                                    ReportDocument.PointSIMA r3 = null;
-                                    if ((r3 = SysAD.Document.Points.SelectSingleNode($"Point[translate(@PointName,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName1)}]") as ReportDocument.PointSIMA) != null)
+                                    ReportDocument.PointSIMA point = null;
+                                    if ((point = SysAD.Document.Points.SelectSingleNode($"Point[translate(@PointName,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName1)}]") as ReportDocument.PointSIMA) != null)
                                     {
-                                        if (!r3.近景ID.HasValue) r3.SetPhotograph("近景", photoData);
+                                        if (!point.近景ID.HasValue) point.SetPhotograph("近景", photoData);
                                     }
                                     else
                                     {
-                                        ReportDocument.ControlPoint r4 = null;
-                                        if ((r4 = SysAD.Document.Detail.ControlPoints.SelectSingleNode($"ControlPoint[translate(@Name,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName1)}]") as ReportDocument.ControlPoint) != null)
+                                        ReportDocument.ControlPoint controlPoint = null;
+                                        if ((controlPoint = SysAD.Document.Detail.ControlPoints.SelectSingleNode($"ControlPoint[translate(@Name,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName1)}]") as ReportDocument.ControlPoint) != null)
                                         {
-                                            if (!r4.近景ID.HasValue ) r4.SetPhotograph("近景", photoData);
+                                            if (!controlPoint.近景ID.HasValue ) controlPoint.SetPhotograph("近景", photoData);
                                         }
                                     }
                                 }
@@ -126,17 +126,17 @@ namespace SiteSurveyReportMaker
                                     var l =SysAD.Document.SelectNodes($"//StructurePoint[translate(@StructurePointName,'ABCDEFGHIJKLMNOPQRSTUVWXYZ','abcdefghijklmnopqrstuvwxyz')={XPathLiteral(adjustedName2)}]");
                                     foreach( System.Xml.XmlNode t in l )
                                     {
-                                        StructurePoint r6 = null;
-                                        if( (r6 = t as StructurePoint) != null )
+                                        StructurePoint structurePoint = null;
+                                        if( (structurePoint = t as StructurePoint) != null )
                                         {
-                                            WitnessPhoto r7 = null;
-                                            if ((r7 = r6.SelectSingleNode($"WitnessPhoto[@立会ID=\"{photoData.ID}\"]") as WitnessPhoto) != null)
+                                            WitnessPhoto witnessPhoto = null;
+                                            if ((witnessPhoto = structurePoint.SelectSingleNode($"WitnessPhoto[@立会ID=\"{photoData.ID}\"]") as WitnessPhoto) != null)
                                             { }
                                             else
                                             {
                                                 WitnessPhoto wData = new WitnessPhoto(SysAD.Document);
                                                 wData.SetPhotograph("立会", photoData);
-                                                r6.AppendChild(wData);
+                                                structurePoint.AppendChild(wData);
                                             }
                                         }
 

@@ -426,7 +426,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
         {
             if (sender is ToolStripMenuItem item && item.GetCurrentParent().Tag is ReportDocument.Photo Photo)
             {
-                switch ((sender as ToolStripMenuItem).Text)
+                switch (item.Text)
                 {
                     case "名前の変更":
                         var Inp = new FenvaRa.Windows.Dialog.InputTextDialog();

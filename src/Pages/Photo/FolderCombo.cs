@@ -65,8 +65,8 @@ namespace SiteSurveyReportMaker.Pages.Photo
             try
             {
                 i = 1;
-                string z = "";
-                if (SysAD.Info.SelectedPictureDirectory != null) z = SysAD.Info.SelectedPictureDirectory.Info.FullName;
+                string selectedPath = "";
+                if (SysAD.Info.SelectedPictureDirectory != null) selectedPath = SysAD.Info.SelectedPictureDirectory.Info.FullName;
 
                 Items.Clear();
                 Text = "";
@@ -94,7 +94,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
                         Items.Add(infoDirectoryItem);
 
                         i = 9;
-                        if (Folder.FullName == z) SelectedItem = infoDirectoryItem;
+                        if (Folder.FullName == selectedPath) SelectedItem = infoDirectoryItem;
 
                         i = 10;
                     }

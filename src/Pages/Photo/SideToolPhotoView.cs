@@ -28,7 +28,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
 			Panel2MinSize = 0;
 			FixedPanel = FixedPanel.Panel2;
 
-			var Ctainer = new ToolStripContainer() { Dock = DockStyle.Fill };
+			var container = new ToolStripContainer() { Dock = DockStyle.Fill };
 
 			var toolStrip = new Sima.ToolStripGroup() { GripStyle = ToolStripGripStyle.Hidden, Stretch = true };
 			var TUp = new ToolStripButton { DisplayStyle = ToolStripItemDisplayStyle.Image, Image = SSRM.folder_Parent_16xLG };
@@ -42,7 +42,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
 
 			PrgB = new ToolStripProgressBar();
 			Stb.Items.Add(PrgB);
-			Ctainer.BottomToolStripPanel.Controls.Add(Stb);
+			container.BottomToolStripPanel.Controls.Add(Stb);
 
 			mvarDirectoryName = new FolderCombo();
 			toolStrip.Items.AddRange(new ToolStripItem[]
@@ -55,7 +55,7 @@ namespace SiteSurveyReportMaker.Pages.Photo
 				TVD,
 				TRefresh
 			});
-			Ctainer.TopToolStripPanel.Controls.Add(toolStrip);
+			container.TopToolStripPanel.Controls.Add(toolStrip);
 
 			SysAD.Infomation.PropertyChanged += Infomation_PropertyChanged;
 
@@ -70,8 +70,8 @@ namespace SiteSurveyReportMaker.Pages.Photo
 				Progress = this.PrgB
 			};
 
-			Ctainer.ContentPanel.Controls.Add(SysAD.Info.FileSelecter);
-			ListViewMode.Panel1.Controls.Add(Ctainer);
+			container.ContentPanel.Controls.Add(SysAD.Info.FileSelecter);
+			ListViewMode.Panel1.Controls.Add(container);
 			ListViewMode.Panel2.Controls.Add(SysAD.Info.FileSelecter.PhotoViewer);
 			Panel1.Controls.Add(mvarListViewMode);
 			Panel2.Controls.Add(folderView);
@@ -95,9 +95,8 @@ namespace SiteSurveyReportMaker.Pages.Photo
 
 		private void MvarFolderName_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			object obj = mvarDirectoryName.SelectedItem;
 			InfoDirectoryItem item;
-			if ((item = obj as InfoDirectoryItem) != null)
+			if ((item = mvarDirectoryName.SelectedItem as InfoDirectoryItem) != null)
 			{
 				SysAD.Info.SelectedPictureDirectory = new PictureDirectoryNode(item.Directory);
 			}

@@ -38,10 +38,10 @@ namespace SiteSurveyReportMaker.Pages.Photo
 
             ToolStrip TopTools = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Stretch = true };
 
-            var tbItem6 = new ToolStripButton { Text = "写真情報を表示" };
-            TopTools.Items.AddRange(new ToolStripItem[] { tbItem6 });
+            var tbProperty = new ToolStripButton { Text = "写真情報を表示" };
+            TopTools.Items.AddRange(new ToolStripItem[] { tbProperty });
 
-            tbItem6.Click += TbProperty_Click;
+            tbProperty.Click += TbProperty_Click;
 
             TopToolStripPanel.Controls.Add(TopTools);
         }
