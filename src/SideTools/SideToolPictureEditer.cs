@@ -209,14 +209,14 @@ namespace SiteSurveyReportMaker.SideTools
         {
             if (sender is ToolStripDropDownButton btn)
             {
-                foreach (ToolStripMenuItem kvp in btn.DropDownItems)
+                foreach (ToolStripMenuItem menuItem in btn.DropDownItems)
                 {
-                    if (kvp == e.ClickedItem)
+                    if (menuItem == e.ClickedItem)
                     {
-                        kvp.Checked = true;
-                        _dashStyle = (DashStyle)kvp.Tag;
+                        menuItem.Checked = true;
+                        _dashStyle = (DashStyle)menuItem.Tag;
                     }
-                    else kvp.Checked = false;
+                    else menuItem.Checked = false;
                 }
             }
         }
@@ -295,11 +295,11 @@ namespace SiteSurveyReportMaker.SideTools
         {
             pct.WaitOnLoad = false;
             _photo = SysAD.PhotoData.GetPhoto(ID);
-            var fs = new MemoryStream(File.ReadAllBytes(_photo.OriginalPath)); // 画像が使い続けるので閉じない
-            Image a = Image.FromStream(fs);
-            gwidth = a.Width;
-            gheight = a.Height;
-            FontMag = a.Width / 640f;
+            var ms = new MemoryStream(File.ReadAllBytes(_photo.OriginalPath)); // 画像が使い続けるので閉じない
+            Image image = Image.FromStream(ms);
+            gwidth = image.Width;
+            gheight = image.Height;
+            FontMag = image.Width / 640f;
             Mag = 1;
             while (ContentPanel.ClientSize.Width < gwidth * Mag)
             {
@@ -308,8 +308,8 @@ namespace SiteSurveyReportMaker.SideTools
             pct.Width = (int)(gwidth * Mag);
             pct.Height = (int)(gheight * Mag);
             pct.SizeMode = PictureBoxSizeMode.Zoom;
-            pct.Image = a;
-            tss._point = null;
+            pct.Image = image;
+            tss.StartPoint = null;
         }
         private void Pct_MouseUp(object sender, MouseEventArgs e)
         {
@@ -327,8 +327,8 @@ namespace SiteSurveyReportMaker.SideTools
                             if (dialog.ShowDialog("文字列を入力してください。", "文字の配置","", ImeMode.NoControl) == DialogResult.OK)
                             {
                                 string str = dialog.Result;
-                                _photo.Texts.AppendChild(new TextShape(_photo.OwnerDocument, str, (float)tss._point.Value.X, (float)tss._point.Value.Y, tss.FontSize, tss.FontColor, chk透明.Checked,_mag));
-                                tss._point = null;
+                                _photo.Texts.AppendChild(new TextShape(_photo.OwnerDocument, str, tss.StartPoint.Value.X, tss.StartPoint.Value.Y, tss.FontSize, tss.FontColor, chk透明.Checked,_mag));
+                                tss.StartPoint = null;
                                 Refresh();
                             }
                             break;
@@ -336,32 +336,32 @@ namespace SiteSurveyReportMaker.SideTools
                         case PhotoEditerMouseMode.penRed:
                         case PhotoEditerMouseMode.penYellow:
                         case PhotoEditerMouseMode.penWhite:
-                            if (tss._point != null && tss._point!=null)
+                            if (tss.StartPoint != null && tss.StartPoint!=null)
                             {
                                 switch (tss.Mode)
                                 {
                                     case PhotoEditerMouseMode.penWhite:
-                                        _photo.Lines.AppendChild(new LineShape(SysAD.PhotoData, (float)tss._point.Value.X, (float)tss._point.Value.Y, e.Location.X, e.Location.Y, Color.White, Color.LightPink,_dashStyle,_mag));
+                                        _photo.Lines.AppendChild(new LineShape(SysAD.PhotoData, tss.StartPoint.Value.X, tss.StartPoint.Value.Y, e.Location.X, e.Location.Y, Color.White, Color.LightPink,_dashStyle,_mag));
                                         break;
                                     case PhotoEditerMouseMode.penBlue:
-                                        _photo.Lines.AppendChild(new LineShape(SysAD.PhotoData, (float)tss._point.Value.X, (float)tss._point.Value.Y, e.Location.X, e.Location.Y, Color.Blue, Color.Cyan,_dashStyle,_mag));
+                                        _photo.Lines.AppendChild(new LineShape(SysAD.PhotoData, tss.StartPoint.Value.X, tss.StartPoint.Value.Y, e.Location.X, e.Location.Y, Color.Blue, Color.Cyan,_dashStyle,_mag));
                                         break;
                                     case PhotoEditerMouseMode.penRed:
-                                        _photo.Lines.AppendChild(new LineShape(SysAD.PhotoData, (float)tss._point.Value.X, (float)tss._point.Value.Y, e.Location.X, e.Location.Y, Color.Red, Color.LightPink,_dashStyle,_mag));
+                                        _photo.Lines.AppendChild(new LineShape(SysAD.PhotoData, tss.StartPoint.Value.X, tss.StartPoint.Value.Y, e.Location.X, e.Location.Y, Color.Red, Color.LightPink,_dashStyle,_mag));
                                         break;
                                     case PhotoEditerMouseMode.penYellow:
-                                        _photo.Lines.AppendChild(new LineShape(SysAD.PhotoData, (float)tss._point.Value.X, (float)tss._point.Value.Y, e.Location.X, e.Location.Y, Color.Yellow, Color.Gold,_dashStyle,_mag));
+                                        _photo.Lines.AppendChild(new LineShape(SysAD.PhotoData, tss.StartPoint.Value.X, tss.StartPoint.Value.Y, e.Location.X, e.Location.Y, Color.Yellow, Color.Gold,_dashStyle,_mag));
                                         break;
                                 }
-                                tss._point = new Point?(e.Location);
+                                tss.StartPoint = new Point?(e.Location);
                                 Refresh();
                             }
                             break;
                         case PhotoEditerMouseMode.BlackBoard:
-                            if (tss._point != null && tss._point != null)
+                            if (tss.StartPoint != null && tss.StartPoint != null)
                             {
-                                _photo.BlackBoards.AppendChild(new BlackBoard(SysAD.PhotoData, (float)tss._point.Value.X, (float)tss._point.Value.Y, e.Location.X, e.Location.Y,_mag));
-                                tss._point = null;
+                                _photo.BlackBoards.AppendChild(new BlackBoard(SysAD.PhotoData, tss.StartPoint.Value.X, tss.StartPoint.Value.Y, e.Location.X, e.Location.Y,_mag));
+                                tss.StartPoint = null;
                                 Refresh();
                             }
                             break;
@@ -422,7 +422,7 @@ namespace SiteSurveyReportMaker.SideTools
                                 {
                                     _photo.Texts.RemoveChild(text);
                                     pct.Refresh();
-                                    tss._point = null;
+                                    tss.StartPoint = null;
                                     return;
                                 }
                             }
@@ -432,7 +432,7 @@ namespace SiteSurveyReportMaker.SideTools
                                 {
                                     _photo.Lines.RemoveChild(line);
                                     pct.Refresh();
-                                    tss._point = null;
+                                    tss.StartPoint = null;
                                     return;
                                 }
                             }
@@ -442,7 +442,7 @@ namespace SiteSurveyReportMaker.SideTools
                                 {
                                     _photo.BlackBoards.RemoveChild(board);
                                     pct.Refresh();
-                                    tss._point = null;
+                                    tss.StartPoint = null;
                                     return;
                                 }
                             }
@@ -457,7 +457,7 @@ namespace SiteSurveyReportMaker.SideTools
                         case PhotoEditerMouseMode.penRed:
                         case PhotoEditerMouseMode.penYellow:
                         case PhotoEditerMouseMode.penWhite:
-                            tss._point = null;
+                            tss.StartPoint = null;
                             break;
                     }
                     break;
@@ -487,12 +487,12 @@ namespace SiteSurveyReportMaker.SideTools
                 case PhotoEditerMouseMode.penRed:
                 case PhotoEditerMouseMode.penYellow:
                 case PhotoEditerMouseMode.penWhite:
-                    if (tss._point.HasValue)
+                    if (tss.StartPoint.HasValue)
                     {
                         using (Graphics Gr = pct.CreateGraphics())
                         {
                             pct.Refresh();
-                            Gr.DrawLine(UsedPen, tss._point.Value, new PointF(e.X, e.Y));
+                            Gr.DrawLine(UsedPen, tss.StartPoint.Value, new PointF(e.X, e.Y));
                         }
                     }
                     break;
@@ -525,12 +525,12 @@ namespace SiteSurveyReportMaker.SideTools
         /// </summary>
         private void Pct_MouseDown(object sender, MouseEventArgs e)
         {
-            if (tss._point.HasValue) { }
+            if (tss.StartPoint.HasValue) { }
             else
             {
                 if (e.Button == MouseButtons.Left)
                 {
-                    tss._point = e.Location;
+                    tss.StartPoint = e.Location;
                 }
             }
         }
@@ -543,7 +543,7 @@ namespace SiteSurveyReportMaker.SideTools
             get { return _mode; }
             set { _mode = value; }
         }
-        public Point? _point
+        public Point? StartPoint
         {
             get { return _pt; }
             set { _pt = value; }
@@ -595,7 +595,7 @@ namespace SiteSurveyReportMaker.SideTools
         {
             _mode = mode;
             _pict.Refresh();
-            _point = null;
+            StartPoint = null;
             foreach (ToolStripItem item in Items)//ツールストリップアイテムコレクションの各アイテムに対して
             {
                 if (item is IBtnG btng)//キャストができたら
