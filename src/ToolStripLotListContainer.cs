@@ -18,7 +18,7 @@ namespace SiteSurveyReportMaker
 		protected ToolStripDateTimePicker picker;
 		protected ToolStripComboBox combo杭種;
 		protected ToolStripComboBox combo状態;
-		protected ToolStripDropDownButton TC;
+		protected ToolStripDropDownButton selectMenu;
 
 		public LotList LotList { get { return _treeLotList; } }
 		private int? nFind = null;
@@ -37,48 +37,48 @@ namespace SiteSurveyReportMaker
 				Text = "⇒"
 			};
 
-			var tf = new ToolStripButton()
+			var findButton = new ToolStripButton()
 			{
 				Text = "検索"
 			};
 
-			TC = new System.Windows.Forms.ToolStripDropDownButton()
+			selectMenu = new System.Windows.Forms.ToolStripDropDownButton()
 			{
 				Text = "選択メニュー",
 			};
-			TC.DropDownItems.Add("検索条件で選択", null, new System.EventHandler(this.FindSelect_Click));
-			TC.DropDownItems.Add(new ToolStripSeparator());
-			TC.DropDownItems.Add("全選択", null, new System.EventHandler(this.AllSelect_Click));
-			TC.DropDownItems.Add("全解除", null, new System.EventHandler(this.AllClear_Click));
-			TC.DropDownItems.Add("選択を反転", null, new System.EventHandler(this.AllReverse_Click));
-			TC.DropDownItems.Add(new ToolStripSeparator());
+			selectMenu.DropDownItems.Add("検索条件で選択", null, new System.EventHandler(this.FindSelect_Click));
+			selectMenu.DropDownItems.Add(new ToolStripSeparator());
+			selectMenu.DropDownItems.Add("全選択", null, new System.EventHandler(this.AllSelect_Click));
+			selectMenu.DropDownItems.Add("全解除", null, new System.EventHandler(this.AllClear_Click));
+			selectMenu.DropDownItems.Add("選択を反転", null, new System.EventHandler(this.AllReverse_Click));
+			selectMenu.DropDownItems.Add(new ToolStripSeparator());
 
 			picker = new ToolStripDateTimePicker();
 			picker.CloseUp += Picker_CloseUp;
-			TC.DropDownItems.Add(picker);
-			TC.DropDownItems.Add("選択点に撮影日時(遠)を設定", null, new System.EventHandler(this.SetDateTime遠景));
-			TC.DropDownItems.Add("選択点に撮影日時(近)を設定", null, new System.EventHandler(this.SetDateTime近景));
-			TC.DropDownItems.Add(new ToolStripSeparator());
+			selectMenu.DropDownItems.Add(picker);
+			selectMenu.DropDownItems.Add("選択点に撮影日時(遠)を設定", null, new System.EventHandler(this.SetDateTime遠景));
+			selectMenu.DropDownItems.Add("選択点に撮影日時(近)を設定", null, new System.EventHandler(this.SetDateTime近景));
+			selectMenu.DropDownItems.Add(new ToolStripSeparator());
 
 			combo杭種 = new ToolStripComboBox();
 			foreach (string item in new string[] { "木杭", "プラスチック杭", "コンクリート杭", "金属標", "金属鋲", "マーキング", })
 			{
 				combo杭種.Items.Add(item);
 			}
-			TC.DropDownItems.Add(combo杭種);
-			TC.DropDownItems.Add("選択点に杭種を設定", null, new System.EventHandler(this.Set杭種));
-			TC.DropDownItems.Add(new ToolStripSeparator());
+			selectMenu.DropDownItems.Add(combo杭種);
+			selectMenu.DropDownItems.Add("選択点に杭種を設定", null, new System.EventHandler(this.Set杭種));
+			selectMenu.DropDownItems.Add(new ToolStripSeparator());
 
 			combo状態 = new ToolStripComboBox();
 			foreach (string item in new string[] { "新設", "既存", "復元", "入替え", })
 			{
 				combo状態.Items.Add(item);
 			}
-			TC.DropDownItems.Add(combo状態);
-			TC.DropDownItems.Add("選択点に状態を設定", null, new System.EventHandler(this.Set状態));
-			TC.DropDownItems.Add(new ToolStripSeparator());
+			selectMenu.DropDownItems.Add(combo状態);
+			selectMenu.DropDownItems.Add("選択点に状態を設定", null, new System.EventHandler(this.Set状態));
+			selectMenu.DropDownItems.Add(new ToolStripSeparator());
 
-			TC.DropDownItems.Add("選択点に確認の状況を設定", null, new System.EventHandler(this.SetString確認状況設定));
+			selectMenu.DropDownItems.Add("選択点に確認の状況を設定", null, new System.EventHandler(this.SetString確認状況設定));
 
 			TBSeachText = new ToolStripTextBox();
 			TBSeachText.KeyDown += TBSeachText_KeyDown; ;
@@ -87,14 +87,14 @@ namespace SiteSurveyReportMaker
 			Font = new System.Drawing.Font(Font.FontFamily, 12);
 			toolStrip.Items.AddRange(new ToolStripItem[] {
 				closeButton, new ToolStripSeparator(),
-				new ToolStripLabel(){ Text="検索" },TBSeachText, tf,
-				TC });
+				new ToolStripLabel(){ Text="検索" },TBSeachText, findButton,
+				selectMenu });
 			TopToolStripPanel.Controls.Add(toolStrip);
 
 			_treeLotList = new LotList();
 			ContentPanel.Controls.Add(_treeLotList);
 
-			tf.Click += TF_Click;
+			findButton.Click += FindButton_Click;
 			TBSeachText.TextChanged += TBSeachText_TextChanged;
 
 			closeButton.Click += new System.EventHandler(this.BTNCollapsed_Click);
@@ -103,7 +103,7 @@ namespace SiteSurveyReportMaker
 
 		private void Picker_CloseUp(object sender, EventArgs e)
 		{
-			TC.ShowDropDown();
+			selectMenu.ShowDropDown();
 		}
 
 		private void FindSelect_Click(object sender, EventArgs e)
@@ -222,7 +222,7 @@ namespace SiteSurveyReportMaker
 
 		private void TBSeachText_KeyDown(object sender, KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Return) TF_Click(null, null);
+			if (e.KeyCode == Keys.Return) FindButton_Click(null, null);
 		}
 
 		public override int DefaultWidth
@@ -280,7 +280,7 @@ namespace SiteSurveyReportMaker
 			nFind = null;
 			FindList = null;
 		}
-		private void TF_Click(object sender, EventArgs e)
+		private void FindButton_Click(object sender, EventArgs e)
 		{
 			if (TBSeachText.Text.Length > 0)
 			{

@@ -498,8 +498,7 @@ namespace SiteSurveyReportMaker.SideTools
                 case "大字":
                 case "小字":
                 case "地番":
-                    var land = (Land)Tag;
-                    this.Text = land.大字 + land.小字 + land.地番;
+                    this.Text = Land.大字 + Land.小字 + Land.地番;
                     break;
                 default:
                     break;
