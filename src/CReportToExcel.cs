@@ -35,40 +35,40 @@ namespace SiteSurveyReportMaker
                 panelImport.SetValue("土地実地調査書(" + mvarLand.地番 + ")を出力中です。", 0, 12);
                 //ヘッダー
                 excelSheet.PageSetup.RightHeader = string.Format(mvarLand.整理番号 + ":" + mvarLand.地番);
-                //現況地形図
+                //物件概要
                 SetTable01();
                 panelImport.Increment(1);
-                //交通手段
+                //対象土地及び隣接地
                 SetTable02();
                 panelImport.Increment(1);
-                //区域区分
+                //登記名義人等
                 SetTable03();
                 panelImport.Increment(1);
-                //市街化区域区分
+                //登記原因及びその日付
                 SetTable04();
                 panelImport.Increment(1);
-                //都市計画法
+                //資料等
                 SetTable05();
                 panelImport.Increment(1);
-                //用途
+                //資料の内容
                 SetTable06();
                 panelImport.Increment(1);
-                //土地利用状況
+                //現地の状況（境界標）
                 SetTable07();
                 panelImport.Increment(1);
-                //付近の状況
+                //地域区分・精度区分
                 SetTable08();
                 panelImport.Increment(1);
-                //法令制限
+                //基準点測量
                 SetTable09();
                 panelImport.Increment(1);
-                //道路
+                //付記事項
                 SetTable10();
                 panelImport.Increment(1);
-                //履歴
+                //写真
                 SetTable11();
                 panelImport.Increment(1);
-                //鑑定説明文
+                //調査図
                 SetTable12();
                 panelImport.Increment(1);
                 SaveAndOpen("土地実地調査書(" + mvarLand.地番 + ").xlsx");

@@ -27,12 +27,12 @@ namespace SiteSurveyReportMaker {
             strImagePath = GetImagePath(idPic, "");
             SetPicture(strImagePath, rowno + nICnt, colno);     // 画像挿入
             excelCell[rowno + 1 + nICnt, colno + 4] = CnvDateTime(mvarLand.Land.GetAttributeHelper<string>("現況撮影日", ""));
-            string g = "";
+            string s現況地目 = "";
             if (mvarLand.現況地目 != "")
-                g = "現況地目:" + mvarLand.現況地目;
+                s現況地目 = "現況地目:" + mvarLand.現況地目;
             else 
-                g = "";
-            excelCell[rowno + 2 + nICnt, colno + 4] = "地番" + mvarLand.地番 + "　" + g;
+                s現況地目 = "";
+            excelCell[rowno + 2 + nICnt, colno + 4] = "地番" + mvarLand.地番 + "　" + s現況地目;
 
             写真配置1 = 写真配置.左;
 

@@ -36,10 +36,10 @@ namespace SiteSurveyReportMaker
         /// </summary>
         private void SetTable09()
         {
-            Dictionary<List<string>, List<string>> P_DIC = new Dictionary<List<string>, List<string>>();
+            Dictionary<List<string>, List<string>> dicPicPath = new Dictionary<List<string>, List<string>>();
             SetTable09A();
-            SetTable09B(P_DIC);
-            SetTable09C(P_DIC);
+            SetTable09B(dicPicPath);
+            SetTable09C(dicPicPath);
             SetTable09D();
             SetTable09E();
         }

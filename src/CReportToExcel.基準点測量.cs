@@ -60,9 +60,9 @@ namespace SiteSurveyReportMaker
                 { "Monuments",133 }
             };
 
-            foreach ( var dic in dicSetCell)
+            foreach ( var setCell in dicSetCell)
             {
-                XmlNodeList xml = mvarLand.Land.SelectNodes(dic.Key + "/UsedPoint");
+                XmlNodeList xml = mvarLand.Land.SelectNodes(setCell.Key + "/UsedPoint");
                 if (xml.Count > 0)
                 {
                     int intNo = 1;
@@ -74,13 +74,13 @@ namespace SiteSurveyReportMaker
 
                             if (intNo != 1)
                             {
-                                dynamic range = excelSheet.Range[string.Format("{0}:{1}", dic.Value + 1 + ICnt, dic.Value + 1 + ICnt)];
+                                dynamic range = excelSheet.Range[string.Format("{0}:{1}", setCell.Value + 1 + ICnt, setCell.Value + 1 + ICnt)];
                                 range.Copy();
                                 range.Insert();
                                 ICnt++;
                             }
 
-                            excelCell[dic.Value + ICnt, 8] = "'" + up.PointName;
+                            excelCell[setCell.Value + ICnt, 8] = "'" + up.PointName;
 
                             XmlNodeList xl = SysAD.Document.Detail.ControlPoints.SelectNodes("ControlPoint[@Name='" + up.PointName + "']");
                             if (xl.Count == 1)
@@ -88,8 +88,8 @@ namespace SiteSurveyReportMaker
                                 if (xl[0] is ControlPoint)
                                 {
                                     ControlPoint cp = (ControlPoint)xl[0];
-                                    excelCell[dic.Value + ICnt, 16] = cp.GetAttributeHelper<string>("Kind", "");
-                                    excelCell[dic.Value + ICnt, 28] = cp.GetAttributeHelper<string>("Material", "");
+                                    excelCell[setCell.Value + ICnt, 16] = cp.GetAttributeHelper<string>("Kind", "");
+                                    excelCell[setCell.Value + ICnt, 28] = cp.GetAttributeHelper<string>("Material", "");
                                 }
                             }
 

@@ -31,8 +31,7 @@ namespace SiteSurveyReportMaker
                 if(mvarLand.Land.GetAttributeHelper<bool>("別紙07", false)) {
                     excelCell[(104 + ICnt), 17] = SetBoolean("別紙のとおり", (104 + ICnt), 17);
 
-                    int iSheetIndex = 2;
-                    excelSheet = excelSheets[iSheetIndex];
+                    excelSheet = excelSheets[2];
                     excelCell = excelSheet.Cells;
                     excelCell[1, 17] = SetBoolean("別紙のとおり", 1, 17);
 
@@ -40,8 +39,7 @@ namespace SiteSurveyReportMaker
 
                     _releaseObject(excelCell);
                     _releaseObject(excelSheet);
-                    iSheetIndex = 1;
-                    excelSheet = excelSheets[iSheetIndex];
+                    excelSheet = excelSheets[1];
                     excelCell = excelSheet.Cells;
                 } else {
                     SetImageList07(_structurePointIDList, ICnt, 105, 2, true);

@@ -44,17 +44,17 @@ namespace SiteSurveyReportMaker
                         listPerson.Add( tuRightsHolderAndMochibun, mvarLand.Name );
                 }
             }
-            foreach( CLand cPersonal in mvarLand.隣接地() )
+            foreach( CLand cLand in mvarLand.隣接地() )
             {
-                foreach( CRightsHolderInfo cRightsHolder in cPersonal.権利者一覧 )
+                foreach( CRightsHolderInfo cRightsHolder in cLand.権利者一覧 )
                 {
                     if( cRightsHolder.Person != null )
                     {
                         Tuple<Guid, string> tuRightsHolderAndMochibun = new Tuple<Guid, string>( cRightsHolder.Person.ID, cRightsHolder.持分 );
                         if( !listPerson.ContainsKey( tuRightsHolderAndMochibun ) )
-                            listPerson.Add( tuRightsHolderAndMochibun, cPersonal.Name );
+                            listPerson.Add( tuRightsHolderAndMochibun, cLand.Name );
                         else
-                            listPerson[tuRightsHolderAndMochibun] = string.Format( listPerson[tuRightsHolderAndMochibun] + "、" + cPersonal.Name );
+                            listPerson[tuRightsHolderAndMochibun] = string.Format( listPerson[tuRightsHolderAndMochibun] + "、" + cLand.Name );
                     }
 
                 }

@@ -8,36 +8,36 @@ namespace SiteSurveyReportMaker
 {
     public partial class CReportToExcel : CDataToExcel
     {
-        private bool SetPicture( string ImagePath, int nColumn, int nRow )
+        private bool SetPicture( string ImagePath, int nRow, int nColumn )
         {            
             if ( ImagePath != "" && File.Exists( ImagePath ) )
             {
-                var wCell = excelCell[ nColumn, nRow ].MergeArea.Width;
-                var hCell = excelCell[ nColumn, nRow ].MergeArea.Height;
-                double nRowHeight = 640;
-                double nColumnWidth = 480;
+                var wCell = excelCell[ nRow, nColumn ].MergeArea.Width;
+                var hCell = excelCell[ nRow, nColumn ].MergeArea.Height;
+                double nPictureWidth = 640;
+                double nPictureHeight = 480;
 
                 if ( wCell >= hCell )                    
                 {
-                    var l = excelCell[ nColumn, nRow ].Left + 10;
-                    var t = excelCell[ nColumn, nRow ].Top + 1;
-                    var deg = hCell / nColumnWidth;
+                    var l = excelCell[ nRow, nColumn ].Left + 10;
+                    var t = excelCell[ nRow, nColumn ].Top + 1;
+                    var deg = hCell / nPictureHeight;
 
-                    nRowHeight = ( double )( nRowHeight * deg );
+                    nPictureWidth = nPictureWidth * deg;
 
-                    excelSheet.Shapes.AddPicture( ImagePath, true, true, l, t, nRowHeight, hCell );
+                    excelSheet.Shapes.AddPicture( ImagePath, true, true, l, t, nPictureWidth, hCell );
 
                     return true;
                 }
                 else
                 {
-                    var l = excelCell[ nColumn, nRow ].Left;
-                    var t = excelCell[ nColumn, nRow ].Top + 10;
-                    var deg = wCell / nRowHeight;
+                    var l = excelCell[ nRow, nColumn ].Left;
+                    var t = excelCell[ nRow, nColumn ].Top + 10;
+                    var deg = wCell / nPictureWidth;
 
-                    nColumnWidth = ( double )( nColumnWidth * deg );
+                    nPictureHeight = nPictureHeight * deg;
 
-                    excelSheet.Shapes.AddPicture( ImagePath, true, true, l, t, wCell, nColumnWidth );
+                    excelSheet.Shapes.AddPicture( ImagePath, true, true, l, t, wCell, nPictureHeight );
 
                     return true;
                 }

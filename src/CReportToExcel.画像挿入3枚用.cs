@@ -4,21 +4,21 @@ namespace SiteSurveyReportMaker
 {
     public partial class CReportToExcel : CDataToExcel
     {
-        private bool SetPicture2(string ImagePath, int nColumn, int nRow)
+        private bool SetPicture2(string ImagePath, int nRow, int nColumn)
         {
             if (ImagePath != "" && File.Exists(ImagePath))
             {
-                dynamic RangeCell = (excelCell[nColumn, nRow]);
+                dynamic RangeCell = (excelCell[nRow, nColumn]);
                 dynamic width = RangeCell.MergeArea.Width;
                 dynamic height = RangeCell.MergeArea.Height;
-                double pixelsToPoints = 640, pixelsHeightToPoints = 480;
+                double nPictureWidth = 640, nPictureHeight = 480;
 
                 dynamic left = RangeCell.Left, top = RangeCell.Top + 10;
 
-                dynamic scale = width / pixelsToPoints;
-                pixelsHeightToPoints = pixelsHeightToPoints * scale;
+                dynamic scale = width / nPictureWidth;
+                nPictureHeight = nPictureHeight * scale;
 
-                var image = excelSheet.Shapes.AddPicture(ImagePath, true, true, left, top, width, pixelsHeightToPoints);
+                var image = excelSheet.Shapes.AddPicture(ImagePath, true, true, left, top, width, nPictureHeight);
                 return true;
             }
             else

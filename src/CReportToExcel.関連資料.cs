@@ -24,8 +24,7 @@ namespace SiteSurveyReportMaker
             const string xpath = "DocumentsUsedforInvestigation/RelatedDocument";
             string sPath = string.Format(xpath + "[@Name=\"{0}_{1}\"]", s資料区分, s資料名);
             ReportDocument.ItemBase item = land.ChildElementByPath(sPath);
-            ReportDocument.ItemBase remark;
-            if (item != null && (remark = item) != null && remark.InnerText.ToString().Length > 0)
+            if (item != null && item.InnerText.Length > 0)
             {
                 excelCell[rowno, colno] = docNo;
                 excelCell[rowno, colno + 5] = "■";
@@ -34,15 +33,15 @@ namespace SiteSurveyReportMaker
                 switch (nLine)
                 {
                     case 1:
-                        s存在地 = remark.GetAttributeHelper<string>("Param1", "");
+                        s存在地 = item.GetAttributeHelper<string>("Param1", "");
                         break;
                     case 2:
-                        s証言者 = remark.GetAttributeHelper<string>("Param1", "");
-                        s存在地 = remark.GetAttributeHelper<string>("Param2", "");
+                        s証言者 = item.GetAttributeHelper<string>("Param1", "");
+                        s存在地 = item.GetAttributeHelper<string>("Param2", "");
                         break;
                     default:
-                        s証言者 = remark.GetAttributeHelper<string>("Param1", "");
-                        s存在地 = remark.GetAttributeHelper<string>("Param2", "");
+                        s証言者 = item.GetAttributeHelper<string>("Param1", "");
+                        s存在地 = item.GetAttributeHelper<string>("Param2", "");
                         break;
                 }
                 // 関連資料類の証言タグ
@@ -72,7 +71,7 @@ namespace SiteSurveyReportMaker
                 else s3rd = "1";
                 List<int> rowList = new List<int>() { docNo };
                 List<string> strList = new List<string>();
-                strList.AddRange(new string[] { s3rd, s証言者, remark.TextValue, s存在地 });
+                strList.AddRange(new string[] { s3rd, s証言者, item.TextValue, s存在地 });
                 dic.Add(rowList, strList);
                 docNo++;
 
@@ -127,14 +126,14 @@ namespace SiteSurveyReportMaker
                     {
                         string sIntegrity2 = v.Land.GetAttributeHelper<string>("地積測量図整合性内容", "");
                         //地積測量図土地所在図であり、地積測量図作成年月日/地積測量図求積方法/s地積測量図整合性 のいずれかが入っている場合
-                        if ((v.Land.地積測量図作成年月日 + v.Land.地積測量図求積方法 + sIntegrity2.ToString()) != "")
+                        if ((v.Land.地積測量図作成年月日 + v.Land.地積測量図求積方法 + sIntegrity2) != "")
                         {
                             flag = false;
                             foreach (var item2 in dic)
                             {
                                 if (item2.Key[0] == docNo)
                                 {
-                                    if (item2.Value[2] == v.Land.地積測量図作成年月日 && item2.Value[3] == v.Land.地積測量図求積方法 && item2.Value[4] == sIntegrity2.ToString())
+                                    if (item2.Value[2] == v.Land.地積測量図作成年月日 && item2.Value[3] == v.Land.地積測量図求積方法 && item2.Value[4] == sIntegrity2)
                                     {
                                         excelCell[rowno, colno] = docNo;
                                         excelCell[rowno, colno + 5] = "■";
@@ -150,7 +149,7 @@ namespace SiteSurveyReportMaker
                                 List<int> rowList = new List<int>();
                                 rowList.AddRange(new int[] { docNo, rowNo }); ;
                                 List<string> strList = new List<string>();
-                                strList.AddRange(new string[] { "2", v.地番, v.Land.地積測量図作成年月日, v.Land.地積測量図求積方法, sIntegrity2.ToString() });
+                                strList.AddRange(new string[] { "2", v.地番, v.Land.地積測量図作成年月日, v.Land.地積測量図求積方法, sIntegrity2 });
                                 dic.Add(rowList, strList);
                                 rowNo = rowNo + 1;
                                 bAddRow = true;
