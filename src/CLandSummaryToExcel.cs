@@ -64,25 +64,25 @@ namespace SiteSurveyReportMaker
 
                             if (_rt.持分 != "" && _rt.持分 != "?/?" && _rt.持分 != "1/1")
                             {
-                                excelCell[8 + ICnt, 16] = _rt.Person.氏名 + "(" + _rt.持分 + ")";
+                                excelCell[startRow + ICnt, 16] = _rt.Person.氏名 + "(" + _rt.持分 + ")";
                             }
                             else
                             {
-                                excelCell[8 + ICnt, 16] = _rt.Person.氏名;
+                                excelCell[startRow + ICnt, 16] = _rt.Person.氏名;
                             }
-                            excelCell[8 + ICnt, 17] = _rt.Person.住所;
-                            excelCell[8 + ICnt, 18] = GetPersonInfo(_rt.Person, "氏名");
-                            excelCell[8 + ICnt, 19] = GetPersonInfo(_rt.Person, "住所");
-                            excelCell[8 + ICnt, 20] = GetPersonInfo(_rt.Person, "連絡先");
+                            excelCell[startRow + ICnt, 17] = _rt.Person.住所;
+                            excelCell[startRow + ICnt, 18] = GetPersonInfo(_rt.Person, "氏名");
+                            excelCell[startRow + ICnt, 19] = GetPersonInfo(_rt.Person, "住所");
+                            excelCell[startRow + ICnt, 20] = GetPersonInfo(_rt.Person, "連絡先");
                         }
                         else
                         {
                             if (iCnt != 1) SetLandInfo(dr, false);
-                            excelCell[8 + ICnt, 16] = "";
-                            excelCell[8 + ICnt, 17] = "";
-                            excelCell[8 + ICnt, 18] = "";
-                            excelCell[8 + ICnt, 19] = "";
-                            excelCell[8 + ICnt, 20] = "";
+                            excelCell[startRow + ICnt, 16] = "";
+                            excelCell[startRow + ICnt, 17] = "";
+                            excelCell[startRow + ICnt, 18] = "";
+                            excelCell[startRow + ICnt, 19] = "";
+                            excelCell[startRow + ICnt, 20] = "";
                         }
 
                         iCnt++;
@@ -92,7 +92,7 @@ namespace SiteSurveyReportMaker
                 {
                     SetLandInfo(dr, true);
                     //コピーした行の権利者欄を消す
-                    for (int i = 16; i <= 20; i++) excelCell[8 + ICnt, i] = "";
+                    for (int i = 16; i <= 20; i++) excelCell[startRow + ICnt, i] = "";
                 }
 
                 _panel.Increment(1);
@@ -112,9 +112,9 @@ namespace SiteSurveyReportMaker
 
             if(mvarType != 0)
             {
-                int _slctNo  = 0;
+                int n整理番号  = 0;
 
-                if (int.TryParse(pRow["整理番号"].ToString(), out _slctNo) && _slctNo > 0)
+                if (int.TryParse(pRow["整理番号"].ToString(), out n整理番号) && n整理番号 > 0)
                 {
                     sw = true;
                 }
@@ -174,18 +174,18 @@ namespace SiteSurveyReportMaker
                     excelCell[startRow + ICnt, 7] = mvarLand.Land.GetAttributeHelper<decimal>("残地面積", null);
 
                     // 全買収するか否か
-                    bool slWs = false;
+                    bool b整理番号あり = false;
 
                     if (mvarLand.整理番号 != "" && mvarLand.整理番号 != "0")
                     {
-                        slWs = true;
+                        b整理番号あり = true;
                     }
 
-                    if (slWs && mvarLand.Land.GetAttributeHelper<bool>("全買収", false))
+                    if (b整理番号あり && mvarLand.Land.GetAttributeHelper<bool>("全買収", false))
                     {
                         excelCell[startRow + ICnt, 8] = "全";
                     }
-                    else if (slWs)
+                    else if (b整理番号あり)
                     {
                         excelCell[startRow + ICnt, 8] = "分";
                     }
@@ -283,10 +283,10 @@ namespace SiteSurveyReportMaker
             double 登記面積 = mvarLand.Land.GetAttributeHelper<double>("登記面積", 0);
             double 現況面積 = mvarLand.Land.GetAttributeHelper<double>("現況面積", decimal.Parse("0"));
 
-            double StAvg = 登記面積 - 現況面積;
-            double Tor = GetTolerance(mvarLand, 登記面積);
+            double 差異面積 = 登記面積 - 現況面積;
+            double 許容誤差 = GetTolerance(mvarLand, 登記面積);
 
-            if (Math.Abs(StAvg) > Tor)
+            if (Math.Abs(差異面積) > 許容誤差)
             {
                 return "〇";
             }

@@ -39,24 +39,24 @@ namespace SiteSurveyReportMaker
                 {
                     int iTmp = 1;
 
-                    foreach (CRightsHolderInfo mvarRightsHolderInfo in mvarLand.権利者一覧)
+                    foreach (CRightsHolderInfo rightsHolder in mvarLand.権利者一覧)
                     {
                         if (iTmp == 1)
                             this.SetLandInfo(true);
 
-                        if (null != mvarRightsHolderInfo.Person)
+                        if (null != rightsHolder.Person)
                         {
                             if (iTmp != 1)
                                 this.SetLandInfo(false);
 
-                            if ("" != mvarRightsHolderInfo.持分
-                                && "?/?" != mvarRightsHolderInfo.持分
-                                && "1/1" != mvarRightsHolderInfo.持分)
-                                excelCell[6 + ICnt , 7] = mvarRightsHolderInfo.Person.氏名 + "(" + mvarRightsHolderInfo.持分 + ")";
+                            if ("" != rightsHolder.持分
+                                && "?/?" != rightsHolder.持分
+                                && "1/1" != rightsHolder.持分)
+                                excelCell[6 + ICnt , 7] = rightsHolder.Person.氏名 + "(" + rightsHolder.持分 + ")";
                             else
-                                excelCell[6 + ICnt , 7] = mvarRightsHolderInfo.Person.氏名;
+                                excelCell[6 + ICnt , 7] = rightsHolder.Person.氏名;
 
-                            excelCell[6 + ICnt, 8] = mvarRightsHolderInfo.Person.住所; 
+                            excelCell[6 + ICnt, 8] = rightsHolder.Person.住所; 
                             excelCell[6 + ICnt, 9] = GetBoolResult(new string[] {
 										"抵当権",
 										"根抵当権" }) == "〇" ? "有" : "無";
@@ -96,23 +96,23 @@ namespace SiteSurveyReportMaker
         /// <summary>
         /// 土地情報をセットします。
         /// </summary>
-        /// <param name="setBlackLine">true:土地情報を記載 false:土地情報欄を空欄にする</param>
-        private void SetLandInfo(bool setBlackLine)
+        /// <param name="writeLandInfo">true:土地情報を記載 false:土地情報欄を空欄にする</param>
+        private void SetLandInfo(bool writeLandInfo)
         {
             if (this.appNo != 1)
             {
-                dynamic y = excelSheet.Range[string.Format("{0}:{1}", 6 + ICnt, 6 + ICnt)];
-                y.Copy();
-                y.Insert();
+                dynamic rowRange = excelSheet.Range[string.Format("{0}:{1}", 6 + ICnt, 6 + ICnt)];
+                rowRange.Copy();
+                rowRange.Insert();
 
                 // 罫線設定 (9:下端, 1:実線)
-                y = excelSheet.Range[string.Format("A{0}:J{1}", 6 + ICnt, 6 + ICnt)];
-                y.Borders(9).LineStyle = 1;
+                rowRange = excelSheet.Range[string.Format("A{0}:J{1}", 6 + ICnt, 6 + ICnt)];
+                rowRange.Borders(9).LineStyle = 1;
 
                 ICnt++;
             }
 
-            if (setBlackLine)
+            if (writeLandInfo)
             {
                 excelCell[6 + ICnt, 1] = mvarLand.整理番号;
                 excelCell[6 + ICnt, 2] = mvarLand.大字 + ((mvarLand.小字.Length > 0) ? ("字" + mvarLand.小字) : "");
