@@ -58,10 +58,10 @@ namespace SiteSurveyReportMaker
                                     case "市町村名":
                                         pGrid.Columns[n].HeaderText = pGrid.Columns[n].HeaderText + " => 土:大字(市町村)";
                                         break;
-                                    case var @case when @case == "Remarks": 
+                                    case "Remarks":
                                         pGrid.Columns[n].HeaderText = pGrid.Columns[n].HeaderText + " => 土:備考";
                                         break;
-                                    case var case1 when case1 == "備考":
+                                    case "備考":
                                         pGrid.Columns[n].HeaderText = pGrid.Columns[n].HeaderText + " => 土:備考";
                                         break;
                                 }
@@ -86,8 +86,8 @@ namespace SiteSurveyReportMaker
                                             {
                                                 break;
                                             }
-                                        case var case4 when case4 == "Remarks":
-                                        case var case5 when case5 == "備考":
+                                        case "Remarks":
+                                        case "備考":
                                             {
                                                 strCol.Add(string.Format("土:備考"));
                                                 break;
@@ -190,15 +190,15 @@ namespace SiteSurveyReportMaker
                             case "地番":
                                 drs[0]["地番"] = s地番;
                                 break;
-                            case var case1 when case1 == "備考":
+                            case "備考":
                                 {
                                     _currentColumn = "Remarks";
                                     drs[0][_currentColumn] = CheckValue(pRow, key, drs[0], _currentColumn);
                                     break;
                                 }
-                            case var case2 when case2 == "抵当権" || case2 == "根抵当権":
+                            case "抵当権": case "根抵当権":
                                 {
-                                    var argsName = case2 == "抵当権" ? "根抵当権" : "抵当権";
+                                    var argsName = key == "抵当権" ? "根抵当権" : "抵当権";
                                     if (!colNames.ContainsKey(argsName))
                                     {
                                         if (drs[0].Table.Columns.Contains(argsName))
@@ -276,9 +276,9 @@ namespace SiteSurveyReportMaker
                                     drow[key] = s地番;
                                     break;
                                 }
-                            case var case3 when case3 == "抵当権" || case3 == "根抵当権":
+                            case "抵当権": case "根抵当権":
                                 {
-                                    var argsName1 = case3 == "抵当権" ? "根抵当権" : "抵当権";
+                                    var argsName1 = key == "抵当権" ? "根抵当権" : "抵当権";
                                     if (!colNames.ContainsKey(argsName1))
                                     {
                                         if (drow.Table.Columns.Contains(argsName1))
@@ -667,7 +667,7 @@ namespace SiteSurveyReportMaker
                                 {
                                     return "-1";
                                 }
-                            case var case1 when case1 == "System.Int32" || case1 == "System.Int64" || case1 == "System.Decimal":
+                            case "System.Int32": case "System.Int64": case "System.Decimal":
                                 {
                                     return "0";
                                 }
@@ -688,7 +688,7 @@ namespace SiteSurveyReportMaker
                             {
                                 return "-1";
                             }
-                        case var case2 when case2 == "System.Int32" || case2 == "System.Int64" || case2 == "System.Decimal":
+                        case "System.Int32": case "System.Int64": case "System.Decimal":
                             {
                                 return "0";
                             }
@@ -725,7 +725,7 @@ namespace SiteSurveyReportMaker
                 {
                     switch (pRow[colNames[sColName]].ToString())
                     {
-                        case var case1 when case1 == "〇" || case1 == "有り" || case1 == "有" || case1 == "あり" || case1 == "アリ" || case1 == "☑":
+                        case "〇": case "有り": case "有": case "あり": case "アリ": case "☑":
                             {
                                 addflag = true;
                                 return true;

@@ -30,11 +30,11 @@ namespace SiteSurveyReportMaker
                 wkbk = excelApp.Workbooks;
                 objBook = wkbk.Open(sPath);
                 sheets = objBook.Sheets;
-                DataTable pExcelMody = new System.Data.DataTable() { TableName = "Excel" };
+                DataTable pExcelTable = new System.Data.DataTable() { TableName = "Excel" };
                 int count = 1;
                 foreach (var sheet in (IEnumerable)sheets)
                 {
-                    if (pExcelMody.Rows.Count == 0)
+                    if (pExcelTable.Rows.Count == 0)
                     {
                         string strData = GetSheetContent(sheet);
                         if (strData.Length > 0)
@@ -50,7 +50,7 @@ namespace SiteSurveyReportMaker
                                     int nCol = 1;
                                     foreach (string col in row.Split('|'))
                                     {
-                                        pExcelMody.Columns.Add(new DataColumn("フィールド" + nCol));
+                                        pExcelTable.Columns.Add(new DataColumn("フィールド" + nCol));
                                         nCol += 1;
                                     }
                                     count += 1;
@@ -69,7 +69,7 @@ namespace SiteSurveyReportMaker
                                             case "自由":
                                                 foreach (string col in row.Split('|'))
                                                 {
-                                                    CheckColumnNo(pExcelMody, col);
+                                                    CheckColumnNo(pExcelTable, col);
                                                 }
                                                 count += 1;
                                                 break;
@@ -81,10 +81,10 @@ namespace SiteSurveyReportMaker
                                                         case "ID":
                                                             break;
                                                         case "Remarks":
-                                                            CheckColumn(pExcelMody, "備考");
+                                                            CheckColumn(pExcelTable, "備考");
                                                             break;
                                                         default:
-                                                            CheckColumn(pExcelMody, col.ColumnName);
+                                                            CheckColumn(pExcelTable, col.ColumnName);
                                                             break;
                                                     }
                                                 }
@@ -95,35 +95,35 @@ namespace SiteSurveyReportMaker
                                                         case "ID":
                                                         case "権利者ID":
                                                         case "ComboView":
-                                                            CheckColumn(pExcelMody, "備考");
+                                                            CheckColumn(pExcelTable, "備考");
                                                             break;
                                                         default:
-                                                            CheckColumn(pExcelMody, col.ColumnName);
+                                                            CheckColumn(pExcelTable, col.ColumnName);
                                                             break;
                                                     }
 
                                                 }
-                                                CheckColumn(pExcelMody, "ID", "権利者ID");
+                                                CheckColumn(pExcelTable, "ID", "権利者ID");
                                                 count += 1;
                                                 break;
                                         }
                                     }
                                     else
                                     {
-                                        DataRow pRow = pExcelMody.NewRow();
+                                        DataRow pRow = pExcelTable.NewRow();
                                         string[] strData2 = row.Split('|');
                                         int n = 0;
                                         if (strData2.Length > 1)
                                         {
                                             foreach (string val in strData2)
                                             {
-                                                if (pExcelMody.Columns.Count - 1 >= n)
+                                                if (pExcelTable.Columns.Count - 1 >= n)
                                                 {
                                                     pRow[n] = val;
                                                     n += 1;
                                                 }
                                             }
-                                            pExcelMody.Rows.Add(pRow);
+                                            pExcelTable.Rows.Add(pRow);
                                         }
                                     }
                                 }
@@ -135,7 +135,7 @@ namespace SiteSurveyReportMaker
                     }
                 }
 
-                return pExcelMody;
+                return pExcelTable;
             }
             finally
             {
@@ -408,8 +408,7 @@ namespace SiteSurveyReportMaker
                         object txt = cell.GetType().InvokeMember("Text", System.Reflection.BindingFlags.GetProperty, null, cell, null);
                         strLine += txt.ToString().Replace("\r\n", "\n");
                     }
-                    string strLine2 = strLine;
-                    if (strLine2.Replace("|", "") != "")
+                    if (strLine.Replace("|", "") != "")
                         strTemp = strTemp + strLine + "\r\n";
                     pPanel.Increment(1);
                 }

@@ -15,7 +15,7 @@ namespace SiteSurveyReportMaker
         /// 段落文
         /// </summary>
         Dictionary<List<int>, List<string>> dic;
-        bool bAttachment = false;
+        bool b別紙07削除 = false;
         List<ReportDocument.StructurePoint> _structurePointIDList;
 
         public CReportToExcel(CLand cLand, string sFileName)

@@ -11,7 +11,7 @@ namespace SiteSurveyReportMaker
 				excelCell.Cells[152 + ICnt, 17] = SetBoolean("別紙のとおり", 152 + ICnt, 17);
 				int iCnt = 0;
 
-				excelSheet = (bAttachment) ? excelSheets[2] : excelSheets[3];
+				excelSheet = (b別紙07削除) ? excelSheets[2] : excelSheets[3];
 				excelCell = excelSheet.Cells;
 
 				excelCell.Cells[1, 17] = SetBoolean("別紙のとおり", 1, 17);
@@ -31,7 +31,7 @@ namespace SiteSurveyReportMaker
 				excelApp.DisplayAlerts = false;
 
 				dynamic deleted;
-				if (bAttachment)
+				if (b別紙07削除)
 					deleted = excelSheets[2].Delete;
 				else
 					deleted = excelSheets[3].Delete;

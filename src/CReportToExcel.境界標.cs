@@ -47,7 +47,7 @@ namespace SiteSurveyReportMaker
                     if(excelSheets[2].Delete != true)
                         MsgBox.Show("別紙の削除処理に失敗しました。", "");
                     else
-                        bAttachment = true;
+                        b別紙07削除 = true;
                     excelApp.DisplayAlerts = true;
                     _releaseObject(excelSheet);
                     excelSheet = excelSheets[1];

@@ -48,17 +48,17 @@ namespace SiteSurveyReportMaker
 
                 if (!IDlist.Contains(localStructurePoint.ID))
                 {
-                    PointSIMA localnSima;
+                    PointSIMA pointSima;
 
-                    localnSima = Document.Points.GetPointSIMA(localStructurePoint.ID);
+                    pointSima = Document.Points.GetPointSIMA(localStructurePoint.ID);
 
-                    excelCell[rowno + nICnt + 1, colno] = "'" + localnSima.BaseName;
+                    excelCell[rowno + nICnt + 1, colno] = "'" + pointSima.BaseName;
 
-                    excelCell[rowno + nICnt + 1, colno + 4] =  localnSima.境界標;
-                    excelCell[rowno + nICnt + 1, colno + 8] =   SetBoolean (localnSima, "新設", (rowno + nICnt + 1), colno + 8);
-                    excelCell[rowno + nICnt + 1, colno + 8] =   SetBoolean (localnSima, "既存", (rowno + nICnt + 1), colno + 8);
-                    excelCell[rowno + nICnt + 1, colno + 8] =   SetBoolean (localnSima, "復元", (rowno + nICnt + 1), colno + 8);
-                    excelCell[rowno + nICnt + 1, colno + 8] =   SetBoolean (localnSima, "入替え", (rowno + nICnt + 1), colno + 8);
+                    excelCell[rowno + nICnt + 1, colno + 4] =  pointSima.境界標;
+                    excelCell[rowno + nICnt + 1, colno + 8] =   SetBoolean (pointSima, "新設", (rowno + nICnt + 1), colno + 8);
+                    excelCell[rowno + nICnt + 1, colno + 8] =   SetBoolean (pointSima, "既存", (rowno + nICnt + 1), colno + 8);
+                    excelCell[rowno + nICnt + 1, colno + 8] =   SetBoolean (pointSima, "復元", (rowno + nICnt + 1), colno + 8);
+                    excelCell[rowno + nICnt + 1, colno + 8] =   SetBoolean (pointSima, "入替え", (rowno + nICnt + 1), colno + 8);
                     excelCell[rowno + nICnt + 1, colno + 11] =  localStructurePoint.確認の状況;
 
                     string sFarawayImagePath="";
@@ -67,25 +67,25 @@ namespace SiteSurveyReportMaker
                     #region 画像表示の印影差し替え用
                     switch (Info.画像表示数) {
                         case 3:
-                             sFarawayImagePath = GetImagePath(localnSima.遠景ID, localnSima.遠景Path);
+                             sFarawayImagePath = GetImagePath(pointSima.遠景ID, pointSima.遠景Path);
                              SetPicture2(sFarawayImagePath,  rowno + 2 + nICnt, colno + 4 + nOffset);
-                             sNearImagePath = GetImagePath(localnSima.近景ID, localnSima.近景Path);
+                             sNearImagePath = GetImagePath(pointSima.近景ID, pointSima.近景Path);
                              SetPicture2(sNearImagePath,  rowno + 2 + nICnt, colno + 24 + nOffset);
                           break;
 
                         default:
-                            sFarawayImagePath = GetImagePath(localnSima.遠景ID, localnSima.遠景Path);
+                            sFarawayImagePath = GetImagePath(pointSima.遠景ID, pointSima.遠景Path);
                             SetPicture( sFarawayImagePath,  rowno + 2 + nICnt, colno + 4 + nOffset);
-                            sNearImagePath = GetImagePath(localnSima.近景ID, localnSima.近景Path);
+                            sNearImagePath = GetImagePath(pointSima.近景ID, pointSima.近景Path);
                             SetPicture(sNearImagePath,  rowno + 2 + nICnt, colno + 24 + nOffset);
                             break;
                     }
                     #endregion
 
-                    excelCell[rowno + 3 + nICnt,  colno + 8] =  CnvDateTime(localnSima.遠景撮影日);
-                    excelCell[rowno + 3 + nICnt,  colno + 28] =  CnvDateTime(localnSima.近景撮影日);
-                    excelCell[rowno + 4 + nICnt,  colno + 8] =  localnSima.遠景備考;
-                    excelCell[rowno + 4 + nICnt,  colno + 28] =  localnSima.近景備考;
+                    excelCell[rowno + 3 + nICnt,  colno + 8] =  CnvDateTime(pointSima.遠景撮影日);
+                    excelCell[rowno + 3 + nICnt,  colno + 28] =  CnvDateTime(pointSima.近景撮影日);
+                    excelCell[rowno + 4 + nICnt,  colno + 8] =  pointSima.遠景備考;
+                    excelCell[rowno + 4 + nICnt,  colno + 28] =  pointSima.近景備考;
 
                     IDlist.Add(localStructurePoint.ID);
 

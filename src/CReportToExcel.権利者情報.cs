@@ -16,13 +16,13 @@ namespace SiteSurveyReportMaker
                 excelCell[22 + ICnt, 6].Value = excelCell[22 + ICnt, 6].Value.Replace("□立会人", "■立会人");
             }
 
-            Tuple<Guid, string> personandhavepersoninland =
+            Tuple<Guid, string> tuRightsHolderAndMochibun =
                 new Tuple<Guid, string>(
                     targetperson.Person.ID
                     , targetperson.持分
                     );
-            excelCell[23 + ICnt, 2].Value = "'" + dic[personandhavepersoninland];    //番号
-            slist.Add(string.Format("{0}:{1}", personandhavepersoninland, dic[personandhavepersoninland]));
+            excelCell[23 + ICnt, 2].Value = "'" + dic[tuRightsHolderAndMochibun];    //番号
+            slist.Add(string.Format("{0}:{1}", tuRightsHolderAndMochibun, dic[tuRightsHolderAndMochibun]));
 
             string name = targetperson.Person.氏名;
             string CurrName = targetperson.Person.Person.GetAttributeHelper<string>("現所有者氏名", "");
