@@ -60,7 +60,7 @@ namespace SiteSurveyReportMaker.Tests
                 doc.Points.RemoveElement((PointSIMA)doc.Points.ChildNodes[1]);
                 doc.Points.AppendChild(doc.CreateElement("Point"));
 
-                Assert.Equal(6, doc.History2.Count);   // 要素の追加・削除も一回ずつ
+                Assert.Equal(6, doc.UndoHistory.Count);   // 要素の追加・削除も一回ずつ
                 Assert.True(doc.IsChanged);
                 SysAD.Info.PropertyChanged -= h;
                 Assert.Contains("DocumentHasHistory", names);

@@ -64,7 +64,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                             break;
                         default:
                             if (!isUndo)
-                            SetXmlHistory2(new XmlHistoryAppendElement(e.NewParent, (XmlElement)e.Node));
+                            SetUndoHistory(new XmlHistoryAppendElement(e.NewParent, (XmlElement)e.Node));
                             SysAD.Info.OnPropertyChanged(e.NewParent, e.NewParent.LocalName);
                             break;
                     }
@@ -130,7 +130,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                         t1.OnPropertyChanged(t1, "RemoveChild");
                         break;
                     default:
-                    SetXmlHistory2(new XmlHistoryRemoveElement(e.OldParent, (XmlElement)e.Node));
+                    SetUndoHistory(new XmlHistoryRemoveElement(e.OldParent, (XmlElement)e.Node));
               
                     SysAD.Info.OnPropertyChanged(e.OldParent, e.OldParent.LocalName);
                     break;
@@ -173,14 +173,14 @@ namespace SiteSurveyReportMaker.ReportDocument
 
         public void Undo()
         {
-            if (History2.Count > 0)
+            if (UndoHistory.Count > 0)
             {
-                XmlHistory lastUndo = History2[History2.Count - 1];
+                XmlHistory lastUndo = UndoHistory[UndoHistory.Count - 1];
                 if (lastUndo is XmlHistoryGroup group)
                 {
                     // まとめた変更は記録に戻して一件ずつ戻す
-                    History2.Remove(group);
-                    History2.AddRange(group.Items);
+                    UndoHistory.Remove(group);
+                    UndoHistory.AddRange(group.Items);
                     foreach (XmlHistory item in group.Items) Undo();
                 }
                 else if (lastUndo is XmlHistoryAppendElement)
@@ -188,7 +188,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     isUndo = true;
                     XmlHistoryAppendElement xhan = (XmlHistoryAppendElement)lastUndo;
                     xhan.Undo();
-                    History2.Remove(lastUndo);
+                    UndoHistory.Remove(lastUndo);
                     SysAD.Info.OnPropertyChanged(xhan.OldParent, xhan.ChangeName);
                     OnPropertyChanged("HasHistory");
                     isUndo = false;
@@ -198,7 +198,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     isUndo = true;
                     XmlHistorySetAttribute xhsa = (XmlHistorySetAttribute)lastUndo;
                     xhsa.Undo();
-                    History2.Remove(lastUndo);
+                    UndoHistory.Remove(lastUndo);
                     (xhsa.OldParent as XmlElementEX)?.OnPropertyChanged(xhsa.OldParent, xhsa.ChangeName);
                     SysAD.Info.OnPropertyChanged(xhsa.OldParent, xhsa.ChangeName);
                     OnPropertyChanged("HasHistory");
@@ -209,7 +209,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     isUndo = true;
                     XmlHistoryRemoveElement xhre = (XmlHistoryRemoveElement)lastUndo;
                     xhre.Undo();
-                    History2.Remove(lastUndo);
+                    UndoHistory.Remove(lastUndo);
                     SysAD.Info.OnPropertyChanged(xhre.OldParent, xhre.ChangeName);
                     OnPropertyChanged("HasHistory");
                     isUndo = false;
@@ -312,7 +312,7 @@ namespace SiteSurveyReportMaker.ReportDocument
                     }
                 }
                 _history.Clear();
-                _history2.Clear();
+                _undoHistory.Clear();
 
                 SysAD.Info.OnPropertyChanged(this, "IsChanged");
                 SysAD.Info.OnPropertyChanged(this, "HasHistory");

@@ -214,9 +214,9 @@ namespace SiteSurveyReportMaker.ReportDocument
                     {
                         if (land.ID == (Guid)(e.Row["ID"]))
                         {
-                            int count = Document.History2.Count;
+                            int count = Document.UndoHistory.Count;
                             if (e.Action != DataRowAction.Add) land.RowValueChange(e.Row);   // 開いた時の行の読込は書き戻さない
-                            Document.GroupXmlHistory2(count);  // 一行の編集は一度に元に戻す
+                            Document.GroupUndoHistory(count);  // 一行の編集は一度に元に戻す
                             return;
                         }
                     }
@@ -228,9 +228,9 @@ namespace SiteSurveyReportMaker.ReportDocument
                 }
 
             }
-            int added = Document.History2.Count;
+            int added = Document.UndoHistory.Count;
             AppendElement(new Land(this.OwnerDocument, e.Row));
-            Document.GroupXmlHistory2(added);  // 足した行は一度で元に戻す
+            Document.GroupUndoHistory(added);  // 足した行は一度で元に戻す
 
 
 
@@ -573,9 +573,9 @@ namespace SiteSurveyReportMaker.ReportDocument
 
                 }
             }
-            int added = Document.History2.Count;
+            int added = Document.UndoHistory.Count;
             AppendElement(new Person(this.OwnerDocument, e.Row));
-            Document.GroupXmlHistory2(added);  // 足した行は一度で元に戻す
+            Document.GroupUndoHistory(added);  // 足した行は一度で元に戻す
 
         }
 

@@ -71,7 +71,7 @@ namespace SiteSurveyReportMaker.Sima
                             MinoLia.MsgBox.Show("SIMAを読み込むと作業を元に戻せません。実行しますか","確認",MessageBoxButtons.YesNo)==DialogResult.Yes
                             )
                         {
-                            SysAD.Document.History2.Clear();
+                            SysAD.Document.UndoHistory.Clear();
                             SysAD.Document.Information.LoadSIMA();
 
                             mvarSubPage.DoCommand("SIMAﾌｧｲﾙを開く");

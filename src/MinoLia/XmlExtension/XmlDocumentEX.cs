@@ -15,13 +15,13 @@ namespace MinoLia.XmlExtension
         /// <summary>元に戻せない変更の印</summary>
         protected List<object> _history = new List<object>();
         /// <summary>元に戻せる変更</summary>
-        protected List<XmlHistory> _history2 = new List<XmlHistory>();
+        protected List<XmlHistory> _undoHistory = new List<XmlHistory>();
 
-        public List<XmlHistory> History2 { get { return _history2; } }
+        public List<XmlHistory> UndoHistory { get { return _undoHistory; } }
 
-        public bool HasHistory { get { return _history2.Count > 0; } }
+        public bool HasHistory { get { return _undoHistory.Count > 0; } }
 
-        public bool IsChanged { get { return _history.Count > 0 || _history2.Count > 0; } }
+        public bool IsChanged { get { return _history.Count > 0 || _undoHistory.Count > 0; } }
 
         public void SetXmlHistory(object history)
         {
@@ -29,12 +29,12 @@ namespace MinoLia.XmlExtension
             OnPropertyChanged("IsChanged");
         }
 
-        public void SetXmlHistory2(XmlHistory history)
+        public void SetUndoHistory(XmlHistory history)
         {
             //要素の追加・削除は呼び出し側と文書のイベントで二重に記録されるので一度にする
-            if (history is XmlHistoryElement && _history2.Count > 0 && _history2[_history2.Count - 1].GetType() == history.GetType()
-                && ((XmlHistoryElement)_history2[_history2.Count - 1]).Child == ((XmlHistoryElement)history).Child) return;
-            _history2.Add(history);
+            if (history is XmlHistoryElement && _undoHistory.Count > 0 && _undoHistory[_undoHistory.Count - 1].GetType() == history.GetType()
+                && ((XmlHistoryElement)_undoHistory[_undoHistory.Count - 1]).Child == ((XmlHistoryElement)history).Child) return;
+            _undoHistory.Add(history);
             OnPropertyChanged("IsChanged");
             OnPropertyChanged("HasHistory");
         }
@@ -42,12 +42,12 @@ namespace MinoLia.XmlExtension
         /// <summary>
         /// count件目より後の変更を、一度に元に戻す一件にまとめる
         /// </summary>
-        public void GroupXmlHistory2(int count)
+        public void GroupUndoHistory(int count)
         {
-            if (_history2.Count - count < 2) return;
-            var group = new XmlHistoryGroup { Items = _history2.GetRange(count, _history2.Count - count) };
-            _history2.RemoveRange(count, group.Items.Count);
-            _history2.Add(group);
+            if (_undoHistory.Count - count < 2) return;
+            var group = new XmlHistoryGroup { Items = _undoHistory.GetRange(count, _undoHistory.Count - count) };
+            _undoHistory.RemoveRange(count, group.Items.Count);
+            _undoHistory.Add(group);
         }
 
         public virtual void OnPropertyChanged(string PropertyName)

@@ -53,7 +53,7 @@ namespace MinoLia.XmlExtension
                 if (innerText.IsChanged)
                 {
                     OnPropertyChanged(this, this.Name);
-                    Owner.SetXmlHistory2(innerText);
+                    Owner.SetUndoHistory(innerText);
                 }
 
             }
@@ -180,25 +180,25 @@ namespace MinoLia.XmlExtension
 
         public void SetInnerText(string Text)
         {
-            Owner.SetXmlHistory2(new XmlHistorySetInnerText(this, Text));
+            Owner.SetUndoHistory(new XmlHistorySetInnerText(this, Text));
             if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs(this.LocalName));
         }
 
         public void AppendElement(XmlElement child)
         {
-            Owner.SetXmlHistory2(new XmlHistoryAppendElement(this, child));
+            Owner.SetUndoHistory(new XmlHistoryAppendElement(this, child));
             this.AppendChild(child);
         }
 
         public void RemoveElement(XmlElement child)
         {
-            Owner.SetXmlHistory2(new XmlHistoryRemoveElement(this, child));
+            Owner.SetUndoHistory(new XmlHistoryRemoveElement(this, child));
             this.RemoveChild(child);
         }
 
         public void RemoveAttributeHelper(string Name)
         {
-            Owner.SetXmlHistory2(new XmlHIstoryRemoveAttribute(this, Name));
+            Owner.SetUndoHistory(new XmlHIstoryRemoveAttribute(this, Name));
         }
 
             /// <summary>
@@ -258,7 +258,7 @@ namespace MinoLia.XmlExtension
             {
                 if (Owner != null)
                 {
-                    Owner.SetXmlHistory2(innerHis);
+                    Owner.SetUndoHistory(innerHis);
                 }
                 if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs(AttributeName));
 
